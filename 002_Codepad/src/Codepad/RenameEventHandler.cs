@@ -1,0 +1,5 @@
+namespace Codepad {
+
+  internal delegate void RenameEventHandler(object sender, RenameEventArgs e);
+
+}

@@ -1,0 +1,5 @@
+namespace Codepad {
+
+  internal delegate void RequestEventHandler(object sender, RequestEventArgs e);
+
+}

@@ -1,0 +1,46 @@
+using System;
+using System.IO;
+using System.Drawing;
+
+namespace VisuBuilder
+{
+    class ImageFile : VisuFile
+    {
+        public Image ImageData {get; set;}
+        static int ResourceID {get; set;} = 0;
+
+        /// <summary>
+        /// Keeps the source extension, e.g. FileNum "0" and "logo.png" give "image0.png".
+        /// </summary>
+        public string ResourceName
+        {
+            get
+            {
+                string extension = Path.GetExtension(FileName);
+                return "image" + FileNum + extension;
+            }
+        }
+
+        /// <summary>
+        /// Any exception while opening or decoding returns false. FileName is only set after the
+        /// image has been decoded.
+        /// </summary>
+        public bool LoadFromFile(string filename)
+        {
+            if (File.Exists(filename))
+            {
+                try
+                {
+                    FileStream fileStream = new FileStream(filename, FileMode.Open, FileAccess.Read);
+
+                    ImageData = Image.FromStream(fileStream);
+                    FileName = filename;
+                    fileStream.Close();
+                    return true;
+                }
+                catch (Exception) {}
+            }
+            return false;
+        }
+    }
+}
