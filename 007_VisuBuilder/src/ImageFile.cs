@@ -10,14 +10,18 @@ namespace VisuBuilder
         static int ResourceID {get; set;} = 0;
 
         /// <summary>
-        /// Keeps the source extension, e.g. FileNum "0" and "logo.png" give "image0.png".
+        /// Each image takes the next number from the shared counter when constructed, as pages do.
+        /// </summary>
+        public ImageFile() : base(ResourceID++) {}
+
+        /// <summary>
+        /// The package stores every image as PNG, e.g. FileNum "0" and "logo.bmp" give "image0.png".
         /// </summary>
         public string ResourceName
         {
             get
             {
-                string extension = Path.GetExtension(FileName);
-                return "image" + FileNum + extension;
+                return "image" + FileNum + ".png";
             }
         }
 

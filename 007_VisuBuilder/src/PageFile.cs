@@ -240,12 +240,13 @@ namespace VisuBuilder
                     string basename = System.IO.Path.GetFileName(filename);
                     string content = File.ReadAllText(filename);
 
-                    ReadFromString(content);
+                    if (ReadFromString(content))
+                    {
+                        FileName = filename;
+                        PageName = basename;
 
-                    FileName = filename;
-                    PageName = basename;
-
-                    return true;
+                        return true;
+                    }
                 }
                 catch (Exception) {}
             }
