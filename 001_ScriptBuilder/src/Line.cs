@@ -113,7 +113,7 @@ namespace ScriptBuilder
         {
         // A line holding only whitespace or a stripped comment yields end-of-line as its first
         // token.
-        return GetToken() == Token.tokEOL;
+        return GetToken(0) == Token.tokEOL;
         }
       }
 
@@ -122,7 +122,7 @@ namespace ScriptBuilder
       {
       get
         {
-        return GetToken()==Token.keyCONST;
+        return GetToken(0)==Token.keyCONST;
         }
       }
 
@@ -131,7 +131,7 @@ namespace ScriptBuilder
       {
       get
         {
-        return GetToken()==Token.keySYMBOL;
+        return GetToken(0)==Token.keySYMBOL;
         }
       }
 
@@ -140,7 +140,7 @@ namespace ScriptBuilder
       {
       get
         {
-        return GetToken()==Token.keyIMPORT;
+        return GetToken(0)==Token.keyIMPORT;
         }
       }
 
@@ -149,7 +149,7 @@ namespace ScriptBuilder
       {
       get
         {
-        return GetToken()==Token.dirDEFINE;
+        return GetToken(0)==Token.dirDEFINE;
         }
       }
 
@@ -158,7 +158,7 @@ namespace ScriptBuilder
       {
       get
         {
-        return GetToken()==Token.dirUNDEF;
+        return GetToken(0)==Token.dirUNDEF;
         }
       }
 
@@ -167,7 +167,7 @@ namespace ScriptBuilder
       {
       get
         {
-        return GetToken()==Token.dirIFDEF;
+        return GetToken(0)==Token.dirIFDEF;
         }
       }
 
@@ -176,7 +176,7 @@ namespace ScriptBuilder
       {
       get
         {
-        return GetToken()==Token.dirIFNDEF;
+        return GetToken(0)==Token.dirIFNDEF;
         }
       }
 
@@ -185,7 +185,7 @@ namespace ScriptBuilder
       {
       get
         {
-        return GetToken()==Token.dirELSE;
+        return GetToken(0)==Token.dirELSE;
         }
       }
 
@@ -194,7 +194,7 @@ namespace ScriptBuilder
       {
       get
         {
-        return GetToken()==Token.dirENDIF;
+        return GetToken(0)==Token.dirENDIF;
         }
       }
 
@@ -203,7 +203,7 @@ namespace ScriptBuilder
       {
       get
         {
-        return GetToken()==Token.dirERROR;
+        return GetToken(0)==Token.dirERROR;
         }
       }
 
@@ -212,7 +212,7 @@ namespace ScriptBuilder
       {
       get
         {
-        return GetToken()==Token.dirTARGET;
+        return GetToken(0)==Token.dirTARGET;
         }
       }
 
@@ -221,7 +221,7 @@ namespace ScriptBuilder
       {
       get
         {
-        return GetToken()==Token.dirINCLUDE;
+        return GetToken(0)==Token.dirINCLUDE;
         }
       }
 
@@ -230,7 +230,7 @@ namespace ScriptBuilder
       {
       get
         {
-        return GetToken()==Token.dirREGION;
+        return GetToken(0)==Token.dirREGION;
         }
       }
 
@@ -239,7 +239,7 @@ namespace ScriptBuilder
       {
       get
         {
-        return GetToken()==Token.dirENDREGION;
+        return GetToken(0)==Token.dirENDREGION;
         }
       }
 
@@ -248,7 +248,7 @@ namespace ScriptBuilder
       {
       get
         {
-        Token token=GetToken();
+        Token token=GetToken(0);
         // True for any preprocessor keyword in the Directives table, including region markers.
         return Directives.Contains(token);
         }
@@ -273,7 +273,7 @@ namespace ScriptBuilder
       get
         {
         // A label is an identifier followed directly by a colon at the start of the line.
-        return GetToken() == Token.tokIDENT && GetToken(-1)==Token.tokCOLON;
+        return GetToken(0) == Token.tokIDENT && GetToken(-1)==Token.tokCOLON;
         }
       }
 
@@ -282,7 +282,7 @@ namespace ScriptBuilder
       {
       get
         {
-        Token token= GetToken();
+        Token token= GetToken(0);
         // An optional public or private modifier may come first, so the keyword is then checked in
         // second position.
         if(token==Token.keyPUBLIC || token==Token.keyPRIVATE) return GetToken(-1)==Token.keyCLASS;
@@ -295,7 +295,7 @@ namespace ScriptBuilder
       {
       get
         {
-        Token token=GetToken();
+        Token token=GetToken(0);
         return token==Token.keyENDCLASS;
         }
       }
@@ -305,7 +305,7 @@ namespace ScriptBuilder
       {
       get
         {
-        Token token= GetToken();
+        Token token= GetToken(0);
         if(token==Token.keyPUBLIC || token==Token.keyPRIVATE) return GetToken(-1)==Token.keyCLASS;
         // Unlike IsClass, this also matches the closing keyword.
         return token==Token.keyCLASS || token==Token.keyENDCLASS;
@@ -317,7 +317,7 @@ namespace ScriptBuilder
       {
       get
         {
-        Token token= GetToken();
+        Token token= GetToken(0);
         if(token==Token.keyPUBLIC || token==Token.keyPRIVATE) return GetToken(-1)==Token.keyFUNCTION;
         return token==Token.keyFUNCTION;
         }
@@ -328,7 +328,7 @@ namespace ScriptBuilder
       {
       get
         {
-        Token token=GetToken();
+        Token token=GetToken(0);
         return token==Token.keyENDFUNCTION;
         }
       }
@@ -338,7 +338,7 @@ namespace ScriptBuilder
       {
       get
         {
-        Token token=GetToken();
+        Token token=GetToken(0);
         if(token==Token.keyPUBLIC || token==Token.keyPRIVATE) return GetToken(-1)==Token.keyFUNCTION;
         // Unlike IsFunction, this also matches the closing keyword.
         return token==Token.keyFUNCTION || token==Token.keyENDFUNCTION;

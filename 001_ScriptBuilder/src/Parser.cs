@@ -142,13 +142,14 @@ namespace ScriptBuilder
             if (CurrToken == Token.tokIDENT)
             {
                 // Inside a function, class lookup starts from the enclosing scope, so names local
-                // to the function do not hide class names.
+                // to the function do not hide class names. A constructor of the same name found
+                // first (in the class scope) is passed over for the class in the parent scope.
                 Scope scope = Scope;
 
                 if (Scope.IsFunction)
                     scope = Scope.Parent;
 
-                Class cls = scope.Lookup(CurrIdent) as Class;
+                Class cls = scope.Lookup(CurrIdent) as Class ?? scope.Parent?.Lookup(CurrIdent) as Class;
 
                 if (cls != null)
                 {

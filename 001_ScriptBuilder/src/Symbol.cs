@@ -2,6 +2,92 @@ using System;
 
 namespace ScriptBuilder
   {
+  /// <summary>
+  /// A named entry of a scope: label, const, macro, define, symbol, type, class, field, variable,
+  /// function or parameter.
+  /// </summary>
+  public class Symbol
+    {
+    public SymbolKind Kind
+      {
+      get;
+      private set;
+      }
+
+    public Ident Ident
+      {
+      get;
+      private set;
+      }
+
+    public Type Type
+      {
+      get;
+      set;
+      } = Type.Void;
+
+    public string Define
+      {
+      get;
+      set;
+      } = string.Empty;
+
+    private Modifier Modifier
+      {
+      get;
+      set;
+      } = Modifier.None;
+
+    public Symbol(SymbolKind kind,Ident ident,string define=null)
+      {
+      Kind=kind;
+      Ident=ident;
+      if(define!=null) Define=define;
+      }
+
+    public void Modify(Modifier modifier)
+      {
+      Modifier=modifier;
+      }
+
+    public bool IsPrivate
+      {
+      get
+        {
+        return Modifier==Modifier.Private;
+        }
+      }
+
+    /// <summary>
+    /// Consts, macros, defines and symbols are replaced by their text when a line is expanded.
+    /// </summary>
+    public bool Expands
+      {
+      get
+        {
+        return Kind==SymbolKind.skCONST || Kind==SymbolKind.skMACRO || Kind==SymbolKind.skDEFINE || Kind==SymbolKind.skSYMBOL;
+        }
+      }
+
+    /// <summary>
+    /// True for a symbol declaration whose definition names the given device, e.g. "adc3".
+    /// </summary>
+    private bool Names(string device)
+      {
+      return Kind==SymbolKind.skSYMBOL && Define.ToLower().StartsWith(device);
+      }
+
+    public bool IsAdc => Names("adc");
+    public bool IsPwm => Names("pwm");
+    public bool IsPin => Names("port") && Define.Contains(".");
+    public bool IsPort => Names("port") && !Define.Contains(".");
+    public bool IsDrive => Names("drive");
+    public bool IsTimer => Names("timer");
+    public bool IsCounter => Names("counter");
+    public bool IsTrigger => Names("ticks");
+    public bool IsRegister => Names("regs");
+    } /* Symbol */
+
   public class Variable:Symbol
     {
     public int Id

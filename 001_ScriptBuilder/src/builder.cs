@@ -14,7 +14,8 @@ namespace ScriptBuilder
 		EmitDebugInfo = 0x0002,
 		EmitCodeFile = 0x0004,
 		EmitListFile = 0x0008,
-		EmitHexFile = 0x0010
+		EmitHexFile = 0x0010,
+		Decompile = 0x0020
 		}
 
 	#endregion
