@@ -1,4 +1,6 @@
 using System;
+using System.Net.Sockets;
+using UnitTests;
 
 namespace Emulator
 {
@@ -12,4 +14,70 @@ namespace Emulator
     public delegate void DownloadPendingHandler(object sender, EventArgs e);
     public delegate void RestartRequestHandler(object sender, EventArgs e);
     public enum State { None, Restart, Download, Completed }
+
+    public class ClientConnectArgs : EventArgs
+    {
+        public TcpClient Client { get; private set; }
+
+        public ClientConnectArgs(TcpClient client)
+        {
+            Client = client;
+        }
+    }
+
+    public class ClientDisconnectArgs : EventArgs
+    {
+        public TcpClient Client { get; private set; }
+
+        public ClientDisconnectArgs(TcpClient client)
+        {
+            Client = client;
+        }
+    }
+
+    public class ClientReceiveArgs : EventArgs
+    {
+        public TcpClient Client { get; private set; }
+        public byte[] Data { get; private set; }
+
+        public ClientReceiveArgs(TcpClient client, byte[] data)
+        {
+            Client = client;
+            Data = data;
+        }
+    }
+
+    public class DownloadCompleteArgs : EventArgs
+    {
+        public Bytecode Bytecode { get; private set; }
+
+        public DownloadCompleteArgs(Bytecode bytecode)
+        {
+            Bytecode = bytecode;
+        }
+    }
+
+    public class DeviceOutputArgs : EventArgs
+    {
+        public int Device { get; private set; }
+        public string Text { get; private set; }
+
+        public DeviceOutputArgs(int device, string text)
+        {
+            Device = device;
+            Text = text;
+        }
+    }
+
+    public class DisplayOutputArgs : EventArgs
+    {
+        public int Page { get; private set; }
+        public byte[] Data { get; private set; }
+
+        public DisplayOutputArgs(int page, byte[] data)
+        {
+            Page = page;
+            Data = data;
+        }
+    }
 }

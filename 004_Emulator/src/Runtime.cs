@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Text;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using UnitTests;
 
 namespace Emulator
 {
@@ -17,6 +20,8 @@ namespace Emulator
         #region Constants
         private const int OK = 0;
         private const int FAULT = -1;
+        private const int PendingLimit = 16000;
+        private const int PendingRuns = 16;
         #endregion
 
         #region Imports
@@ -53,6 +58,9 @@ namespace Emulator
         /// </summary>
         private readonly DeviceCallback DeviceOutputFunc = null;
         private readonly DisplayCallback DisplayOutputFunc = null;
+        /// <summary>Device text not yet taken by the owner, in runs of one device each.</summary>
+        private readonly List<KeyValuePair<int, StringBuilder>> Pending = new List<KeyValuePair<int, StringBuilder>>();
+        private readonly Dictionary<int, byte[]> PendingPages = new Dictionary<int, byte[]>();
         #endregion
 
         #region Events
@@ -79,13 +87,38 @@ namespace Emulator
         {   // Callback from runtime, do the call from the control's thread to avoid multi-thread issues
             if (DeviceOutput != null)
             {
-                DeviceOutputHandler handler = new DeviceOutputHandler(DeviceOutput);
-                DeviceOutputArgs args = new DeviceOutputArgs(device, text);
-                // BeginInvoke queues the call and returns at once, so the native runtime never
-                // waits for the UI; it needs the owner's window handle to exist.
-                Parent.BeginInvoke(handler, this, args);
+                // Text is gathered until the owner takes it, so a program printing in a loop
+                // queues one call at a time rather than one per print. BeginInvoke returns at
+                // once, so the native runtime never waits for the UI; it needs the owner's window
+                // handle to exist. Beyond PendingLimit characters or PendingRuns runs the oldest
+                // text is dropped.
+                lock (Pending)
+                {
+                    if (Pending.Count == 0)
+                        Parent.BeginInvoke(new MethodInvoker(DoPendingOutput));
+                    if ((Pending.Count == 0) || (Pending[Pending.Count - 1].Key != device))
+                        Pending.Add(new KeyValuePair<int, StringBuilder>(device, new StringBuilder()));
+                    if (Pending.Count > PendingRuns)
+                        Pending.RemoveAt(0);
+                    StringBuilder last = Pending[Pending.Count - 1].Value;
+                    last.Append(text);
+                    if (last.Length > PendingLimit)
+                        last.Remove(0, last.Length - PendingLimit);
+                }
             }
             return OK;
+        }
+
+        private void DoPendingOutput()
+        {
+            KeyValuePair<int, StringBuilder>[] pending;
+            lock (Pending)
+            {
+                pending = Pending.ToArray();
+                Pending.Clear();
+            }
+            foreach (KeyValuePair<int, StringBuilder> output in pending)
+                DeviceOutput(this, new DeviceOutputArgs(output.Key, output.Value.ToString()));
         }
 
         private int DoDisplayOutput(int page, IntPtr pointer, int count)
@@ -100,12 +133,28 @@ namespace Emulator
                     // buffer may already have been reused.
                     byte[] data = new byte[count];
                     Marshal.Copy(pointer, data, 0, count);
-                    DisplayOutputArgs args = new DisplayOutputArgs(page, data);
-                    DisplayOutputHandler handler = new DisplayOutputHandler(DisplayOutput);
-                    Parent.BeginInvoke(handler, this, args);
+                    // As with the text, only the newest data of each page waits for the owner.
+                    lock (PendingPages)
+                    {
+                        if (PendingPages.Count == 0)
+                            Parent.BeginInvoke(new MethodInvoker(DoPendingPages));
+                        PendingPages[page] = data;
+                    }
                 }
             }
             return OK;
+        }
+
+        private void DoPendingPages()
+        {
+            Dictionary<int, byte[]> pending;
+            lock (PendingPages)
+            {
+                pending = new Dictionary<int, byte[]>(PendingPages);
+                PendingPages.Clear();
+            }
+            foreach (KeyValuePair<int, byte[]> page in pending)
+                DisplayOutput(this, new DisplayOutputArgs(page.Key, page.Value));
         }
         #endregion
 

@@ -10,5 +10,14 @@ namespace Emulator.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("1024")]
+        public int Port {
+            get {
+                return ((int)(this["Port"]));
+            }
+        }
     }
 }
