@@ -634,9 +634,9 @@ namespace Connections
                         case EscapeState.Code:
                             if (c >= 'A' && c <= 'D')
                             {
-                                // Codes 'A' to 'D' map onto the four DebugEvent values that follow
-                                // Index in order and carry no identifier, only a value.
-                                EscKind = (DebugEvent)((Int32)DebugEvent.Index + (c - 'A'));
+                                // Codes 'A' to 'D' map onto ChannelA to ChannelD in order and
+                                // carry no identifier, only a value.
+                                EscKind = (DebugEvent)((Int32)DebugEvent.ChannelA + (c - 'A'));
                                 EscState = EscapeState.Value;
                                 EscValue = string.Empty;
                             }
