@@ -213,9 +213,9 @@ namespace VisuViewer
         public string ConnectionInfo
         {
             get {
-                // Protocols ordered before UDP count as serial. Remove(0, 4) drops the first four
+                // Protocols ordered before ModbusTCP count as serial. Remove(0, 4) drops the first four
                 // letters of the enum names, so Baud115200 and Data8N1 give "USB1 at 115200,8N1".
-                if (Protocol < PageConnect.UDP)
+                if (Protocol < PageConnect.ModbusTCP)
                 {
                     return Serial.ToString() + " at " + Baudrate.ToString().Remove(0, 4) + "," + Format.ToString().Remove(0, 4);
                 }

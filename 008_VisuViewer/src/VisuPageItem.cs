@@ -444,13 +444,13 @@ namespace VisuViewer
             {
                 return DownState;
             }
-            // In Classic style, items that lie fully inside the button and come later in the list
+            // In Button style, items that lie fully inside the button and come later in the list
             // move 1 pixel down-right while pressed and back when released. This matches the text
             // shift in DrawItem.
             set
             {
                 // classical button gets down when mouse down
-                if (ButtonProperties.Style == ItemButtonStyle.Classic)
+                if (ButtonProperties.Style == ItemButtonStyle.Button)
                 {
                     foreach(VisuPageItem item in Parent.PageItems.ChildItems(this))
                     {
@@ -494,7 +494,7 @@ namespace VisuViewer
             format.Alignment = ButtonProperties.Align;
             format.LineAlignment = StringAlignment.Center;
 
-            if (ButtonProperties.Style == ItemButtonStyle.Classic)
+            if (ButtonProperties.Style == ItemButtonStyle.Button)
             {
                 Pen innerPen = new Pen(Color.Black, 1.5f);
 

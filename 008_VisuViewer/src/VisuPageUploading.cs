@@ -199,7 +199,7 @@ namespace VisuViewer
         // Defining ConnectRequest
         //
         public ConnectRequestHandler ConnectRequest { get; set; }
-        protected virtual void OnConnectRequest(ConnectRequestArgs e)
+        protected override void OnConnectRequest(ConnectRequestArgs e)
         {
             // Without a ConnectRequest handler Connected stays false, so OnUpdatePage never
             // updates items.

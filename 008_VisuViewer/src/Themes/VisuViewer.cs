@@ -231,7 +231,8 @@ namespace VisuViewer
     }
 
     // ---------------------------------------------------------------------------
-    public bool Connected => base.Connected;
+    // Close() leaves no socket behind, so a closed connection reads as not connected.
+    public bool Connected => Client != null && base.Connected;
 
     public string ConnectStatus
     {
@@ -1172,34 +1173,96 @@ namespace VisuViewer
   // ===========================================================================
   internal class ModbusProtocol : DeviceProtocol
   {
+    private const byte READ_REGS = 0x03;
+    private const byte WRITE_REG = 0x06;
+    private const byte WRITE_REGS = 0x10;
+    private const byte WRITE_MASK = 0x16;
+    // Replies do not carry the register number, so the one of the last read request is kept.
+    private int ReadIndex;
+    private byte[] Received = new byte[0];
+
     public ModbusProtocol(string portname, int baudrate = 115200, string format = "8N1") : base(null)
     {
       Connection = new USBConnection(portname, baudrate, format);
     }
 
+    /// <summary>
+    /// Appends the CRC of the frame, low byte first, the same CRC as SerialProtocol.
+    /// </summary>
     public override bool SendFrame(byte[] data)
     {
-      return base.SendFrame(new byte[data.Length]);
+      var frame = new byte[data.Length + 2];
+      ushort crc = Crc16(data);
+      data.CopyTo(frame, 0);
+      frame[data.Length] = (byte)(crc & 0xff);
+      frame[data.Length + 1] = (byte)(crc >> 8);
+      return base.SendFrame(frame);
     }
 
+    /// <summary>
+    /// Replies split over several receives are put together. The length follows from the function:
+    /// a read reply has its byte count in byte 2, write replies have fixed sizes, and an exception
+    /// reply (function with 0x80) is 5 bytes. A CRC over the reply and its CRC gives zero; a bad one
+    /// drops what was received.
+    /// </summary>
     public override bool ReceiveFrame(byte[] data)
     {
+      var buffer = new byte[Received.Length + data.Length];
+      Received.CopyTo(buffer, 0);
+      data.CopyTo(buffer, Received.Length);
+      Received = buffer;
+      while (Received.Length >= 5)
+      {
+        var length = 5;
+        if (Received[1] == READ_REGS) length = Received[2] + 5;
+        else if (Received[1] == WRITE_REG || Received[1] == WRITE_REGS) length = 8;
+        else if (Received[1] == WRITE_MASK) length = 10;
+        if (Received.Length < length) break;
+        if (Crc16(Received, length) != 0)
+        {
+          Received = new byte[0];
+          break;
+        }
+        if (Received[1] == READ_REGS)
+        {
+          var values = new int[Received[2] / 2];
+          for (var i = 0; i < values.Length; i++)
+          {
+            values[i] = (Received[3 + 2 * i] * 256) + (Received[4 + 2 * i]);
+          }
+          UpdateRegisters(Received[0], ReadIndex, values);
+        }
+        Received = Received.Skip(length).ToArray();
+      }
       return true;
     }
 
     public override bool ReadRegisters(int id, int index, int count)
     {
-      if (index >= 0)
+      if (index >= 0 && count > 0)
       {
+        var frame = new byte[6];
+        frame[0] = (byte)(id & 0xff);
+        frame[1] = READ_REGS;
+        frame[2] = (byte)((index >> 8) & 0xff);
+        frame[3] = (byte)(index & 0xff);
+        frame[4] = (byte)((count >> 8) & 0xff);
+        frame[5] = (byte)(count & 0xff);
+        ReadIndex = index;
+        return SendFrame(frame);
       }
       return false;
     }
 
+    /// <summary>
+    /// The same request as over TCP, in a frame of its own.
+    /// </summary>
     public override bool WriteRegisters(int id, int index, int[] values)
     {
       int count = values.Length;
       if (index >= 0 && count > 0)
       {
+        return SendFrame(ModbusTcpProtocol.WriteFrame(id, index, values));
       }
       return false;
     }
@@ -1213,6 +1276,9 @@ namespace VisuViewer
     private const byte WRITE_REGS = 0x10;
     private const byte WRITE_MASK = 0x16;
     private const int TCP_HEADER = 6;
+    // Replies do not carry the register number, so the one of the last read request is kept.
+    private int ReadIndex;
+    private byte[] Received = new byte[0];
 
     public ModbusTcpProtocol(string address, int port = 502, int timeout = 2000) : base(null)
     {
@@ -1238,8 +1304,32 @@ namespace VisuViewer
       return base.SendFrame(frame);
     }
 
+    /// <summary>
+    /// Replies split over several receives are put together: each is the header and then as many
+    /// bytes as its length field says. Read replies carry the unit id, function 3 and the byte
+    /// count, then the registers high byte first.
+    /// </summary>
     public override bool ReceiveFrame(byte[] data)
     {
+      var buffer = new byte[Received.Length + data.Length];
+      Received.CopyTo(buffer, 0);
+      data.CopyTo(buffer, Received.Length);
+      Received = buffer;
+      while (Received.Length > TCP_HEADER + 1)
+      {
+        var length = TCP_HEADER + (Received[4] * 256) + Received[5];
+        if (Received.Length < length) break;
+        if (Received[TCP_HEADER + 1] == READ_REGS)
+        {
+          var values = new int[Received[TCP_HEADER + 2] / 2];
+          for (var i = 0; i < values.Length; i++)
+          {
+            values[i] = (Received[TCP_HEADER + 3 + 2 * i] * 256) + (Received[TCP_HEADER + 4 + 2 * i]);
+          }
+          UpdateRegisters(Received[TCP_HEADER], ReadIndex, values);
+        }
+        Received = Received.Skip(length).ToArray();
+      }
       return true;
     }
 
@@ -1247,7 +1337,7 @@ namespace VisuViewer
     {
       if (index >= 0 && count > 0)
       {
-        var frame = new byte[8];
+        var frame = new byte[6];
         // The payload is the unit id, function 3, then the start register and register count, each
         // big-endian.
         frame[0] = (byte)(id & 0xff);
@@ -1256,6 +1346,7 @@ namespace VisuViewer
         frame[3] = (byte)(index & 0xff);
         frame[4] = (byte)((count >> 8) & 0xff);
         frame[5] = (byte)(count & 0xff);
+        ReadIndex = index;
         return SendFrame(frame);
       }
       return false;
@@ -1264,10 +1355,59 @@ namespace VisuViewer
     public override bool WriteRegisters(int id, int index, int[] values)
     {
       int count = values.Length;
-      if (index >= 0)
+      if (index >= 0 && count > 0)
       {
+        return SendFrame(WriteFrame(id, index, values));
       }
       return false;
+    }
+
+    /// <summary>
+    /// Each value packs the mask in its upper and the value in its lower 16 bits. One value with the
+    /// full mask goes as write single register, one with a part mask as mask write (the device keeps
+    /// the bits outside the mask), several as write multiple registers.
+    /// </summary>
+    internal static byte[] WriteFrame(int id, int index, int[] values)
+    {
+      int count = values.Length;
+      var mask = (values[0] >> 16) & 0xffff;
+      var value = values[0] & 0xffff;
+      byte[] frame;
+      if (count > 1)
+      {
+        frame = new byte[7 + (count * 2)];
+        frame[1] = WRITE_REGS;
+        frame[4] = (byte)((count >> 8) & 0xff);
+        frame[5] = (byte)(count & 0xff);
+        frame[6] = (byte)(count * 2);
+        for (var i = 0; i < count; i++)
+        {
+          frame[7 + 2 * i] = (byte)((values[i] >> 8) & 0xff);
+          frame[8 + 2 * i] = (byte)(values[i] & 0xff);
+        }
+      }
+      else if (mask == 0xffff)
+      {
+        frame = new byte[6];
+        frame[1] = WRITE_REG;
+        frame[4] = (byte)(value >> 8);
+        frame[5] = (byte)(value & 0xff);
+      }
+      else
+      {
+        var andMask = ~mask & 0xffff;
+        var orMask = value & mask;
+        frame = new byte[8];
+        frame[1] = WRITE_MASK;
+        frame[4] = (byte)(andMask >> 8);
+        frame[5] = (byte)(andMask & 0xff);
+        frame[6] = (byte)(orMask >> 8);
+        frame[7] = (byte)(orMask & 0xff);
+      }
+      frame[0] = (byte)(id & 0xff);
+      frame[2] = (byte)((index >> 8) & 0xff);
+      frame[3] = (byte)(index & 0xff);
+      return frame;
     }
   }
 }

@@ -1,0 +1,55 @@
+extern alias DownloadUtility;
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+
+namespace UnitTests
+{
+    [TestClass]
+    public class DownloadUtilityTests
+    {
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        [TestMethod]
+        public void Test_DownloadFile_SendsEveryRecordToTheDevice()
+        {
+            int port = FreePort();
+            var device = new DeviceStub.Device(port);
+            device.Start();
+            string file = Path.GetTempFileName() + ".cod";
+            File.WriteAllLines(file, new[] { "[Info]", "[Program]",
+                ":0400000001020304F2", ":0400040005060708DE", ":00000001FF", "[Symbols]" });
+
+            var controller = new DownloadUtility::Connections.Controller(null) { Ethernet = true, Address = "127.0.0.1", Port = port };
+            controller.DownloadFile(file);
+            Assert.IsTrue(controller.IsDownload);
+            for (int i = 0; i < 100 && controller.IsDownload; i++)
+                Thread.Sleep(50);
+            device.Stop();
+
+            Assert.IsTrue(device.Downloaded);
+            CollectionAssert.AreEqual(new[] { ":0400000001020304F2", ":0400040005060708DE", ":00000001FF" }, device.Records);
+        }
+
+        [TestMethod]
+        public void Test_DownloadFile_WithNoDeviceDoesNotStart()
+        {
+            string file = Path.GetTempFileName() + ".cod";
+            File.WriteAllLines(file, new[] { ":00000001FF" });
+
+            var controller = new DownloadUtility::Connections.Controller(null) { Ethernet = true, Address = "127.0.0.1", Port = FreePort() };
+            controller.DownloadFile(file);
+            Assert.IsFalse(controller.IsDownload);
+        }
+    }
+}
