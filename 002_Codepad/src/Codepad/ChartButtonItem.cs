@@ -48,9 +48,9 @@ namespace Codepad
 			sf.Alignment = ButtonProperties.Align;
 			sf.LineAlignment = StringAlignment.Center;
 
-			// Fancy draws a bevel: light lines on top and left, dark lines on bottom and right,
+			// Button draws a bevel: light lines on top and left, dark lines on bottom and right,
 			// inside a black border.
-			if (ButtonProperties.Style == ItemButtonStyle.Fancy)
+			if (ButtonProperties.Style == ItemButtonStyle.Button)
 			{
 				var brightpen = new Pen(ControlPaint.Light(ButtonProperties.Color, 1.4f), 1.5f);
 				var shadepen = new Pen(ControlPaint.Dark(ButtonProperties.Color, 0.2f), 1.5f);

@@ -9,12 +9,6 @@ using System.Drawing.Drawing2D;
 
 namespace Codepad
 {
-	enum ChartMode {
-		None,
-		Selecting,
-		Dragging,
-	}
-
 	public class ChartEditor : UserControl, Editor
 	{
 		public event EventHandler ModifyChange;

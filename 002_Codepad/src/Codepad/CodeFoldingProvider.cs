@@ -21,7 +21,7 @@ namespace Codepad
         }
         #endregion
         //generate the folds
-        public List<Fold> GenerateFolds(Editor.Document.IDocument document, string fileName, object parseInformation)
+        public List<Fold> GenerateFolds(global::Editor.Document.IDocument document, string fileName, object parseInformation)
         {
             StringComparison comparison = StringComparison.OrdinalIgnoreCase;
             List<Fold> list = new List<Fold>();

@@ -81,6 +81,8 @@ namespace Codepad
                     // Drawing goes into a buffer the size of the item and reaches the screen
                     // through Render.
                     BufferedGraphics bG = BufferedGraphicsManager.Current.Allocate(e.Graphics, e.Bounds);
+                    // Mono's buffer doesn't shift its drawing to the bounds as .NET's does.
+                    if (Type.GetType("Mono.Runtime") != null) bG.Graphics.TranslateTransform(-e.Bounds.X, -e.Bounds.Y);
 
                     System.Drawing.Rectangle itemRect = new System.Drawing.Rectangle(e.Bounds.X, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
                     SolidBrush foreBrush = new SolidBrush(System.Drawing.Color.Navy);
@@ -127,6 +129,8 @@ namespace Codepad
                     bG.Graphics.FillRectangle(backBrush, itemRect);
                     bG.Graphics.DrawString(text, e.Font, foreBrush, itemRect.Left + 2, itemRect.Top + 1);
                     bG.Render();
+                    // Mono draws the buffer only once the target is flushed.
+                    e.Graphics.Flush();
                 }
             }
         }

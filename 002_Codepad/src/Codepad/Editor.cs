@@ -1,8 +1,6 @@
 using System;
 using System.Drawing;
 
-using SE = SyntaxEditor;
-
 namespace Codepad {
   public interface Editor {
 

@@ -62,7 +62,7 @@ namespace Codepad
 		public void OnReloadAllFiles(Object sender, EventArgs e)
 			{
 				AutoReloadTimer.Enabled = false;
-				if(AutoReloadMode != AutoReloadMode.Never) foreach(Editor Ed in this)
+				if(AutoReloadMode != AutoReloadMode.None) foreach(Editor Ed in this)
 					{
 						TimeSpan S = File.GetLastWriteTime(Ed.FileName) - Ed.LoadTime;
 						// Only unmodified editors reload, so unsaved edits are never replaced. A

@@ -41,7 +41,8 @@ namespace Codepad
                     {
                         // X becomes the negative horizontal scroll position, so at position 40
                         // drawing starts at -40 and scrolled-off text falls left of the control.
-                        itemRect.X = -GetScrollPos(Handle, Orientation.Horizontal);
+                        // Mono has no user32 GetScrollPos; there the items are drawn unscrolled.
+                        try { itemRect.X = -GetScrollPos(Handle, Orientation.Horizontal); } catch (EntryPointNotFoundException) { }
 
                         // (draw item) ... like base.OnPaint() DrawItems part, but only for a given item
                         if((SelectionMode == SelectionMode.One && SelectedIndex == i) ||

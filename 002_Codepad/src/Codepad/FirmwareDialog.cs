@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 using System.Drawing;
-using Codepad.Connections;
+using Connections;
 
 namespace Codepad
 {

@@ -5,9 +5,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 using System.IO;
-using DockSuite;
 using FolderSelect;
-using Syntax;
 using IntelliScan;
 
 namespace Codepad
@@ -571,6 +569,8 @@ namespace Codepad
                 { 
                     editor.FileName = filename;
                     e.Cancel = !editor.Save(false);
+                    // The first save names the file, as Save As does, so it joins the recent files.
+                    if (!e.Cancel) RecentFiles.Add(filename);
                 }
                 else e.Cancel = true;
             }
@@ -814,7 +814,7 @@ namespace Codepad
                 findDlg.Location = new Point(pos.X - findDlg.Width - 30, pos.Y - 20);
                 if (findDlg.ShowDialog(this) == DialogResult.OK)
                 {
-                    Search options = findDlg.SearchFromCursor ? Search.FromCursor : Search.Forward;
+                    Search options = findDlg.SearchFromCursor ? Search.Forward : Search.Begin;
                     Find.TextInEditor (CurrentEditor, options);
                 }
             }
@@ -896,7 +896,7 @@ namespace Codepad
                 if (findDlg.ShowDialog(this) == DialogResult.OK)
                 {
                     DialogResult mode = DialogResult.None;
-                    Search options = findDlg.SearchFromCursor ? Search.FromCursor : Search.Forward;
+                    Search options = findDlg.SearchFromCursor ? Search.Forward : Search.Begin;
 
                     // Ask before each replacement - create yes/no dialog box.
                     MessageDlg ask = new MessageDlg("Replace this occurence?",

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Terminal;
 using Connections;
-using SyntaxEditor;
 
 namespace Codepad
 {
@@ -211,11 +210,11 @@ namespace Codepad
 				case DebugEvent.ChannelB:
 				case DebugEvent.ChannelC:
 				case DebugEvent.ChannelD:
-					// Any point in the value is replaced by a comma before parsing with the
-					// current culture. A value that does not parse is dropped without notice. The
-					// channel number is the offset from ChannelA, so ChannelA to ChannelD must
-					// stay consecutive in the enum; for example, ChannelC gives channel 2.
-					if (double.TryParse(e.Value.Replace('.', ','), out double value))
+					// The value is parsed with a point as the decimal mark whatever the culture. A
+					// value that does not parse is dropped without notice. The channel number
+					// is the offset from ChannelA, so ChannelA to ChannelD must stay consecutive in
+					// the enum; for example, ChannelC gives channel 2.
+					if (double.TryParse(e.Value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double value))
 						ScopeOutput.AddValue((byte)(e.Kind - DebugEvent.ChannelA), value);
 					break;
 			}

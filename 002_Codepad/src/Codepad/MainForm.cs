@@ -4,9 +4,7 @@ using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
 using System.IO;
-using Codepad.Controls;
 using Codepad.Properties;
-using Language;
 
 namespace Codepad
 {

@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using Codepad.Themes;
+using Themes;
 using Codepad.Properties;
 using System;
 

@@ -22,13 +22,20 @@ namespace Codepad
 			PropertyGrid.Parent = this;
 			PropertyGrid.HelpVisible = false;
 			PropertyGrid.ToolbarVisible = false;
-			PropertyGrid.CanShowVisualStyleGlyphs = false;
+			// Mono's PropertyGrid lacks the three members set in SetGridStyle; there they are skipped.
+			try { SetGridStyle(); } catch (MissingMethodException) { }
 			PropertyGrid.PropertySort = PropertySort.Categorized;
 			PropertyGrid.LineColor = Color.FromArgb(210, 210, 210);
 			PropertyGrid.CategoryForeColor = Color.FromArgb(250, 250, 255);
+			PropertyGrid.PropertyValueChanged += new PropertyValueChangedEventHandler(OnPropertyChanged);
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		void SetGridStyle()
+		{
+			PropertyGrid.CanShowVisualStyleGlyphs = false;
 			PropertyGrid.CategorySplitterColor = Color.FromArgb(210, 210, 210);
 			PropertyGrid.SelectedItemWithFocusBackColor = Color.DarkGray;
-			PropertyGrid.PropertyValueChanged += new PropertyValueChangedEventHandler(OnPropertyChanged);
 		}
 
 		protected override void OnResize( EventArgs eventargs)

@@ -106,7 +106,7 @@ namespace Codepad
 			if (Key != null)
 			{
 				// Any stored text other than "1" reads as false.
-				return Key.GetValue( name, preset).ToString() == "1";
+				return Key.GetValue( name, preset ? "1" : "0").ToString() == "1";
 			}
 			else return preset;
 		}

@@ -279,6 +279,8 @@ namespace Codepad
 			{
 				BufferedGraphicsContext context = BufferedGraphicsManager.Current;
 				BufferedGraphics bufg = context.Allocate(e.Graphics, e.Bounds);
+				// Mono's buffer doesn't shift its drawing to the bounds as .NET's does.
+				if (Type.GetType("Mono.Runtime") != null) bufg.Graphics.TranslateTransform(-e.Bounds.X, -e.Bounds.Y);
 				Rectangle r = new Rectangle(e.Bounds.X, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
 
 				SolidBrush foreBrush = new SolidBrush(SystemColors.WindowText);
@@ -298,6 +300,8 @@ namespace Codepad
 				bufg.Graphics.DrawString(str, e.Font, foreBrush, r.Left + 2, r.Top + 1);
 
 				bufg.Render();
+				// Mono draws the buffer only once the target is flushed.
+				e.Graphics.Flush();
 			}
 		}
 

@@ -753,6 +753,8 @@ namespace Codepad
                     if (e.Index >= 0)
                     {
                         var b = BufferedGraphicsManager.Current.Allocate(e.Graphics, e.Bounds);
+                        // Mono's buffer doesn't shift its drawing to the bounds as .NET's does.
+                        if (Type.GetType("Mono.Runtime") != null) b.Graphics.TranslateTransform(-e.Bounds.X, -e.Bounds.Y);
 
                         Rectangle graphics = new Rectangle(e.Bounds.X, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
                         Rectangle leftbound = new Rectangle(e.Bounds.X, e.Bounds.Y, Column, e.Bounds.Height);
@@ -829,6 +831,8 @@ namespace Codepad
                         }
 
                         b.Render();
+                        // Mono draws the buffer only once the target is flushed.
+                        e.Graphics.Flush();
                     }
                 }
             }

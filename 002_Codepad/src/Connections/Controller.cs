@@ -335,10 +335,9 @@ namespace Connections
 
 						case EscapeState.Code:
 							if(chr >= 'A' && chr <= 'D') {
-								// Codes A to D map onto four DebugEvent members counted from
-								// Forever, so those members must stay consecutive and in this
-								// order.
-								EscKind = DebugEvent.Forever + (chr-'A');
+								// Codes A to D map onto ChannelA to ChannelD, so those members
+								// must stay consecutive and in this order.
+								EscKind = DebugEvent.ChannelA + (chr-'A');
 								EscState = EscapeState.Value;
 								EscValue = string.Empty;
 							} else if(chr == 'E') {
