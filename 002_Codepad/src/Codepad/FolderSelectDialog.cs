@@ -12,6 +12,8 @@ namespace FolderSelect
 	public class FolderSelectDialog : Form
 	{
 		readonly TreeView FolderTree;
+		// Kept as it is selected: Mono drops the tree's selection when the dialog closes.
+		string SelectedPath = "";
 
 		public FolderSelectDialog()
 		{
@@ -23,6 +25,7 @@ namespace FolderSelect
 
 			FolderTree = new TreeView { Dock = DockStyle.Fill, HideSelection = false };
 			FolderTree.BeforeExpand += OnBeforeExpand;
+			FolderTree.AfterSelect += (s, e) => SelectedPath = (string)e.Node.Tag;
 
 			var buttons = new Panel { Dock = DockStyle.Bottom, Height = 34 };
 			var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Size = new Size(75, 23), Anchor = AnchorStyles.Top | AnchorStyles.Right };
@@ -46,7 +49,7 @@ namespace FolderSelect
 		/// </summary>
 		public string FullPath
 		{
-			get { return FolderTree.SelectedNode != null ? (string)FolderTree.SelectedNode.Tag : ""; }
+			get { return SelectedPath; }
 		}
 
 		static void AddFolder(TreeNodeCollection nodes, string text, string path)
