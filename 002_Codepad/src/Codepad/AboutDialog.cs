@@ -4,7 +4,7 @@ using System.Windows.Forms;
 namespace Codepad
 {
 	/// <summary>
-	/// Shows the product name, version and copyright of the program.
+	/// Shows the product name and version of the program.
 	/// </summary>
 	public class AboutDialog : Form
 	{
@@ -18,13 +18,8 @@ namespace Codepad
 			ShowInTaskbar = false;
 			ClientSize = new Size(340, 130);
 
-			string copyright = "";
-			object[] attributes = typeof(AboutDialog).Assembly.GetCustomAttributes(typeof(System.Reflection.AssemblyCopyrightAttribute), false);
-			if (attributes.Length > 0)
-				copyright = ((System.Reflection.AssemblyCopyrightAttribute)attributes[0]).Copyright;
-
 			Controls.Add(new Label {
-				Text = Application.ProductName + " - Embedded BASIC development environment\n\nVersion " + Application.ProductVersion + "\n" + copyright,
+				Text = Application.ProductName + " - Embedded BASIC development environment\n\nVersion " + typeof(AboutDialog).Assembly.GetName().Version,
 				Location = new Point(12, 12),
 				Size = new Size(316, 76)
 			});

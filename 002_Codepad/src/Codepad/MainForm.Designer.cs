@@ -1323,7 +1323,7 @@ namespace Codepad
 			// 
 			this.ConnectStatusLabel.Name = "ConnectStatusLabel";
 			this.ConnectStatusLabel.AutoSize = false;
-			this.ConnectStatusLabel.Size = new System.Drawing.Size(90, 19);
+			this.ConnectStatusLabel.Size = new System.Drawing.Size(200, 19);
 			this.ConnectStatusLabel.Text = "";
 			// 
 			// ModeStatusLabel

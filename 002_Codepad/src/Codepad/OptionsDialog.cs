@@ -50,7 +50,7 @@ namespace Codepad
 			MaximizeBox = false;
 			MinimizeBox = false;
 			ShowInTaskbar = false;
-			ClientSize = new Size(460, 440);
+			ClientSize = new Size(460, 410);
 
 			ThemeBox.Items.AddRange(new object[] { "Default", "Shade", "Night" });
 			ReloadBox.Items.AddRange(Enum.GetNames(typeof(AutoReloadMode)));
@@ -71,8 +71,8 @@ namespace Codepad
 				Controls.Add(Checks[i]);
 			}
 
-			var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Size = new Size(75, 23), Location = new Point(292, 405) };
-			var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Size = new Size(75, 23), Location = new Point(373, 405) };
+			var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Size = new Size(75, 23), Location = new Point(292, 375) };
+			var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Size = new Size(75, 23), Location = new Point(373, 375) };
 			Controls.Add(ok);
 			Controls.Add(cancel);
 			AcceptButton = ok;

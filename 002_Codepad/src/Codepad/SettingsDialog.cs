@@ -33,9 +33,10 @@ namespace Codepad
 			ClientSize = new Size(320, 310);
 
 			DeviceBox.Items.AddRange(new object[] { "AL100" });
-			InterfaceBox.Items.AddRange(SerialPort.GetPortNames());
+			for (int n = 1; n <= 15; n++)
+				InterfaceBox.Items.Add("USB" + n);
 			BaudrateBox.Items.AddRange(new object[] { "9600", "19200", "38400", "57600", "115200" });
-			FormatBox.Items.AddRange(new object[] { "8N1", "8E1", "8O1", "7N1", "7E1", "7O1" });
+			FormatBox.Items.AddRange(new object[] { "8N1", "8E1", "8O1", "7E2", "7O2" });
 
 			AddRow("Controller:", DeviceBox, 12);
 			UsbButton.Location = new Point(12, 44);
@@ -88,6 +89,7 @@ namespace Codepad
 			Controller.Address = AddressBox.Text;
 			Controller.Port = (int)PortBox.Value;
 			Controller.Timeout = (int)TimeoutBox.Value;
+			Controller.SaveToRegistry("TargetConnect");
 		}
 	}
 }

@@ -16,7 +16,7 @@ namespace Codepad
 			BackColor = Color.White;
 			ClientSize = new Size(360, 120);
 			Controls.Add(new Label {
-				Text = Application.ProductName + "\n" + "Version " + Application.ProductVersion,
+				Text = Application.ProductName + "\n" + "Version " + typeof(SplashScreen).Assembly.GetName().Version,
 				Font = new Font(Font.FontFamily, 14),
 				TextAlign = ContentAlignment.MiddleCenter,
 				Dock = DockStyle.Fill

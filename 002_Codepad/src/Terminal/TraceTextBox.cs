@@ -93,6 +93,8 @@ namespace Terminal
             ClearMenuItem.Padding = new Padding(0, 1, 0, 1);
             ClearMenuItem.Margin = new Padding(0, 1, 0, 1);
             
+            // Mono gives a TextBox a ContextMenu of its own, which would be shown instead of the strip.
+            ContextMenu = null;
             ContextMenuStrip = new ContextMenuStrip();
             ContextMenuStrip.Items.Add(PasteMenuItem);
             ContextMenuStrip.Items.Add(CopyMenuItem);
