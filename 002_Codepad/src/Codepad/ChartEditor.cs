@@ -300,6 +300,7 @@ namespace Codepad
 						ChartItems.PasteFromString(text);
 						if (ChartItemsBox != null)
 							ChartItemsBox.UpdateAllItems(ChartItems);
+						IsModified = true;
 						Invalidate();
 					}
 				}

@@ -1,0 +1,132 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Windows.Forms;
+using Codepad;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+
+namespace UnitTests
+{
+    /// <summary>
+    /// The IDE's controller jobs through its MainForm, whose Controller feeds the Console pane
+    /// (TraceOutput), against the device stand-in or the emulator on a free port of 127.0.0.1.
+    /// Needs a display (run under Xvfb).
+    /// </summary>
+    [TestClass]
+    public class ControllerTests
+    {
+        private const BindingFlags Members = BindingFlags.NonPublic | BindingFlags.Instance;
+
+        private MainForm Form;
+        private Connections.Controller Controller;
+        private Terminal.TraceTextBox Console;
+        private int Port;
+
+        [TestInitialize]
+        public void Init()
+        {
+            TcpListener probe = new(IPAddress.Loopback, 0);
+            probe.Start();
+            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+
+            Form = new MainForm();
+            _ = Form.Handle;
+            Controller = (Connections.Controller)Get("Controller");
+            Console = (Terminal.TraceTextBox)Get("TraceOutput");
+            Controller.Ethernet = true;
+            Controller.Address = "127.0.0.1";
+            Controller.Port = Port;
+        }
+
+        [TestCleanup]
+        public void Cleanup()
+        {
+            Form.Dispose();
+        }
+
+        private object Get(string field) => typeof(MainForm).GetField(field, Members).GetValue(Form);
+
+        private void Call(string handler) =>
+            typeof(MainForm).GetMethod(handler, Members).Invoke(Form, new object[] { null, EventArgs.Empty });
+
+        /// <summary>Pumps the window's messages until done holds or 5 s have passed.</summary>
+        private static bool Wait(Func<bool> done)
+        {
+            DateTime end = DateTime.Now.AddSeconds(5);
+            while (!done() && DateTime.Now < end)
+                Application.DoEvents();
+            return done();
+        }
+
+        [TestMethod]
+        public void Test_ConnectResetDisconnect()
+        {
+            Assert.IsFalse(Controller.Connect(), "nothing listens yet");
+
+            var device = new DeviceStub.Device(Port);
+            bool reset = false;
+            device.Log = text => reset |= text == "reset";
+            device.Start();
+            try
+            {
+                Call("OnConnectClick");
+                Assert.IsTrue(Controller.IsConnected);
+                var status = (ToolStripStatusLabel)Get("ConnectStatusLabel");
+                Assert.IsTrue(Wait(() => status.Text == "TCP 127.0.0.1 : " + Port));
+
+                // The device answers the reset frame with "OK", which shows in the console.
+                Call("OnResetClick");
+                Assert.IsTrue(Wait(() => Console.Text == "OK"));
+                Assert.IsTrue(reset);
+
+                Call("OnConnectClick");
+                Assert.IsFalse(Controller.IsConnected);
+                Assert.IsTrue(Wait(() => status.Text == ""));
+            }
+            finally
+            {
+                device.Stop();
+            }
+        }
+
+        [TestMethod]
+        public void Test_DownloadRunsAndPrintsToConsole()
+        {
+            Assert.IsNotNull(new Builder().Build("int i=0\nwhile i<5\n  print i\n  inc i\nendwhile"));
+            using Emulator.MainForm emulator = new(Port);
+            _ = emulator.Handle;
+
+            // Connected first, the link stays open after the download, as DownloadDialog leaves it.
+            Call("OnConnectClick");
+            int progress = 0;
+            Controller.ProgressMessage += (sender, e) => progress = e.Progress;
+            Controller.DownloadFile("Sample.cod");
+            Assert.IsTrue(Controller.IsDownload);
+
+            Assert.IsTrue(Wait(() => progress == 100 && Console.Text == "01234"), Console.Text);
+            Assert.IsTrue(Controller.IsConnected);
+        }
+
+        [TestMethod]
+        public void Test_ConsoleShowsDeviceTextAsHex()
+        {
+            var device = new DeviceStub.Device(Port);
+            device.Start();
+            try
+            {
+                Call("OnConnectClick");
+                Console.FormatAsHex = true;
+                // the device takes the host on its own thread
+                System.Threading.Thread.Sleep(200);
+                device.Print("Hi\r");
+                Assert.IsTrue(Wait(() => Console.Text == "48 69 0d "), Console.Text);
+            }
+            finally
+            {
+                device.Stop();
+            }
+        }
+    }
+}
