@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Codepad;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+
+namespace UnitTests
+{
+    /// <summary>
+    /// Drives the IDE's Find, Find All and Replace handlers on two files of three lines, the first
+    /// holding "count" twice. The dialogs are answered as a user would, by a timer that runs in
+    /// their modal loops. The window needs a display (run under Xvfb).
+    /// </summary>
+    [TestClass]
+    public class FindTests
+    {
+        private string FileA, FileB;
+        private MainForm Form;
+
+        [TestInitialize]
+        public void Open()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            FileA = Path.Combine(folder, "a.bas");
+            FileB = Path.Combine(folder, "b.bas");
+            File.WriteAllText(FileA, "dim count\r\nprint 1\r\ncount = 2");
+            File.WriteAllText(FileB, "print 2\r\nx = count\r\nend");
+            Form = new MainForm();
+            _ = Form.Handle;
+        }
+
+        [TestCleanup]
+        public void Close() => Form.Dispose();
+
+        private object Call(string name, params object[] args) =>
+            typeof(MainForm).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Form, args);
+
+        private T Field<T>(string name) =>
+            (T)typeof(MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Form);
+
+        private Codepad.Editor Current => Field<Codepad.Editor>("CurrentEditor");
+
+        /// <summary>
+        /// Runs the handler while each tick hands the modal dialog then shown to the next answer.
+        /// </summary>
+        private void Handle(string handler, params Action<Form>[] answers)
+        {
+            var queue = new Queue<Action<Form>>(answers);
+            using (var timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                    if (dialog != null && queue.Count > 0) queue.Dequeue()(dialog);
+                };
+                timer.Start();
+                Call(handler, this, EventArgs.Empty);
+            }
+            Assert.AreEqual(0, queue.Count, "dialogs not shown");
+        }
+
+        private static Action<Form> Search(string text, Action<Form> options = null) => f =>
+        {
+            ((FindDialog)f).SearchText = text;
+            options?.Invoke(f);
+            f.AcceptButton.PerformClick();
+        };
+
+        private static Action<Form> Answer(DialogResult result) => f => f.DialogResult = result;
+
+        private void AssertHit(int line, int column)
+        {
+            Assert.AreEqual(line, Current.Line);
+            Assert.AreEqual(column, Current.Column);
+            Assert.AreEqual("count", Current.Selection);
+        }
+
+        [TestMethod]
+        public void Test_FindFromTopThenNextAndPrevious()
+        {
+            Call("OpenFile", FileA);
+            Current.GotoLine(3);
+            Handle("OnFindClick", Search("count", f => f.Controls.OfType<CheckBox>().First(c => c.Text == "From cursor").Checked = false));
+            AssertHit(1, 5);
+            Handle("OnFindNextClick");
+            AssertHit(3, 1);
+            // No further hit: a message says so and the selection stays.
+            Handle("OnFindNextClick", Answer(DialogResult.OK));
+            AssertHit(3, 1);
+            Handle("OnFindPrevClick");
+            AssertHit(1, 5);
+        }
+
+        [TestMethod]
+        public void Test_FindAllInOpenFilesAndOpenResult()
+        {
+            Call("OpenFile", FileA);
+            Call("OpenFile", FileB);
+            Handle("OnFindAllClick", Search("count", f => f.Controls.OfType<RadioButton>().First(c => c.Text == "All open files").Checked = true));
+            CollectionAssert.AreEqual(new[] {
+                "Find all \"count\" in all open files...",
+                "  " + FileA + "(1): dim count",
+                "  " + FileA + "(3): count = 2",
+                "  " + FileB + "(2): x = count",
+                "matching lines: 3" }, Field<ListBox>("FindResults").Items.Cast<string>().ToArray());
+
+            Call("OnFindResultClick", this, new FilePosEventArgs(FileA, 3, 1));
+            Assert.AreEqual(FileA, Current.FileName);
+            AssertHit(3, 1);
+        }
+
+        [TestMethod]
+        public void Test_ReplaceSkipsThenReplacesAll()
+        {
+            Call("OpenFile", FileA);
+            Handle("OnReplaceClick",
+                Search("count", f => f.Controls.OfType<ComboBox>().ElementAt(1).Text = "n"),
+                Answer(DialogResult.No), Answer(DialogResult.Ignore), Answer(DialogResult.OK));
+            CollectionAssert.AreEqual(new[] { "dim count", "print 1", "n = 2" }, Current.Lines);
+            Assert.IsTrue(Current.IsModified);
+        }
+    }
+}
