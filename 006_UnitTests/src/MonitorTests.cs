@@ -1,0 +1,134 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Codepad;
+using DeviceStub;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+
+namespace UnitTests
+{
+    /// <summary>
+    /// Drives the IDE's Monitor, Debug and Scope panes as MainForm joins them, with its Controller
+    /// connected over TCP to the device stand-in on a free port of 127.0.0.1. The window needs a
+    /// display (run under Xvfb); it is never shown, its messages are pumped here.
+    /// </summary>
+    [TestClass]
+    public class MonitorTests
+    {
+        private static object Field(object owner, string name)
+        {
+            return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        /// <summary>
+        /// Pumps messages until done holds, at most 5 s; again is repeated every 200 ms meanwhile.
+        /// </summary>
+        private static void WaitFor(Func<bool> done, Action again = null)
+        {
+            DateTime end = DateTime.Now.AddSeconds(5);
+            DateTime next = DateTime.Now;
+            while (!done() && DateTime.Now < end)
+            {
+                if (again != null && DateTime.Now >= next)
+                {
+                    again();
+                    next = DateTime.Now.AddMilliseconds(200);
+                }
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            Assert.IsTrue(done());
+        }
+
+        private static void Run(Action<MainForm, Device> test, bool connect = true)
+        {
+            TcpListener probe = new(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+
+            Device device = new(port);
+            device.Start();
+            try
+            {
+                using MainForm form = new();
+                _ = form.Handle;
+                var controller = (Connections.Controller)Field(form, "Controller");
+                controller.Ethernet = true;
+                controller.Address = "127.0.0.1";
+                controller.Port = port;
+                if (connect)
+                    Assert.IsTrue(controller.Connect());
+                test(form, device);
+                controller.Disconnect();
+            }
+            finally
+            {
+                device.Stop();
+            }
+        }
+
+        [TestMethod]
+        public void Test_MonitorRegisterWriteReadBack()
+        {
+            Run((form, device) =>
+            {
+                var setup = (SetupGridView)Field(form, "SetupOutput");
+                // RegisterDialog's value for 1234: all 16 bits to be written, then the value.
+                setup.WriteRequest(setup, new RequestEventArgs(DataKind.Register, 5, new[] { (0xFFFF << 16) | 1234 }));
+                setup.Registers.Expanded = true;
+                setup.Registers.Nodes[0].Expanded = true;
+                setup.BringToFront();
+                WaitFor(() => setup.Registers.Nodes[0].Nodes[5].Value == "1234");
+                Assert.AreEqual("Regs[5]=1234", setup.Registers.Nodes[0].Nodes[5].ToString());
+            });
+        }
+
+        [TestMethod]
+        public void Test_MonitorWriteDisconnected()
+        {
+            // While disconnected a write sends nothing.
+            Run((form, device) =>
+            {
+                var setup = (SetupGridView)Field(form, "SetupOutput");
+                setup.WriteRequest(setup, new RequestEventArgs(DataKind.Register, 5, new[] { (0xFFFF << 16) | 1234 }));
+                Thread.Sleep(300);
+                Assert.AreEqual(0, device.Register[5]);
+            }, false);
+        }
+
+        [TestMethod]
+        public void Test_DebugWatchValue()
+        {
+            Run((form, device) =>
+            {
+                var debug = (DebugGridView)Field(form, "DebugOutput");
+                debug.Add("other", "1");
+                // A name already listed is updated in place.
+                debug.Add("count", "1");
+                WaitFor(() => debug.Items.Contains("count=7"), () => device.Print("\x1b" + "Ecount=7\r\n"));
+                CollectionAssert.AreEqual(new[] { "other=1", "count=7" }, debug.Items.Cast<string>().ToArray());
+            });
+        }
+
+        [TestMethod]
+        public void Test_ScopeValue()
+        {
+            Run((form, device) =>
+            {
+                var scope = (Scope)Field(form, "ScopeOutput");
+                var record = scope.Controls.OfType<ToolStrip>().Single().Items[0];
+                record.PerformClick();
+                Assert.AreEqual("Stop", record.Text);
+                // The value has a point as its decimal mark, whatever the culture.
+                var channel = ((Channel[])Field(scope, "Channels"))[0];
+                WaitFor(() => channel.Count > 0, () => device.Print("\x1b" + "A1.5\r\n"));
+                Assert.AreEqual(1.5, channel.Last().Value);
+            });
+        }
+    }
+}
