@@ -1,0 +1,114 @@
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using Codepad;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+
+namespace UnitTests
+{
+    /// <summary>
+    /// The IDE's visu page editor, run through the handlers of its menus and chart context menu;
+    /// the build starts cvisu.exe beside the program. Needs a display (run under Xvfb).
+    /// </summary>
+    [TestClass]
+    public class ChartEditorTests
+    {
+        private const BindingFlags Members = BindingFlags.NonPublic | BindingFlags.Instance;
+
+        private string Folder;
+        private MainForm Form;
+        private string[] Arguments;
+
+        /// <summary>
+        /// Mono's Application.StartupPath is the folder of argv[0], which here is the test host.
+        /// </summary>
+        [DllImport("__Internal")]
+        private static extern int mono_runtime_set_main_args(int argc, string[] argv);
+
+        [TestInitialize]
+        public void Init()
+        {
+            Arguments = System.Environment.GetCommandLineArgs();
+            mono_runtime_set_main_args(1, new[] { typeof(MainForm).Assembly.Location });
+            Folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(Folder);
+            Form = new MainForm();
+            _ = Form.Handle;
+        }
+
+        [TestCleanup]
+        public void Cleanup()
+        {
+            Form.Dispose();
+            mono_runtime_set_main_args(Arguments.Length, Arguments);
+            Directory.Delete(Folder, true);
+        }
+
+        private void Call(string handler, object sender = null) =>
+            typeof(MainForm).GetMethod(handler, Members).Invoke(Form, new[] { sender, System.EventArgs.Empty });
+
+        private object Get(string field) => typeof(MainForm).GetField(field, Members).GetValue(Form);
+
+        private ChartEditor Chart => Get("CurrentEditor") as ChartEditor;
+
+        private string[] BuildLines => ((ListBox)Get("BuildOutput")).Items.Cast<object>().Select(x => x.ToString()).ToArray();
+
+        private void OpenRecent(string file) => Call("OnRecentFileOpenClick", new ToolStripMenuItem("&0  " + file));
+
+        [TestMethod]
+        public void Test_NewPageWithEveryItemSavedReopenedAndBuilt()
+        {
+            Call("OnNewVisuFileClick");
+            Assert.AreEqual(0, Chart.ChartItems.Count);
+            foreach (string add in new[] { "AddNewTextClick", "OnAddValueClick", "OnAddShapeClick", "OnAddImageClick", "OnAddButtonClick" })
+                Call(add);
+            Assert.AreEqual(5, ((PageItemsView)Get("ChartItemsBox")).Items.Count);
+
+            // The Save As dialog's answer.
+            string file = Path.Combine(Folder, "page.vis");
+            Assert.IsTrue(Chart.SaveAs(file));
+            Call("OnCloseAllFilesClick");
+            OpenRecent(file);
+            CollectionAssert.AreEqual(new[] { "Label", "Value", "Shape", "Image", "Button" },
+                Chart.ChartItems.Select(x => x.ToString().Split(',')[0]).ToArray());
+
+            Call("OnCompileClick");
+            Assert.IsTrue(BuildLines.Any(x => x.Contains("finished - 0 error(s)")), string.Join("\n", BuildLines));
+            Assert.IsTrue(File.Exists(Path.Combine(Folder, "page.vpg")));
+        }
+
+        [TestMethod]
+        public void Test_PastedCopyIsSaved()
+        {
+            string file = Path.Combine(Folder, "copy.vis");
+            File.WriteAllText(file, "FrontendVisuPage{\r\nObjects[\r\nLabel{\r\nText:\"a\";\r\n}]\r\n}\r\n");
+            OpenRecent(file);
+            Chart.SelectedItem = Chart.ChartItems[0];
+            Call("OnCopyClick");
+            Call("OnPasteClick");
+            Assert.IsTrue(Chart.IsModified);
+            Call("OnSaveFileClick");
+            Assert.AreEqual(2, File.ReadAllText(file).Split(new[] { "Label{" }, System.StringSplitOptions.None).Length - 1);
+        }
+
+        [TestMethod]
+        public void Test_ClickOnBuildErrorSelectsTheItem()
+        {
+            string file = Path.Combine(Folder, "links.vis");
+            File.WriteAllText(file, "FrontendVisuPage{\r\nSchema:\"V1.0\";\r\nObjects[\r\nLabel{\r\nText:\"a\";\r\n},\r\nButton{\r\nShow:\"missing\";\r\n}]\r\n}\r\n");
+            OpenRecent(file);
+            Call("OnCompileClick");
+            Assert.IsTrue(BuildLines.Any(x => x.Contains("links.vis(1): Page")), string.Join("\n", BuildLines));
+
+            // The label is selected by hand, then the error line, which the build selected, is clicked.
+            Chart.SelectedItem = Chart.ChartItems[0];
+            object output = Get("BuildOutput");
+            output.GetType().GetMethod("ItemSelected", Members).Invoke(output, null);
+            Assert.AreSame(Chart.ChartItems[1], Chart.SelectedItem);
+            Assert.IsFalse(Chart.ChartItems[0].Selected);
+            Assert.AreSame(Chart.ChartItems[1], ((PageItemsView)Get("ChartItemsBox")).SelectedObject);
+        }
+    }
+}
