@@ -111,6 +111,29 @@ namespace UnitTests
         }
 
         [TestMethod]
+        public void Test_FileChangedOutsideIsReloaded()
+        {
+            // The outside copy keeps a write time older than now but newer than the loaded file's.
+            string file = Path.Combine(Folder, "outside.bas");
+            File.WriteAllText(file, "print 1\r\n");
+            File.SetLastWriteTime(file, System.DateTime.Now.AddMinutes(-2));
+            Call("OnRecentFileOpenClick", new ToolStripMenuItem("&0  " + file));
+            File.WriteAllText(file, "print 2\r\n");
+            File.SetLastWriteTime(file, System.DateTime.Now.AddMinutes(-1));
+
+            object list = Get("EditorList");
+            list.GetType().GetField("AutoReloadMode").SetValue(list, AutoReloadMode.Silent);
+            // Activating the window starts the list's 500 ms check.
+            Call("OnFormActivated");
+            for (int i = 0; i < 30 && !CurrentEditor.Text.StartsWith("print 2"); i++)
+            {
+                System.Threading.Thread.Sleep(100);
+                Application.DoEvents();
+            }
+            StringAssert.StartsWith(CurrentEditor.Text, "print 2");
+        }
+
+        [TestMethod]
         public void Test_OptionsReadAsSetupWritesThem()
         {
             // Setup stores the options as strings, AutoReload 1 meaning Ask.

@@ -109,10 +109,10 @@ namespace Codepad
 
 			if (File.Exists(filename)) {
 				LoadFile(filename);
-				UpdateFileTime();
 			}
 			
 			FileName = filename;
+			UpdateFileTime();
 			Modified = false;
 
 			Visible = false;

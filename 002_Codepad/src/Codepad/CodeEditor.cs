@@ -51,9 +51,9 @@ namespace Codepad
 
 			if (File.Exists(filename)) {
 				LoadFile(filename);
-				UpdateFileTime();
 			}
 			FileName = filename;
+			UpdateFileTime();
 			Modified = false;
 			UpdateFolds(filename);
 
