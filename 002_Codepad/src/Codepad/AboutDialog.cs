@@ -6,16 +6,11 @@ namespace Codepad
 	/// <summary>
 	/// Shows the product name and version of the program.
 	/// </summary>
-	public class AboutDialog : Form
+	public class AboutDialog : DialogForm
 	{
 		public AboutDialog()
 		{
 			Text = "About " + Application.ProductName;
-			FormBorderStyle = FormBorderStyle.FixedDialog;
-			StartPosition = FormStartPosition.CenterParent;
-			MaximizeBox = false;
-			MinimizeBox = false;
-			ShowInTaskbar = false;
 			ClientSize = new Size(340, 130);
 
 			Controls.Add(new Label {

@@ -10,7 +10,7 @@ namespace Codepad
     /// ("dd.MM.yyyy", "HH:mm:ss"). Value holds them in the order the clock is read: seconds since
     /// midnight, seconds since 01.01.2000, day of the week (0 is Sunday).
     /// </summary>
-    public class DateTimeDialog : Form
+    public class DateTimeDialog : DialogForm
     {
         private DateTimePicker DatePicker;
         private DateTimePicker TimePicker;
@@ -21,19 +21,11 @@ namespace Codepad
             DatePicker = new DateTimePicker { Location = new Point(80, 14), Size = new Size(160, 23), Format = DateTimePickerFormat.Custom, CustomFormat = "dd.MM.yyyy" };
             var timeLabel = new Label { Text = "Time:", AutoSize = true, Location = new Point(12, 50) };
             TimePicker = new DateTimePicker { Location = new Point(80, 47), Size = new Size(160, 23), Format = DateTimePickerFormat.Custom, CustomFormat = "HH:mm:ss", ShowUpDown = true };
-            var ok = new Button { Text = "OK", Location = new Point(74, 86), Size = new Size(80, 28), DialogResult = DialogResult.OK };
-            var cancel = new Button { Text = "Cancel", Location = new Point(160, 86), Size = new Size(80, 28), DialogResult = DialogResult.Cancel };
 
-            Controls.AddRange(new Control[] { dateLabel, DatePicker, timeLabel, TimePicker, ok, cancel });
-            AcceptButton = ok;
-            CancelButton = cancel;
+            Controls.AddRange(new Control[] { dateLabel, DatePicker, timeLabel, TimePicker });
+            AddButtons(new Point(74, 86), new Size(80, 28));
             ClientSize = new Size(254, 126);
             Font = new Font("Segoe UI", 9F);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
         }
 
         // Text that isn't a date or time ("...", "invalid date") keeps the current one.

@@ -8,10 +8,9 @@ namespace Codepad
     /// Asks for all four values of a drive; Value lists them in the order of the drive's rows:
     /// move, speed, slope, position.
     /// </summary>
-    public class DriveDialog : Form
+    public class DriveDialog : DialogForm
     {
         private TextBox[] ValueTextBoxes = new TextBox[4];
-        private Button OKBtn;
 
         public DriveDialog()
         {
@@ -23,19 +22,9 @@ namespace Codepad
                 ValueTextBoxes[i].TextChanged += OnValueTextChanged;
                 Controls.Add(ValueTextBoxes[i]);
             }
-            OKBtn = new Button { Text = "OK", Location = new Point(84, 150), Size = new Size(80, 28), DialogResult = DialogResult.OK };
-            var cancel = new Button { Text = "Cancel", Location = new Point(170, 150), Size = new Size(80, 28), DialogResult = DialogResult.Cancel };
-
-            Controls.AddRange(new Control[] { OKBtn, cancel });
-            AcceptButton = OKBtn;
-            CancelButton = cancel;
+            AddButtons(new Point(84, 150), new Size(80, 28));
             ClientSize = new Size(264, 190);
             Font = new Font("Segoe UI", 9F);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
         }
 
         // A value not read yet ("...") starts as 0.

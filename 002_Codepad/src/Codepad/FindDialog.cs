@@ -8,7 +8,7 @@ namespace Codepad
 	/// Asks for the search text and options of Find, Find All and Replace. OK writes them to the
 	/// Find it was given and adds the text to its history.
 	/// </summary>
-	public class FindDialog : Form
+	public class FindDialog : DialogForm
 	{
 		public enum Mode { Find, FindAll, Replace }
 
@@ -113,18 +113,12 @@ namespace Codepad
 			SubFoldersBox = new CheckBox { Text = "Include subfolders", Location = new Point(190, y), AutoSize = true, Enabled = false, Visible = findAll, Parent = this };
 			if (findAll) y += 26;
 
-			Button okButton = new Button { Text = replace ? "&Replace" : (findAll ? "Find &All" : "&Find"), DialogResult = DialogResult.OK, Location = new Point(204, y + 6), Parent = this };
-			okButton.Click += OnOkClick;
-			Button cancelButton = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(285, y + 6), Parent = this };
+			AddButtons(new Point(204, y + 6), new Size(75, 23));
+			OKBtn.Text = replace ? "&Replace" : (findAll ? "Find &All" : "&Find");
+			OKBtn.Click += OnOkClick;
 
 			Text = replace ? "Replace" : (findAll ? "Find All" : "Find");
-			AcceptButton = okButton;
-			CancelButton = cancelButton;
 			ClientSize = new Size(372, y + 40);
-			FormBorderStyle = FormBorderStyle.FixedDialog;
-			MaximizeBox = false;
-			MinimizeBox = false;
-			ShowInTaskbar = false;
 			StartPosition = FormStartPosition.Manual;
 		}
 	}

@@ -9,7 +9,7 @@ namespace Codepad
 	/// The environment options, kept in the registry section given to Load/SaveToRegistry. The
 	/// dialog shows the current values and takes them back only when closed with OK.
 	/// </summary>
-	public class OptionsDialog : Form
+	public class OptionsDialog : DialogForm
 	{
 		public string ColorTheme = "";
 		public string ModulesFolder = "";
@@ -45,11 +45,6 @@ namespace Codepad
 		public OptionsDialog()
 		{
 			Text = "Options";
-			FormBorderStyle = FormBorderStyle.FixedDialog;
-			StartPosition = FormStartPosition.CenterParent;
-			MaximizeBox = false;
-			MinimizeBox = false;
-			ShowInTaskbar = false;
 			ClientSize = new Size(460, 410);
 
 			ThemeBox.Items.AddRange(new object[] { "Default", "Shade", "Night" });
@@ -58,33 +53,20 @@ namespace Codepad
 			var browse = new Button { Text = "...", Size = new Size(30, 23), Location = new Point(418, 102) };
 			browse.Click += OnBrowseClick;
 
-			AddRow("Colour theme:", ThemeBox, 12);
-			AddRow("Editor font:", FontBtn, 42);
-			AddRow("Tab indent:", TabBox, 72);
-			AddRow("Modules folder:", ModulesBox, 102);
+			AddRow("Colour theme:", ThemeBox, 12, 160);
+			AddRow("Editor font:", FontBtn, 42, 160);
+			AddRow("Tab indent:", TabBox, 72, 160);
+			AddRow("Modules folder:", ModulesBox, 102, 160);
 			ModulesBox.Width = 270;
 			Controls.Add(browse);
-			AddRow("Reload changed files:", ReloadBox, 132);
+			AddRow("Reload changed files:", ReloadBox, 132, 160);
 			for (int i = 0; i < Checks.Length; i++)
 			{
 				Checks[i] = new CheckBox { Text = CheckNames[i], AutoSize = true, Location = new Point(12 + (i % 2) * 224, 170 + (i / 2) * 28) };
 				Controls.Add(Checks[i]);
 			}
 
-			var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Size = new Size(75, 23), Location = new Point(292, 375) };
-			var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Size = new Size(75, 23), Location = new Point(373, 375) };
-			Controls.Add(ok);
-			Controls.Add(cancel);
-			AcceptButton = ok;
-			CancelButton = cancel;
-		}
-
-		void AddRow(string text, Control control, int top)
-		{
-			Controls.Add(new Label { Text = text, Location = new Point(12, top + 3), AutoSize = true });
-			control.Location = new Point(142, top);
-			control.Width = 160;
-			Controls.Add(control);
+			AddButtons(new Point(292, 375), new Size(75, 23));
 		}
 
 		bool[] Values

@@ -10,11 +10,10 @@ namespace Codepad
     /// (spaces allowed, as SetPort shows it) or decimal. Value packs the mask into the upper and
     /// the bits into the lower 16 bits, the layout SetPort reads back.
     /// </summary>
-    public class PortDialog : Form
+    public class PortDialog : DialogForm
     {
         private TextBox ValueTextBox;
         private TextBox MaskTextBox;
-        private Button OKBtn;
 
         public PortDialog()
         {
@@ -24,19 +23,11 @@ namespace Codepad
             MaskTextBox = new TextBox { Location = new Point(80, 47), Size = new Size(180, 23), TextAlign = HorizontalAlignment.Right };
             ValueTextBox.TextChanged += OnValueTextChanged;
             MaskTextBox.TextChanged += OnValueTextChanged;
-            OKBtn = new Button { Text = "OK", Location = new Point(94, 86), Size = new Size(80, 28), DialogResult = DialogResult.OK };
-            var cancel = new Button { Text = "Cancel", Location = new Point(180, 86), Size = new Size(80, 28), DialogResult = DialogResult.Cancel };
 
-            Controls.AddRange(new Control[] { valueLabel, ValueTextBox, maskLabel, MaskTextBox, OKBtn, cancel });
-            AcceptButton = OKBtn;
-            CancelButton = cancel;
+            Controls.AddRange(new Control[] { valueLabel, ValueTextBox, maskLabel, MaskTextBox });
+            AddButtons(new Point(94, 86), new Size(80, 28));
             ClientSize = new Size(274, 126);
             Font = new Font("Segoe UI", 9F);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
         }
 
         public string Init

@@ -8,7 +8,7 @@ namespace Codepad
 	/// <summary>
 	/// Edits the controller's connection settings; they are written back only with OK.
 	/// </summary>
-	public class SettingsDialog : Form
+	public class SettingsDialog : DialogForm
 	{
 		readonly Connections.Controller Controller;
 		readonly ComboBox DeviceBox = new ComboBox();
@@ -25,11 +25,6 @@ namespace Codepad
 		{
 			Controller = controller;
 			Text = "Controller Settings";
-			FormBorderStyle = FormBorderStyle.FixedDialog;
-			StartPosition = FormStartPosition.CenterParent;
-			MaximizeBox = false;
-			MinimizeBox = false;
-			ShowInTaskbar = false;
 			ClientSize = new Size(320, 310);
 
 			DeviceBox.Items.AddRange(new object[] { "AL100" });
@@ -38,17 +33,17 @@ namespace Codepad
 			BaudrateBox.Items.AddRange(new object[] { "9600", "19200", "38400", "57600", "115200" });
 			FormatBox.Items.AddRange(new object[] { "8N1", "8E1", "8O1", "7E2", "7O2" });
 
-			AddRow("Controller:", DeviceBox, 12);
+			AddRow("Controller:", DeviceBox, 12, 166);
 			UsbButton.Location = new Point(12, 44);
 			EthernetButton.Location = new Point(142, 44);
 			Controls.Add(UsbButton);
 			Controls.Add(EthernetButton);
-			AddRow("Interface:", InterfaceBox, 74);
-			AddRow("Baudrate:", BaudrateBox, 104);
-			AddRow("Data format:", FormatBox, 134);
-			AddRow("IP address:", AddressBox, 174);
-			AddRow("IP port:", PortBox, 204);
-			AddRow("Timeout (ms):", TimeoutBox, 234);
+			AddRow("Interface:", InterfaceBox, 74, 166);
+			AddRow("Baudrate:", BaudrateBox, 104, 166);
+			AddRow("Data format:", FormatBox, 134, 166);
+			AddRow("IP address:", AddressBox, 174, 166);
+			AddRow("IP port:", PortBox, 204, 166);
+			AddRow("Timeout (ms):", TimeoutBox, 234, 166);
 
 			DeviceBox.Text = controller.DeviceName;
 			UsbButton.Checked = !controller.Ethernet;
@@ -60,21 +55,8 @@ namespace Codepad
 			PortBox.Value = Math.Max(PortBox.Minimum, Math.Min(PortBox.Maximum, controller.Port));
 			TimeoutBox.Value = Math.Max(TimeoutBox.Minimum, Math.Min(TimeoutBox.Maximum, controller.Timeout));
 
-			var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Size = new Size(75, 23), Location = new Point(152, 275) };
-			var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Size = new Size(75, 23), Location = new Point(233, 275) };
-			ok.Click += OnOkClick;
-			Controls.Add(ok);
-			Controls.Add(cancel);
-			AcceptButton = ok;
-			CancelButton = cancel;
-		}
-
-		void AddRow(string text, Control control, int top)
-		{
-			Controls.Add(new Label { Text = text, Location = new Point(12, top + 3), AutoSize = true });
-			control.Location = new Point(142, top);
-			control.Width = 166;
-			Controls.Add(control);
+			AddButtons(new Point(152, 275), new Size(75, 23));
+			OKBtn.Click += OnOkClick;
 		}
 
 		void OnOkClick(object sender, EventArgs e)

@@ -10,7 +10,7 @@ namespace Codepad
     /// up to three decimals and Value holds thousandths ("1.5" gives 1500), as SetTimer shows
     /// them. Without signed no minus sign is taken, and hex also takes "$" followed by hex digits.
     /// </summary>
-    public class ValueDialog : Form
+    public class ValueDialog : DialogForm
     {
         public int Max { get; set; } = int.MaxValue;
         public int Min { get; set; }
@@ -19,7 +19,6 @@ namespace Codepad
         private bool Signed;
         private bool Hex;
         private TextBox ValueTextBox;
-        private Button OKBtn;
 
         public ValueDialog(bool seconds, bool signed, bool hex)
         {
@@ -30,19 +29,11 @@ namespace Codepad
             var label = new Label { Text = "Value:", AutoSize = true, Location = new Point(12, 17) };
             ValueTextBox = new TextBox { Location = new Point(80, 14), Size = new Size(160, 23), TextAlign = HorizontalAlignment.Right };
             ValueTextBox.TextChanged += OnValueTextChanged;
-            OKBtn = new Button { Text = "OK", Location = new Point(74, 52), Size = new Size(80, 28), DialogResult = DialogResult.OK };
-            var cancel = new Button { Text = "Cancel", Location = new Point(160, 52), Size = new Size(80, 28), DialogResult = DialogResult.Cancel };
 
-            Controls.AddRange(new Control[] { label, ValueTextBox, OKBtn, cancel });
-            AcceptButton = OKBtn;
-            CancelButton = cancel;
+            Controls.AddRange(new Control[] { label, ValueTextBox });
+            AddButtons(new Point(74, 52), new Size(80, 28));
             ClientSize = new Size(254, 92);
             Font = new Font("Segoe UI", 9F);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
         }
 
         /// <summary>
