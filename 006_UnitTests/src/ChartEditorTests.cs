@@ -1,7 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Codepad;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
@@ -13,49 +11,9 @@ namespace UnitTests
     /// the build starts cvisu.exe beside the program. Needs a display (run under Xvfb).
     /// </summary>
     [TestClass]
-    public class ChartEditorTests
+    public class ChartEditorTests : IdeTests
     {
-        private const BindingFlags Members = BindingFlags.NonPublic | BindingFlags.Instance;
-
-        private string Folder;
-        private MainForm Form;
-        private string[] Arguments;
-
-        /// <summary>
-        /// Mono's Application.StartupPath is the folder of argv[0], which here is the test host.
-        /// </summary>
-        [DllImport("__Internal")]
-        private static extern int mono_runtime_set_main_args(int argc, string[] argv);
-
-        [TestInitialize]
-        public void Init()
-        {
-            Arguments = System.Environment.GetCommandLineArgs();
-            mono_runtime_set_main_args(1, new[] { typeof(MainForm).Assembly.Location });
-            Folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            Directory.CreateDirectory(Folder);
-            Form = new MainForm();
-            _ = Form.Handle;
-        }
-
-        [TestCleanup]
-        public void Cleanup()
-        {
-            Form.Dispose();
-            mono_runtime_set_main_args(Arguments.Length, Arguments);
-            Directory.Delete(Folder, true);
-        }
-
-        private void Call(string handler, object sender = null) =>
-            typeof(MainForm).GetMethod(handler, Members).Invoke(Form, new[] { sender, System.EventArgs.Empty });
-
-        private object Get(string field) => typeof(MainForm).GetField(field, Members).GetValue(Form);
-
         private ChartEditor Chart => Get("CurrentEditor") as ChartEditor;
-
-        private string[] BuildLines => ((ListBox)Get("BuildOutput")).Items.Cast<object>().Select(x => x.ToString()).ToArray();
-
-        private void OpenRecent(string file) => Call("OnRecentFileOpenClick", new ToolStripMenuItem("&0  " + file));
 
         [TestMethod]
         public void Test_NewPageWithEveryItemSavedReopenedAndBuilt()
@@ -104,8 +62,7 @@ namespace UnitTests
 
             // The label is selected by hand, then the error line, which the build selected, is clicked.
             Chart.SelectedItem = Chart.ChartItems[0];
-            object output = Get("BuildOutput");
-            output.GetType().GetMethod("ItemSelected", Members).Invoke(output, null);
+            Invoke(Get("BuildOutput"), "ItemSelected");
             Assert.AreSame(Chart.ChartItems[1], Chart.SelectedItem);
             Assert.IsFalse(Chart.ChartItems[0].Selected);
             Assert.AreSame(Chart.ChartItems[1], ((PageItemsView)Get("ChartItemsBox")).SelectedObject);

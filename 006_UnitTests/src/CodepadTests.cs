@@ -1,7 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Codepad;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
@@ -14,58 +12,16 @@ namespace UnitTests
     /// build starts cscript.exe beside the program. Needs a display (run under Xvfb).
     /// </summary>
     [TestClass]
-    public class CodepadTests
+    public class CodepadTests : IdeTests
     {
-        private const BindingFlags Members = BindingFlags.NonPublic | BindingFlags.Instance;
-
-        private string Folder;
-        private MainForm Form;
-        private string[] Arguments;
-
         /// <summary>
-        /// Mono's Application.StartupPath is the folder of argv[0], which here is the test host.
-        /// </summary>
-        [DllImport("__Internal")]
-        private static extern int mono_runtime_set_main_args(int argc, string[] argv);
-
-        [TestInitialize]
-        public void Init()
-        {
-            // The IDE finds cscript.exe beside itself, so the process is made to look like Codepad.exe.
-            Arguments = System.Environment.GetCommandLineArgs();
-            mono_runtime_set_main_args(1, new[] { typeof(MainForm).Assembly.Location });
-            Folder = Path.Combine(Path.GetTempPath(), "CodepadTests");
-            Directory.CreateDirectory(Folder);
-            // The window is not shown, so it reads no settings from the registry.
-            Form = new MainForm();
-            _ = Form.Handle;
-        }
-
-        [TestCleanup]
-        public void Cleanup()
-        {
-            Form.Dispose();
-            mono_runtime_set_main_args(Arguments.Length, Arguments);
-            Directory.Delete(Folder, true);
-        }
-
-        private object Call(string handler, object sender = null, object args = null) =>
-            typeof(MainForm).GetMethod(handler, Members).Invoke(Form, new[] { sender, args ?? System.EventArgs.Empty });
-
-        private object Get(string field) => typeof(MainForm).GetField(field, Members).GetValue(Form);
-
-        private Codepad.Editor CurrentEditor => (Codepad.Editor)Get("CurrentEditor");
-
-        private string[] BuildLines => ((ListBox)Get("BuildOutput")).Items.Cast<object>().Select(x => x.ToString()).ToArray();
-
-        /// <summary>
-        /// Writes the file and opens it from the recent-files menu, whose item text is "&amp;0  path".
+        /// Writes the file and opens it from the recent-files menu.
         /// </summary>
         private void OpenRecent(string name, string text)
         {
             string file = Path.Combine(Folder, name);
             File.WriteAllText(file, text);
-            Call("OnRecentFileOpenClick", new ToolStripMenuItem("&0  " + file));
+            OpenRecent(file);
         }
 
         [TestMethod]
@@ -87,8 +43,7 @@ namespace UnitTests
             // The tab is closed and the error line, which the build selected, is clicked.
             Call("OnCloseAllFilesClick");
             Assert.IsNull(CurrentEditor);
-            object output = Get("BuildOutput");
-            output.GetType().GetMethod("ItemSelected", Members).Invoke(output, null);
+            Invoke(Get("BuildOutput"), "ItemSelected");
             Assert.AreEqual("wrong.bas", CurrentEditor.ShortFileName);
             Assert.AreEqual(3, CurrentEditor.Line);
         }
@@ -117,7 +72,7 @@ namespace UnitTests
             string file = Path.Combine(Folder, "outside.bas");
             File.WriteAllText(file, "print 1\r\n");
             File.SetLastWriteTime(file, System.DateTime.Now.AddMinutes(-2));
-            Call("OnRecentFileOpenClick", new ToolStripMenuItem("&0  " + file));
+            OpenRecent(file);
             File.WriteAllText(file, "print 2\r\n");
             File.SetLastWriteTime(file, System.DateTime.Now.AddMinutes(-1));
 
@@ -125,11 +80,7 @@ namespace UnitTests
             list.GetType().GetField("AutoReloadMode").SetValue(list, AutoReloadMode.Silent);
             // Activating the window starts the list's 500 ms check.
             Call("OnFormActivated");
-            for (int i = 0; i < 30 && !CurrentEditor.Text.StartsWith("print 2"); i++)
-            {
-                System.Threading.Thread.Sleep(100);
-                Application.DoEvents();
-            }
+            Wait(() => CurrentEditor.Text.StartsWith("print 2"));
             StringAssert.StartsWith(CurrentEditor.Text, "print 2");
         }
 

@@ -1,7 +1,6 @@
 extern alias DownloadUtility;
 using System;
 using System.IO;
-using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
@@ -11,19 +10,10 @@ namespace UnitTests
     [TestClass]
     public class DownloadUtilityTests
     {
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
         [TestMethod]
         public void Test_DownloadFile_SendsEveryRecordToTheDevice()
         {
-            int port = FreePort();
+            int port = Loopback.FreePort();
             var device = new DeviceStub.Device(port);
             device.Start();
             string file = Path.GetTempFileName() + ".cod";
@@ -47,7 +37,7 @@ namespace UnitTests
             string file = Path.GetTempFileName() + ".cod";
             File.WriteAllLines(file, new[] { ":00000001FF" });
 
-            var controller = new DownloadUtility::Connections.Controller(null) { Ethernet = true, Address = "127.0.0.1", Port = FreePort() };
+            var controller = new DownloadUtility::Connections.Controller(null) { Ethernet = true, Address = "127.0.0.1", Port = Loopback.FreePort() };
             controller.DownloadFile(file);
             Assert.IsFalse(controller.IsDownload);
         }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Codepad;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
@@ -15,34 +14,18 @@ namespace UnitTests
     /// their modal loops. The window needs a display (run under Xvfb).
     /// </summary>
     [TestClass]
-    public class FindTests
+    public class FindTests : IdeTests
     {
         private string FileA, FileB;
-        private MainForm Form;
 
         [TestInitialize]
-        public void Open()
+        public void WriteFiles()
         {
-            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            Directory.CreateDirectory(folder);
-            FileA = Path.Combine(folder, "a.bas");
-            FileB = Path.Combine(folder, "b.bas");
+            FileA = Path.Combine(Folder, "a.bas");
+            FileB = Path.Combine(Folder, "b.bas");
             File.WriteAllText(FileA, "dim count\r\nprint 1\r\ncount = 2");
             File.WriteAllText(FileB, "print 2\r\nx = count\r\nend");
-            Form = new MainForm();
-            _ = Form.Handle;
         }
-
-        [TestCleanup]
-        public void Close() => Form.Dispose();
-
-        private object Call(string name, params object[] args) =>
-            typeof(MainForm).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Form, args);
-
-        private T Field<T>(string name) =>
-            (T)typeof(MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Form);
-
-        private Codepad.Editor Current => Field<Codepad.Editor>("CurrentEditor");
 
         /// <summary>
         /// Runs the handler while each tick hands the modal dialog then shown to the next answer.
@@ -74,16 +57,16 @@ namespace UnitTests
 
         private void AssertHit(int line, int column)
         {
-            Assert.AreEqual(line, Current.Line);
-            Assert.AreEqual(column, Current.Column);
-            Assert.AreEqual("count", Current.Selection);
+            Assert.AreEqual(line, CurrentEditor.Line);
+            Assert.AreEqual(column, CurrentEditor.Column);
+            Assert.AreEqual("count", CurrentEditor.Selection);
         }
 
         [TestMethod]
         public void Test_FindFromTopThenNextAndPrevious()
         {
-            Call("OpenFile", FileA);
-            Current.GotoLine(3);
+            Invoke(Form, "OpenFile", FileA);
+            CurrentEditor.GotoLine(3);
             Handle("OnFindClick", Search("count", f => f.Controls.OfType<CheckBox>().First(c => c.Text == "From cursor").Checked = false));
             AssertHit(1, 5);
             Handle("OnFindNextClick");
@@ -98,30 +81,30 @@ namespace UnitTests
         [TestMethod]
         public void Test_FindAllInOpenFilesAndOpenResult()
         {
-            Call("OpenFile", FileA);
-            Call("OpenFile", FileB);
+            Invoke(Form, "OpenFile", FileA);
+            Invoke(Form, "OpenFile", FileB);
             Handle("OnFindAllClick", Search("count", f => f.Controls.OfType<RadioButton>().First(c => c.Text == "All open files").Checked = true));
             CollectionAssert.AreEqual(new[] {
                 "Find all \"count\" in all open files...",
                 "  " + FileA + "(1): dim count",
                 "  " + FileA + "(3): count = 2",
                 "  " + FileB + "(2): x = count",
-                "matching lines: 3" }, Field<ListBox>("FindResults").Items.Cast<string>().ToArray());
+                "matching lines: 3" }, ((ListBox)Get("FindResults")).Items.Cast<string>().ToArray());
 
             Call("OnFindResultClick", this, new FilePosEventArgs(FileA, 3, 1));
-            Assert.AreEqual(FileA, Current.FileName);
+            Assert.AreEqual(FileA, CurrentEditor.FileName);
             AssertHit(3, 1);
         }
 
         [TestMethod]
         public void Test_ReplaceSkipsThenReplacesAll()
         {
-            Call("OpenFile", FileA);
+            Invoke(Form, "OpenFile", FileA);
             Handle("OnReplaceClick",
                 Search("count", f => f.Controls.OfType<ComboBox>().ElementAt(1).Text = "n"),
                 Answer(DialogResult.No), Answer(DialogResult.Ignore), Answer(DialogResult.OK));
-            CollectionAssert.AreEqual(new[] { "dim count", "print 1", "n = 2" }, Current.Lines);
-            Assert.IsTrue(Current.IsModified);
+            CollectionAssert.AreEqual(new[] { "dim count", "print 1", "n = 2" }, CurrentEditor.Lines);
+            Assert.IsTrue(CurrentEditor.IsModified);
         }
     }
 }

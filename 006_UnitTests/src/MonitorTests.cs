@@ -1,8 +1,5 @@
 using System;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Codepad;
@@ -17,53 +14,19 @@ namespace UnitTests
     /// display (run under Xvfb); it is never shown, its messages are pumped here.
     /// </summary>
     [TestClass]
-    public class MonitorTests
+    public class MonitorTests : IdeTests
     {
-        private static object Field(object owner, string name)
+        private void Run(Action<MainForm, Device> test, bool connect = true)
         {
-            return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-        }
-
-        /// <summary>
-        /// Pumps messages until done holds, at most 5 s; again is repeated every 200 ms meanwhile.
-        /// </summary>
-        private static void WaitFor(Func<bool> done, Action again = null)
-        {
-            DateTime end = DateTime.Now.AddSeconds(5);
-            DateTime next = DateTime.Now;
-            while (!done() && DateTime.Now < end)
-            {
-                if (again != null && DateTime.Now >= next)
-                {
-                    again();
-                    next = DateTime.Now.AddMilliseconds(200);
-                }
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            Assert.IsTrue(done());
-        }
-
-        private static void Run(Action<MainForm, Device> test, bool connect = true)
-        {
-            TcpListener probe = new(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-
+            int port = Loopback.FreePort();
             Device device = new(port);
             device.Start();
             try
             {
-                using MainForm form = new();
-                _ = form.Handle;
-                var controller = (Connections.Controller)Field(form, "Controller");
-                controller.Ethernet = true;
-                controller.Address = "127.0.0.1";
-                controller.Port = port;
+                var controller = Controller(port);
                 if (connect)
                     Assert.IsTrue(controller.Connect());
-                test(form, device);
+                test(Form, device);
                 controller.Disconnect();
             }
             finally
@@ -83,7 +46,7 @@ namespace UnitTests
                 setup.Registers.Expanded = true;
                 setup.Registers.Nodes[0].Expanded = true;
                 setup.BringToFront();
-                WaitFor(() => setup.Registers.Nodes[0].Nodes[5].Value == "1234");
+                Assert.IsTrue(Wait(() => setup.Registers.Nodes[0].Nodes[5].Value == "1234"));
                 Assert.AreEqual("Regs[5]=1234", setup.Registers.Nodes[0].Nodes[5].ToString());
             });
         }
@@ -110,7 +73,7 @@ namespace UnitTests
                 debug.Add("other", "1");
                 // A name already listed is updated in place.
                 debug.Add("count", "1");
-                WaitFor(() => debug.Items.Contains("count=7"), () => device.Print("\x1b" + "Ecount=7\r\n"));
+                Assert.IsTrue(Wait(() => debug.Items.Contains("count=7"), () => device.Print("\x1b" + "Ecount=7\r\n")));
                 CollectionAssert.AreEqual(new[] { "other=1", "count=7" }, debug.Items.Cast<string>().ToArray());
             });
         }
@@ -126,7 +89,7 @@ namespace UnitTests
                 Assert.AreEqual("Stop", record.Text);
                 // The value has a point as its decimal mark, whatever the culture.
                 var channel = ((Channel[])Field(scope, "Channels"))[0];
-                WaitFor(() => channel.Count > 0, () => device.Print("\x1b" + "A1.5\r\n"));
+                Assert.IsTrue(Wait(() => channel.Count > 0, () => device.Print("\x1b" + "A1.5\r\n")));
                 Assert.AreEqual(1.5, channel.Last().Value);
             });
         }

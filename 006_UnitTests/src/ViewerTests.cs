@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Windows.Forms;
@@ -18,15 +17,6 @@ namespace UnitTests
     [TestClass]
     public class ViewerTests
     {
-        private static int FreePort()
-        {
-            TcpListener probe = new(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
-
         /// <summary>
         /// Pumps the window messages (the controller polls on a Forms timer) until done or 5 s.
         /// </summary>
@@ -41,8 +31,8 @@ namespace UnitTests
         [TestMethod]
         public void Test_ModbusTcpReadsTheDeviceRegisters()
         {
-            int port = FreePort();
-            Device device = new(FreePort(), port);
+            int port = Loopback.FreePort();
+            Device device = new(Loopback.FreePort(), port);
             device.Register[5] = 1234;
             device.Register[6] = 77;
             device.Start();
@@ -65,8 +55,8 @@ namespace UnitTests
         [TestMethod]
         public void Test_ModbusTcpWritesRegistersAndBits()
         {
-            int port = FreePort();
-            Device device = new(FreePort(), port);
+            int port = Loopback.FreePort();
+            Device device = new(Loopback.FreePort(), port);
             device.Register[6] = 0x0101;
             device.Start();
             Controller controller = new(Protocol.ModbusTCP, 1, "127.0.0.1", port, 2000, "USB1", "8N1", 115200);
@@ -94,7 +84,7 @@ namespace UnitTests
         {
             string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(folder);
-            string info = "Protocol:\"ModbusTCP\";\r\nAddress:\"127.0.0.1\";\r\nPort:\"" + FreePort() + "\";\r\n";
+            string info = "Protocol:\"ModbusTCP\";\r\nAddress:\"127.0.0.1\";\r\nPort:\"" + Loopback.FreePort() + "\";\r\n";
             File.WriteAllText(Path.Combine(folder, "main.vis"), "FrontendVisuPage{\r\n" + info +
                 "Objects[\r\nButton{Top:\"10\";Left:\"10\";Width:\"100\";Height:\"40\";Register:\"0\";Show:\"second\";}\r\n]\r\n}\r\n");
             File.WriteAllText(Path.Combine(folder, "second.vis"), "FrontendVisuPage{\r\n" + info + "Objects[\r\n]\r\n}\r\n");
@@ -102,7 +92,7 @@ namespace UnitTests
             Assert.IsTrue(builder.Build(Path.Combine(folder, "main.vis")));
             Assert.IsTrue(builder.Packaging(Path.Combine(folder, "main.vpg")));
 
-            VisuViewer.Properties.Settings.Default.HttpPort = FreePort();
+            VisuViewer.Properties.Settings.Default.HttpPort = Loopback.FreePort();
             using MainForm form = new(Path.Combine(folder, "main.vpg"));
             form.Show();
             Assert.AreEqual("Main", form.Page.PageName);
