@@ -20,6 +20,11 @@ namespace Emulator
         /// would go unread, so it is sent after this delay, as a restarting device would.
         /// </summary>
         private const int RestartDelay = 200;
+        /// <summary>
+        /// The host sends a record and only then waits for its "."; an earlier answer would go
+        /// unread, so it is sent after this delay, as a device programming the record would.
+        /// </summary>
+        private const int RecordDelay = 10;
         #endregion
 
         #region Fields
@@ -112,6 +117,7 @@ namespace Emulator
                 string record = Received.Substring(0, length);
                 Received = Received.Substring(length);
                 Records.Add(record);
+                System.Threading.Thread.Sleep(RecordDelay);
                 Send(client, ".");
                 // Record type 01 ends the code.
                 if (record.Substring(7, 2) == "01")

@@ -1,7 +1,4 @@
 using System;
-using System.Net;
-using System.Net.Sockets;
-using System.Reflection;
 using System.Windows.Forms;
 using Codepad;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
@@ -14,50 +11,18 @@ namespace UnitTests
     /// Needs a display (run under Xvfb).
     /// </summary>
     [TestClass]
-    public class ControllerTests
+    public class ControllerTests : IdeTests
     {
-        private const BindingFlags Members = BindingFlags.NonPublic | BindingFlags.Instance;
-
-        private MainForm Form;
         private Connections.Controller Controller;
         private Terminal.TraceTextBox Console;
         private int Port;
 
         [TestInitialize]
-        public void Init()
+        public void PointAtPort()
         {
-            TcpListener probe = new(IPAddress.Loopback, 0);
-            probe.Start();
-            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-
-            Form = new MainForm();
-            _ = Form.Handle;
-            Controller = (Connections.Controller)Get("Controller");
+            Port = Loopback.FreePort();
+            Controller = ControllerAt(Port);
             Console = (Terminal.TraceTextBox)Get("TraceOutput");
-            Controller.Ethernet = true;
-            Controller.Address = "127.0.0.1";
-            Controller.Port = Port;
-        }
-
-        [TestCleanup]
-        public void Cleanup()
-        {
-            Form.Dispose();
-        }
-
-        private object Get(string field) => typeof(MainForm).GetField(field, Members).GetValue(Form);
-
-        private void Call(string handler) =>
-            typeof(MainForm).GetMethod(handler, Members).Invoke(Form, new object[] { null, EventArgs.Empty });
-
-        /// <summary>Pumps the window's messages until done holds or 5 s have passed.</summary>
-        private static bool Wait(Func<bool> done)
-        {
-            DateTime end = DateTime.Now.AddSeconds(5);
-            while (!done() && DateTime.Now < end)
-                Application.DoEvents();
-            return done();
         }
 
         [TestMethod]

@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
@@ -26,11 +25,7 @@ namespace UnitTests
         /// </summary>
         private static string Host(System.Func<NetworkStream, string> host)
         {
-            TcpListener probe = new(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-
+            int port = Loopback.FreePort();
             using Emulator.MainForm form = new(port);
             _ = form.Handle;
             Task<string> task = Task.Run(() =>
@@ -64,6 +59,7 @@ namespace UnitTests
             Assert.IsNotNull(Builder.Build("int i=0\nwhile i<5\n  print i\n  inc i\nendwhile"));
             string[] records = File.ReadAllLines("Sample.cod").Where(x => x.StartsWith(":")).ToArray();
 
+            long fastest = long.MaxValue;
             string answers = Host(stream =>
             {
                 // The IDE sends each record without line end and waits for its ".".
@@ -71,12 +67,16 @@ namespace UnitTests
                 string text = Read(stream, 2);
                 foreach (string record in records)
                 {
+                    var watch = System.Diagnostics.Stopwatch.StartNew();
                     stream.Write(Encoding.ASCII.GetBytes(record), 0, record.Length);
                     text += Read(stream, 1);
+                    fastest = System.Math.Min(fastest, watch.ElapsedMilliseconds);
                 }
                 return text + Read(stream, 5);
             });
             Assert.AreEqual("OK" + new string('.', records.Length) + "01234", answers);
+            // The IDE listens only once it has sent, so a "." sent at once could go unread.
+            Assert.IsTrue(fastest >= 10, fastest + " ms");
         }
 
         [TestMethod]

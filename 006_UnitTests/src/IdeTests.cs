@@ -73,7 +73,7 @@ namespace UnitTests
         /// <summary>
         /// Points the IDE's Controller at 127.0.0.1 and the port.
         /// </summary>
-        protected Connections.Controller Controller(int port)
+        protected Connections.Controller ControllerAt(int port)
         {
             var controller = (Connections.Controller)Get("Controller");
             controller.Ethernet = true;

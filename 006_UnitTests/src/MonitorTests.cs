@@ -23,7 +23,7 @@ namespace UnitTests
             device.Start();
             try
             {
-                var controller = Controller(port);
+                var controller = ControllerAt(port);
                 if (connect)
                     Assert.IsTrue(controller.Connect());
                 test(Form, device);
