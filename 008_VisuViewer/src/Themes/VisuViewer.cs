@@ -1241,15 +1241,8 @@ namespace VisuViewer
     {
       if (index >= 0 && count > 0)
       {
-        var frame = new byte[6];
-        frame[0] = (byte)(id & 0xff);
-        frame[1] = READ_REGS;
-        frame[2] = (byte)((index >> 8) & 0xff);
-        frame[3] = (byte)(index & 0xff);
-        frame[4] = (byte)((count >> 8) & 0xff);
-        frame[5] = (byte)(count & 0xff);
         ReadIndex = index;
-        return SendFrame(frame);
+        return SendFrame(ModbusTcpProtocol.ReadFrame(id, index, count));
       }
       return false;
     }
@@ -1337,19 +1330,26 @@ namespace VisuViewer
     {
       if (index >= 0 && count > 0)
       {
-        var frame = new byte[6];
-        // The payload is the unit id, function 3, then the start register and register count, each
-        // big-endian.
-        frame[0] = (byte)(id & 0xff);
-        frame[1] = READ_REGS;
-        frame[2] = (byte)((index >> 8) & 0xff);
-        frame[3] = (byte)(index & 0xff);
-        frame[4] = (byte)((count >> 8) & 0xff);
-        frame[5] = (byte)(count & 0xff);
         ReadIndex = index;
-        return SendFrame(frame);
+        return SendFrame(ReadFrame(id, index, count));
       }
       return false;
+    }
+
+    /// <summary>
+    /// The payload is the unit id, function 3, then the start register and register count, each
+    /// big-endian.
+    /// </summary>
+    internal static byte[] ReadFrame(int id, int index, int count)
+    {
+      var frame = new byte[6];
+      frame[0] = (byte)(id & 0xff);
+      frame[1] = READ_REGS;
+      frame[2] = (byte)((index >> 8) & 0xff);
+      frame[3] = (byte)(index & 0xff);
+      frame[4] = (byte)((count >> 8) & 0xff);
+      frame[5] = (byte)(count & 0xff);
+      return frame;
     }
 
     public override bool WriteRegisters(int id, int index, int[] values)
