@@ -65,6 +65,31 @@ namespace UnitTests
         }
 
         [TestMethod]
+        public void Test_MonitorClockWrittenFromDateRow()
+        {
+            Run((form, device) =>
+            {
+                var setup = (SetupGridView)Field(form, "SetupOutput");
+                // The clock dialog, once it shows, is answered OK with Thursday 02.01.2025 12:00:05.
+                var answer = new System.Windows.Forms.Timer { Interval = 50 };
+                answer.Tick += (sender, e) =>
+                {
+                    var dialog = Application.OpenForms.OfType<DateTimeDialog>().FirstOrDefault();
+                    if (dialog == null) return;
+                    answer.Stop();
+                    dialog.Date = "02.01.2025";
+                    dialog.Time = "12:00:05";
+                    dialog.DialogResult = DialogResult.OK;
+                };
+                answer.Start();
+                Invoke(setup, "EnterValue", setup.Clock.Nodes[1]);
+                int time = 12 * 3600 + 5, date = 9133 * 86400 + time;
+                Assert.IsTrue(Wait(() => device.DateTime[1] == date));
+                CollectionAssert.AreEqual(new[] { time, date, 4 }, device.DateTime);
+            });
+        }
+
+        [TestMethod]
         public void Test_DebugWatchValue()
         {
             Run((form, device) =>

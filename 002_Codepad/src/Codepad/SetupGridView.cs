@@ -694,8 +694,8 @@ namespace Codepad
                 return;
             }
 
-            // The dialog is filled from Nodes[1] and Nodes[2] whichever clock row was chosen. The
-            // write index is the Index of that row.
+            // The dialog is filled from Nodes[1] and Nodes[2] whichever clock row was chosen. Its
+            // value is time, date and weekday, written from the clock's own index as they are read.
             if (property.Kind == PropertyKind.DateTime)
             {
                 var dialog = new DateTimeDialog();
@@ -704,7 +704,7 @@ namespace Codepad
                 dialog.Time = Clock.Nodes[2].Value;
                 if (dialog.ShowDialog() == DialogResult.OK)
                 {
-                    DoWriteRequest(DataKind.DateTime, property.Index, dialog.Value);
+                    DoWriteRequest(DataKind.DateTime, Clock.Index, dialog.Value);
                 }
                 return;
             }
