@@ -530,9 +530,9 @@ namespace Setup
         /// </summary>
         private int SystemInstallation(string installdir)
         {
-            // result holds the stage reached: 10 after the program files, 20 after Updates. A
-            // failure after a stage returns that stage's value as the exit code.
-            int result = 0;
+            // result holds the stage reached: 1 before the first, 10 after the program files, 20
+            // after Updates. A failure returns that stage's value as the exit code.
+            int result = 1;
             try
             {
                 string helpdir = installdir + "Help";
@@ -581,9 +581,9 @@ namespace Setup
         private int UserInstallation(string installdir, string workingdir)
         {
             // The per-user part, run after the elevated stage succeeded. If an exception occurs,
-            // it returns the negative code of the last completed step, from -10 after Modules to
-            // -50 after the shortcut.
-            int result = 0;
+            // it returns the negative code of the last completed step, from -1 before the first and
+            // -10 after Modules to -50 after the shortcut.
+            int result = -1;
             try
             {
                 // Create the workspace folders

@@ -48,6 +48,18 @@ namespace UnitTests
         }
 
         [TestMethod]
+        public void Test_Install_FolderThatCantBeMadeFails()
+        {
+            string file = Path.GetTempFileName();
+            string setup = typeof(Setup.SetupForm).Assembly.Location;
+            using Process worker = Process.Start(new ProcessStartInfo(setup, "\"" + file + "/sub\"") { UseShellExecute = true });
+            worker.WaitForExit();
+
+            Assert.AreEqual(1, worker.ExitCode);
+            File.Delete(file);
+        }
+
+        [TestMethod]
         public void Test_Install_DesktopIconWithoutShellReportsItsStep()
         {
             string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) + "/";
