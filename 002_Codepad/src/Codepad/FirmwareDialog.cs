@@ -159,6 +159,8 @@ namespace Codepad
             if ((e.Bounds.Width > 0) && (e.Bounds.Height > 0))
             {
                 BufferedGraphics bg = BufferedGraphicsManager.Current.Allocate(e.Graphics, e.Bounds);
+                // Mono's buffer doesn't shift its drawing to the bounds as .NET's does.
+                if (Type.GetType("Mono.Runtime") != null) bg.Graphics.TranslateTransform(-e.Bounds.X, -e.Bounds.Y);
                 Rectangle bounds = new Rectangle(e.Bounds.X, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
                 SolidBrush forebrush = new SolidBrush(SystemColors.WindowText);
                 SolidBrush backbrush = new SolidBrush(SystemColors.Window);
@@ -171,6 +173,8 @@ namespace Codepad
                 bg.Graphics.FillRectangle(backbrush, bounds);
                 bg.Graphics.DrawString(item, e.Font, forebrush, bounds.Left + 2, bounds.Top + 1);
                 bg.Render();
+                // Mono draws the buffer only once the target is flushed.
+                e.Graphics.Flush();
             }
         }
     }

@@ -191,6 +191,8 @@ namespace DownloadUtility
             {
                 var buffer = BufferedGraphicsManager.Current;
                 var grfx = buffer.Allocate(e.Graphics, e.Bounds);
+                // Mono's buffer doesn't shift its drawing to the bounds as .NET's does.
+                if (Type.GetType("Mono.Runtime") != null) grfx.Graphics.TranslateTransform(-e.Bounds.X, -e.Bounds.Y);
 
                 var rect = new Rectangle(e.Bounds.X, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
                 var textbrush = new SolidBrush(SystemColors.WindowText);
@@ -208,6 +210,8 @@ namespace DownloadUtility
                 grfx.Graphics.FillRectangle(backbrush, rect);
                 grfx.Graphics.DrawString(fname, e.Font, textbrush, rect.Left + 2, rect.Top + 1);
                 grfx.Render();
+                // Mono draws the buffer only once the target is flushed.
+                e.Graphics.Flush();
             }
         }
     }
