@@ -18,8 +18,8 @@ namespace Editor.Document
     }
 
     /// <summary>
-    /// One line of the document. Its words are runs of letters, digits and '_', the comment
-    /// start "//", and every other character as a word of its own.
+    /// One line of the document. Its words are runs of letters, digits and '_' (with a '#' that
+    /// starts them), the comment start "//", and every other character as a word of its own.
     /// </summary>
     public class LineSegment
     {
@@ -34,11 +34,13 @@ namespace Editor.Document
         {
             if (column < 0 || column >= text.Length) return null;
             bool IsWordChar(char ch) => Char.IsLetterOrDigit(ch) || ch == '_';
+            if (text[column] == '#' && column + 1 < text.Length && IsWordChar(text[column + 1])) column++;
             int start = column, end = column + 1;
             if (IsWordChar(text[column]))
             {
                 while (start > 0 && IsWordChar(text[start - 1])) start--;
                 while (end < text.Length && IsWordChar(text[end])) end++;
+                if (start > 0 && text[start - 1] == '#') start--;
             }
             else if (text[column] == '/')
             {

@@ -2,6 +2,7 @@
 // built on: the view, a WinForms RichTextBox with the document, the folds of an IFoldingStrategy
 // and the text markers. Only what the IDE's files use is here: no gutter, no syntax colouring.
 // Folded blocks and markers are shown by formats (a 1-point font, a back colour) over the text.
+// Undo and Redo work on a history of their own: Mono's RichTextBox takes back the wrong change.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -20,6 +21,24 @@ namespace Editor.View
         // formatting: formats are being set, so the selection and text events are kept back;
         // formatted: the text holds formats other than the control's font and back colour.
         bool formatting, formatted;
+        // The number of folded blocks shown shrunk.
+        int shrunk;
+
+        /// <summary>
+        /// One change of the text: at Start, Removed gave way to Inserted.
+        /// </summary>
+        class Change
+        {
+            public int Start;
+            public string Removed, Inserted;
+        }
+
+        readonly Stack<Change> undoList = new Stack<Change>(), redoList = new Stack<Change>();
+        // The text as the history last saw it; typing on at joinAt adds to the latest change;
+        // applying: Undo or Redo is changing the text.
+        string lastText = "";
+        int joinAt = -1;
+        bool applying;
 
         public TextEditorControl()
         {
@@ -73,10 +92,20 @@ namespace Editor.View
 
         void Reformat(bool force = false)
         {
-            bool needed = markers.Count > 0 || folds.Exists(f => f.IsFolded);
+            int folded = folds.FindAll(f => f.IsFolded).Count;
+            bool needed = markers.Count > 0 || folded > 0;
             if (!needed && !formatted && !force) return;
             formatting = true;
             int start = SelectionStart, length = SelectionLength;
+            // Mono keeps the 1-point height of lines whose font is restored: once fewer blocks are
+            // folded, the text is set anew, which drops all formats.
+            if (folded < shrunk)
+            {
+                string text = Text;
+                Clear();
+                Text = text;
+            }
+            shrunk = folded;
             SelectAll();
             SelectionFont = Font;
             SelectionBackColor = BackColor;
@@ -117,9 +146,93 @@ namespace Editor.View
             if (formatted) Reformat(true);
         }
 
+        public new bool CanUndo => undoList.Count > 0;
+
+        public new bool CanRedo => redoList.Count > 0;
+
+        public new void Undo()
+        {
+            if (CanUndo) Apply(undoList.Pop(), true);
+        }
+
+        public new void Redo()
+        {
+            if (CanRedo) Apply(redoList.Pop(), false);
+        }
+
+        public new void ClearUndo()
+        {
+            undoList.Clear();
+            redoList.Clear();
+            lastText = Text;
+            joinAt = -1;
+        }
+
+        // Mono's SelectAll selects nothing when the text ends with a line end.
+        public new void SelectAll()
+        {
+            Select(0, TextLength);
+        }
+
+        /// <summary>
+        /// Takes a change back (undo) or makes it again, and hands it to the other list. The caret
+        /// goes behind the text put in.
+        /// </summary>
+        void Apply(Change change, bool undo)
+        {
+            string put = undo ? change.Removed : change.Inserted;
+            applying = true;
+            Select(change.Start, (undo ? change.Inserted : change.Removed).Length);
+            SelectedText = put;
+            applying = false;
+            lastText = Text;
+            Select(change.Start + put.Length, 0);
+            (undo ? redoList : undoList).Push(change);
+            joinAt = -1;
+        }
+
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            switch (keyData)
+            {
+                case Keys.Control | Keys.Z: Undo(); return true;
+                case Keys.Control | Keys.Y: Redo(); return true;
+                case Keys.Control | Keys.A: SelectAll(); return true;
+            }
+            return base.ProcessCmdKey(ref msg, keyData);
+        }
+
+        /// <summary>
+        /// Puts what changed since the history last saw the text on the undo list, and clears the
+        /// redo list.
+        /// </summary>
+        void Record()
+        {
+            string text = Text;
+            int start = 0, end = 0;
+            while (start < text.Length && start < lastText.Length && text[start] == lastText[start]) start++;
+            while (end < text.Length - start && end < lastText.Length - start
+                && text[text.Length - 1 - end] == lastText[lastText.Length - 1 - end]) end++;
+            var change = new Change
+            {
+                Start = start,
+                Removed = lastText.Substring(start, lastText.Length - start - end),
+                Inserted = text.Substring(start, text.Length - start - end)
+            };
+            lastText = text;
+            Change latest = undoList.Count > 0 ? undoList.Peek() : null;
+            if (latest != null && change.Removed == "" && latest.Removed == "" && start == joinAt)
+                latest.Inserted += change.Inserted;
+            else
+                undoList.Push(change);
+            redoList.Clear();
+            joinAt = change.Removed == "" ? start + change.Inserted.Length : -1;
+        }
+
         protected override void OnTextChanged(EventArgs e)
         {
             if (formatting) return;
+            if (!applying && Text != lastText) Record();
             // Offsets of old markers no longer hold.
             if (markers.Count > 0) SetMarkers(new List<Marker>());
             base.OnTextChanged(e);
@@ -127,7 +240,10 @@ namespace Editor.View
 
         protected override void OnSelectionChanged(EventArgs e)
         {
-            if (!formatting) base.OnSelectionChanged(e);
+            if (formatting) return;
+            // A caret moved elsewhere ends the typing that adds to the latest change.
+            if (SelectionStart != joinAt && Text == lastText) joinAt = -1;
+            base.OnSelectionChanged(e);
         }
     }
 }

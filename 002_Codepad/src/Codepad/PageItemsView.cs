@@ -123,6 +123,8 @@ namespace Codepad
 				if (e.Bounds.Height > 0)
 				{
 					var g = BufferedGraphicsManager.Current.Allocate(e.Graphics, e.Bounds);
+					// Mono's buffer doesn't shift its drawing to the bounds as .NET's does.
+					if (System.Type.GetType("Mono.Runtime") != null) g.Graphics.TranslateTransform(-e.Bounds.X, -e.Bounds.Y);
 					var sb = new SolidBrush(SystemColors.WindowText);
 					var sb2 = new SolidBrush(SystemColors.HotTrack);
 					var r = new Rectangle(e.Bounds.X, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
@@ -187,6 +189,8 @@ namespace Codepad
 					// Drawing goes to an off-screen buffer and is copied to the control in one
 					// step.
 					g.Render();
+					// Mono draws the buffer only once the target is flushed.
+					e.Graphics.Flush();
 				}
 			}
 		}
