@@ -34,6 +34,12 @@ namespace ScriptBuilder
 				}
 			}
 
+			if (filename == string.Empty)
+			{
+				Console.WriteLine("Usage: cscript.exe <file> [-modules=\"dir\"] [-target=NAME] [-list=1] [-hex=1] [-debug=1] [-symbols=1]");
+				return 1;
+			}
+
 			compiler.Build(filename);
 			return compiler.Errors > 0 ? 1 : 0;
 		}

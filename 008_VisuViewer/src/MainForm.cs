@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.IO.Compression;
+using System.Net.Sockets;
 using System.Windows.Forms;
 
 namespace VisuViewer
@@ -52,16 +53,35 @@ namespace VisuViewer
         {
             filename = Path.GetFullPath(filename);
 
+            // A file that can't be read as a package is reported; what is shown stays.
+            ZipArchive package;
+            try
+            {
+                package = new ZipArchive(File.OpenRead(filename), ZipArchiveMode.Read);
+            }
+            catch (Exception e) when (e is IOException || e is InvalidDataException || e is UnauthorizedAccessException)
+            {
+                MessageBox.Show(this, "Can't open " + filename + ":\n" + e.Message, "Viewer", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
+
             if (Package != null)
                 Package.Dispose();
             Controllers.RemoveAll();
-            Package = new ZipArchive(File.OpenRead(filename), ZipArchiveMode.Read);
+            Package = package;
 
             ShowPage("page0.vis");
 
-            if (HttpServer == null)
-                HttpServer = new HttpServer(this, Properties.Settings.Default.HttpPort);
-            HttpServer.Folder = Path.GetDirectoryName(filename);
+            // Where another program holds the web port, the viewer goes on without its web server.
+            try
+            {
+                if (HttpServer == null)
+                    HttpServer = new HttpServer(this, Properties.Settings.Default.HttpPort);
+                HttpServer.Folder = Path.GetDirectoryName(filename);
+            }
+            catch (SocketException)
+            {
+            }
         }
 
         /// <summary>
