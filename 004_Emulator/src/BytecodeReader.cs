@@ -62,7 +62,7 @@ namespace UnitTests
                 return 0;
         }
 
-        private byte[]? DecodeHexLine(string line)
+        internal static byte[]? DecodeHexLine(string line)
         {
             Data d;
             d.line = line;

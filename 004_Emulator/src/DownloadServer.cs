@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.Sockets;
 using System.Text;
 using System.Windows.Forms;
@@ -9,8 +10,8 @@ namespace Emulator
 {
     /// <summary>
     /// Takes a download as the IDE's Controller and Download send it: the reset frame is answered
-    /// "OK", each Intel-hex record (sent without line end) is answered ".", and the end record
-    /// completes the download.
+    /// "OK", each Intel-hex record (sent without line end) whose checksum matches is answered ".",
+    /// and the end record completes the download.
     /// </summary>
     public class DownloadServer : TcpServer
     {
@@ -111,11 +112,23 @@ namespace Emulator
             // A record is ":LLAAAATT", LL data bytes and a checksum: 11 + 2 * LL characters.
             while ((State == State.Download) && (Received.Length >= 3))
             {
+                // What isn't a hex record, or fails its checksum, gets no "." and drops the
+                // download; the next reset starts a new one.
+                if ((Received[0] != ':') || !Received.Substring(1, 2).All(Uri.IsHexDigit))
+                {
+                    State = State.None;
+                    break;
+                }
                 int length = 11 + 2 * Convert.ToInt32(Received.Substring(1, 2), 16);
                 if (Received.Length < length)
                     break;
                 string record = Received.Substring(0, length);
                 Received = Received.Substring(length);
+                if (!record.Substring(1).All(Uri.IsHexDigit) || (BytecodeReader.DecodeHexLine(record) == null))
+                {
+                    State = State.None;
+                    break;
+                }
                 Records.Add(record);
                 System.Threading.Thread.Sleep(RecordDelay);
                 Send(client, ".");

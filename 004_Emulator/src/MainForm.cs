@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Net.Sockets;
 using System.Windows.Forms;
 
 namespace Emulator
@@ -25,7 +26,6 @@ namespace Emulator
         #region Constructor
         public MainForm(int port)
         {
-            Text = "Emulator - " + port;
             Display = new LcdDisplay(this);
             Output = new TextBox();
             Output.Multiline = true;
@@ -41,7 +41,20 @@ namespace Emulator
             Runtime.DeviceOutput += OnDeviceOutput;
             Runtime.DisplayOutput += OnDisplayOutput;
 
-            Server = new DownloadServer(this, port);
+            // A port that is taken, by another emulator say, gives way to the next free one above
+            // it; the title shows the port listened on.
+            while (Server == null)
+            {
+                try
+                {
+                    Server = new DownloadServer(this, port);
+                }
+                catch (SocketException e) when (e.SocketErrorCode == SocketError.AddressAlreadyInUse)
+                {
+                    port++;
+                }
+            }
+            Text = "Emulator - " + port;
             Server.RestartRequest += OnRestartRequest;
             Server.DownloadComplete += OnDownloadComplete;
         }

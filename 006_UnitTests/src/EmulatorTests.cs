@@ -80,6 +80,30 @@ namespace UnitTests
         }
 
         [TestMethod]
+        public void Test_DownloadWrongChecksum()
+        {
+            Assert.IsNotNull(Builder.Build("print 7"));
+            string[] records = File.ReadAllLines("Sample.cod").Where(x => x.StartsWith(":")).ToArray();
+            string data = records[0];
+            records[0] = data.Remove(data.Length - 2) + (System.Convert.ToByte(data.Substring(data.Length - 2), 16) ^ 1).ToString("X2");
+
+            // The broken record gets no ".", the download is dropped and nothing runs.
+            string answers = Host(stream =>
+            {
+                stream.Write(ResetFrame, 0, ResetFrame.Length);
+                string text = Read(stream, 2);
+                stream.ReadTimeout = 500;
+                foreach (string record in records)
+                {
+                    stream.Write(Encoding.ASCII.GetBytes(record), 0, record.Length);
+                    text += Read(stream, 1);
+                }
+                return text + Read(stream, 1);
+            });
+            Assert.AreEqual("OK", answers);
+        }
+
+        [TestMethod]
         public void Test_ResetWrongCrc()
         {
             // A reset frame whose CRC does not match is not answered.
