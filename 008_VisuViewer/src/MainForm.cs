@@ -55,12 +55,15 @@ namespace VisuViewer
 
             // A file that can't be read as a package is reported; what is shown stays.
             ZipArchive package;
+            FileStream stream = null;
             try
             {
-                package = new ZipArchive(File.OpenRead(filename), ZipArchiveMode.Read);
+                stream = File.OpenRead(filename);
+                package = new ZipArchive(stream, ZipArchiveMode.Read);
             }
             catch (Exception e) when (e is IOException || e is InvalidDataException || e is UnauthorizedAccessException)
             {
+                stream?.Dispose();
                 MessageBox.Show(this, "Can't open " + filename + ":\n" + e.Message, "Viewer", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
