@@ -134,8 +134,8 @@ namespace ScriptBuilder
     public string[] ToIntelHex(int address=0,int framesize=32)
       {
       List<string> list=new List<string>();
-      // Number of the next 64 KB segment, used when addresses wrap past 0xFFFF.
-      int fragment=(address/65536)+1;
+      // Number of the 64 KB segment the start address lies in; each wrap past 0xFFFF adds one.
+      int fragment=address/65536;
       int offset=0;
 
       address&=0xffff;
@@ -153,17 +153,18 @@ namespace ScriptBuilder
         // dd...	data bytes
         // cc checksum 256-sum%256
 
-        int sz=Math.Min(Size-offset,framesize);
+        // A record ends at the 64 KB boundary, so the next one starts the new segment.
+        int sz=Math.Min(Math.Min(Size-offset,framesize),0x10000-(address&0xffff));
         // The checksum covers the byte count and both address bytes; the record type 00 adds
         // nothing.
         int sum=sz+(address>>8)+(address&0xff);
         string dst="";
 
-        // On reaching 64 KB a type 02 segment record is written first; segment n gives base n<<12,
-        // e.g. 1 gives 0x1000.
-        if(address==0x10000)
+        // On reaching 64 KB, and before the first record of a start above the first 64 KB, a type
+        // 02 segment record is written first; segment n gives base n<<12, e.g. 1 gives 0x1000.
+        if(address==0x10000 || (offset==0 && fragment>0))
           {
-          int hi=fragment++<<12;
+          int hi=(fragment+=address>>16)<<12;
           int pp=4+(hi>>8)+(hi&0xff);
           pp=((256-(pp%256))&0xff);
           list.Add(string.Format(":02000002{0:X4}{1:X2}",hi,pp));

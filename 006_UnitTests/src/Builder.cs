@@ -10,10 +10,10 @@ namespace UnitTests
 
         private string Output = string.Empty;
 
-        public Builder()
+        public Builder(ScriptBuilder.BuildOptions options = 0)
         {
             Compiler.BuildEvent += OnBuild;
-            Compiler.BuildOptions |= ScriptBuilder.BuildOptions.Decompile;
+            Compiler.BuildOptions |= ScriptBuilder.BuildOptions.Decompile | options;
             Compiler.TargetName = "AL10";
         }
 
