@@ -444,7 +444,7 @@ namespace ScriptBuilder
       catch(Exception)
         {
         }
-      CurrString.Trim();
+      CurrString=CurrString.Trim();
       }
 
     /// <summary>

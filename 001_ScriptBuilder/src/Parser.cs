@@ -852,8 +852,8 @@ namespace ScriptBuilder
                     {
                         // Arguments are checked against the declared parameter at the same
                         // position: char arrays take a string, other arrays take an array of the
-                        // same base kind, objects take a compatible instance, and everything else
-                        // takes a numeric expression.
+                        // same base kind, objects and classes take a compatible instance, and
+                        // everything else takes a numeric expression.
                         if (index < param.Count)
                         {
                             Parameter parameter = param[index];
@@ -863,7 +863,7 @@ namespace ScriptBuilder
                                 StringParameter();
                             else if (type.IsArray)
                                 ArrayParameter(type.GetBase());
-                            else if (type.IsObject)
+                            else if (type.IsObject || type.IsClass)
                                 Expression(type);
                             else
                                 Expression(TypeKind.tkNUMERIC);

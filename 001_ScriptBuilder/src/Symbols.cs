@@ -287,7 +287,7 @@ namespace ScriptBuilder
 
         /// <summary>
         /// Replaces every occurrence of "#" followed by the parameter number in Define. Each pass
-        /// searches again from the start, so text that was already inserted is scanned too. For
+        /// searches on after the text just inserted, so an argument holding the marker is kept. For
         /// example, Define "a #1 b #1" with param 1 and replace "x" becomes "a x b x".
         /// </summary>
         public void ExpandParam(int param, String replace)
@@ -301,7 +301,7 @@ namespace ScriptBuilder
             {
                 Define = Define.Remove(expIdx, searchFor.Length);
                 Define = Define.Insert(expIdx, replace);
-                expIdx = Define.IndexOf(searchFor);
+                expIdx = Define.IndexOf(searchFor, expIdx + replace.Length);
             }
         }
     }

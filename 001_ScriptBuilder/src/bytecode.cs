@@ -373,7 +373,7 @@ namespace ScriptBuilder
 						if (ch == ':')
 							pins = false;
 
-						if (x > 0)
+						if (x > 0 && !(ch == ',' && pins))
 						{
 							// A space goes between a digit and a following lowercase letter so
 							// that a number and a variable name stay apart in the listing.

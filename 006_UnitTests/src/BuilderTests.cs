@@ -67,5 +67,21 @@ namespace UnitTests
             }
             CollectionAssert.AreEqual(Enumerable.Range(start, 22).ToArray(), addresses);
         }
+
+        [TestMethod]
+        [Timeout(10000)]
+        public void Test_MacroArgumentHoldingItsMarker()
+        {
+            // The body "print #0" takes the argument once, even when the argument holds "#0".
+            Assert.IsNotNull(Builder.Build("#define SHOW(a) print a\nSHOW(\"item #0\")"));
+        }
+
+        [TestMethod]
+        public void Test_ListingOfOnGoto()
+        {
+            // Every label after ON ... GOTO is listed with its L, not only the first.
+            Assert.IsNotNull(Builder.Build("int x=2\non x goto l1,l2,l3\nl1: print 1\nl2: print 2\nl3: print 3"));
+            StringAssert.Contains(File.ReadAllText("Sample.lst"), "GOTO L3,L4,L5");
+        }
     }
 }
