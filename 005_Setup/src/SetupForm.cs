@@ -49,7 +49,7 @@ namespace Setup
 
             InitializeComponent();
             version = Application.ProductVersion;
-            index = version.LastIndexOf(".0");
+            index = version.EndsWith(".0") ? version.Length - 2 : version.Length;
             VersionLabel.Text = "Version " + version.Substring(0, index);
 
             // Create the default paths we need for storing data.
@@ -206,7 +206,7 @@ namespace Setup
         private void OnFormShow(object sender, EventArgs e)
         {
             string version = Application.ProductVersion;
-            int index = version.LastIndexOf(".0");
+            int index = version.EndsWith(".0") ? version.Length - 2 : version.Length;
 
             // Replaces the "Version ..." text set in the constructor, so the "V" form is what
             // appears.
