@@ -118,7 +118,8 @@ namespace UnitTests
                             // is kept as the value.
                             int index = line.IndexOf("=") + 1;
                             // Keys match anywhere in the line. Each key holds a non-hex letter, so
-                            // a hex record never matches one. "Build" also matches "Built".
+                            // a hex record never matches one. The date is keyed "Build", as cscript
+                            // writes it.
                             if (line.IndexOf("Platform") >= 0)
                             {
                                 Bytecode.Platform = line.Substring(index).Trim();

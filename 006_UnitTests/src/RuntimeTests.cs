@@ -22,9 +22,9 @@ namespace UnitTests
             Bytecode? bytecode = Builder.Build("print 1+1");
             Runtime.Load(bytecode);
             Runtime.Run();
-            // Output is read after a fixed 100 ms pause. Text delivered later is not seen by the
-            // assertion.
-            Thread.Sleep(100);
+            // The program runs on the runtime's own thread, so its device text is waited for, at
+            // most 5 s.
+            SpinWait.SpinUntil(() => Runtime.Output == "2", 5000);
             // Output is the exact concatenated device text, with no separators or line breaks.
             Assert.IsTrue(Runtime.Output == "2");
         }
@@ -35,7 +35,7 @@ namespace UnitTests
             Bytecode? bytecode = Builder.Build("print 1-2");
             Runtime.Load(bytecode);
             Runtime.Run();
-            Thread.Sleep(100);
+            SpinWait.SpinUntil(() => Runtime.Output == "-1", 5000);
             Assert.IsTrue(Runtime.Output == "-1");
         }
 
@@ -45,7 +45,7 @@ namespace UnitTests
             Bytecode? bytecode = Builder.Build("print 2*3");
             Runtime.Load(bytecode);
             Runtime.Run();
-            Thread.Sleep(100);
+            SpinWait.SpinUntil(() => Runtime.Output == "6", 5000);
             Assert.IsTrue(Runtime.Output == "6");
         }
 
@@ -55,7 +55,7 @@ namespace UnitTests
             Bytecode? bytecode = Builder.Build("print 12 / 3");
             Runtime.Load(bytecode);
             Runtime.Run();
-            Thread.Sleep(100);
+            SpinWait.SpinUntil(() => Runtime.Output == "4", 5000);
             Assert.IsTrue(Runtime.Output == "4");
         }
 
@@ -65,7 +65,7 @@ namespace UnitTests
             Bytecode? bytecode = Builder.Build("print \"Hello World!\"");
             Runtime.Load(bytecode);
             Runtime.Run();
-            Thread.Sleep(100);
+            SpinWait.SpinUntil(() => Runtime.Output == "Hello World!", 5000);
             Assert.IsTrue(Runtime.Output == "Hello World!");
         }
 
@@ -77,7 +77,7 @@ namespace UnitTests
             Bytecode? bytecode = Builder.Build("int i=0       \nwhile i<5     \n  print i     \n  inc i       \nendwhile");
             Runtime.Load(bytecode);
             Runtime.Run();
-            Thread.Sleep(100);
+            SpinWait.SpinUntil(() => Runtime.Output == "01234", 5000);
             Assert.IsTrue(Runtime.Output == "01234");
         }
     }
