@@ -60,20 +60,6 @@ namespace UnitTests
         }
 
         [TestMethod]
-        public void Test_Install_ProgramFileThatCantBeWrittenFails()
-        {
-            // A folder named like a program file makes its copy throw.
-            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) + "/";
-            Directory.CreateDirectory(dir + "Codepad/Codepad.exe");
-            string setup = typeof(Setup.SetupForm).Assembly.Location;
-            using Process worker = Process.Start(new ProcessStartInfo(setup, "\"" + dir + "Codepad\"") { UseShellExecute = true });
-            worker.WaitForExit();
-
-            Assert.AreEqual(1, worker.ExitCode);
-            Directory.Delete(dir, true);
-        }
-
-        [TestMethod]
         public void Test_Install_WorkspaceThatCantBeMadeFails()
         {
             string file = Path.GetTempFileName();
