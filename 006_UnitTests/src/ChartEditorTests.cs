@@ -37,6 +37,34 @@ namespace UnitTests
             Assert.IsTrue(File.Exists(Path.Combine(Folder, "page.vpg")));
         }
 
+        /// <summary>
+        /// A shape low on the page, with a comment that starts with "Radius", opens as it was saved.
+        /// </summary>
+        [TestMethod]
+        public void Test_SavedShapeOpensWithItsTopAndRadius()
+        {
+            string file = Path.Combine(Folder, "low.vis");
+            File.WriteAllText(file, "FrontendVisuPage{\r\nObjects[\r\nShape{\r\nTop:\"1480\";\r\nHeight:\"10\";\r\n" +
+                "Comment:\"Radius rounds the corners\";\r\nRadius:\"5\";\r\n}]\r\n}\r\n");
+            OpenRecent(file);
+            ShapeItemProperties shape = ((ChartShapeItem)Chart.ChartItems[0]).ShapeProperties;
+            Assert.AreEqual(1480, shape.Top);
+            Assert.AreEqual(5, shape.Radius);
+        }
+
+        [TestMethod]
+        public void Test_QuoteInTextIsSavedAndReopened()
+        {
+            Call("OnNewVisuFileClick");
+            Call("AddNewTextClick");
+            ((ChartLabelItem)Chart.ChartItems[0]).LabelProperties.Text = "say \"hi\" now";
+            string file = Path.Combine(Folder, "quote.vis");
+            Assert.IsTrue(Chart.SaveAs(file));
+            Call("OnCloseAllFilesClick");
+            OpenRecent(file);
+            Assert.AreEqual("say \"hi\" now", ((ChartLabelItem)Chart.ChartItems[0]).LabelProperties.Text);
+        }
+
         [TestMethod]
         public void Test_PastedCopyIsSaved()
         {

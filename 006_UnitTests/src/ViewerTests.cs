@@ -1,8 +1,10 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
 using System.Windows.Forms;
 using DeviceStub;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
@@ -73,6 +75,23 @@ namespace UnitTests
                 controller.Disconnect();
                 device.Stop();
             }
+        }
+
+        /// <summary>
+        /// A page as cvisu writes it: keys are found by their whole name, also behind a comment
+        /// that starts with the same word, and a doubled quote reads as one.
+        /// </summary>
+        [TestMethod]
+        public void Test_PageKeysAndQuotedTextAreRead()
+        {
+            string text = "FrontendVisuPage{\r\nSchema:\"V1.0\";\r\nObjects[\r\n" +
+                "Shape{\r\nComment:\"Radius rounds the corners\";\r\nRadius:\"5\";\r\n},\r\n" +
+                "Image{\r\nComment:\"Blinking while the pump runs\";\r\nBlinking:\"500\";\r\n},\r\n" +
+                "Label{\r\nText:\"say \"\"hi\"\" now\";\r\n}]\r\n}\r\n";
+            using VisuPage page = new(null, new MemoryStream(Encoding.UTF8.GetBytes(text)));
+            Assert.AreEqual(5, ((VisuPageShape)page.PageItems[0]).ShapeProperties.Radius);
+            Assert.AreEqual(500, ((VisuPageImage)page.PageItems[1]).ImageProperties.Blinking);
+            Assert.AreEqual("say \"hi\" now", ((VisuPageLabel)page.PageItems[2]).LabelProperties.Text);
         }
 
         /// <summary>

@@ -54,6 +54,30 @@ namespace UnitTests
             }
         }
 
+        /// <summary>
+        /// A radius behind a comment that starts with "Radius", and a text with quotes, reach the
+        /// package as the page has them.
+        /// </summary>
+        [TestMethod]
+        public void Test_RadiusAndQuotedTextArePackedAsWritten()
+        {
+            string folder = Folder();
+            File.WriteAllText(Path.Combine(folder, "main.vis"), Page("Shape{Comment:\"Radius rounds the corners\";Radius:\"5\";},\r\n" +
+                "Label{Text:\"say \"\"hi\"\" now\";}\r\n"));
+
+            var builder = new VisuBuilder.Builder();
+            string package = Path.Combine(folder, "main.vpg");
+            Assert.IsTrue(builder.Build(Path.Combine(folder, "main.vis")));
+            Assert.IsTrue(builder.Packaging(package));
+
+            using (ZipArchive zip = ZipFile.OpenRead(package))
+            {
+                string page = Read(zip, zip.Entries.Single(e => e.Name.EndsWith(".vis")).Name);
+                StringAssert.Contains(page, "Radius:\"5\";");
+                StringAssert.Contains(page, "Text:\"say \"\"hi\"\" now\";");
+            }
+        }
+
         [TestMethod]
         public void Test_LinkToNonPageIsAnError()
         {

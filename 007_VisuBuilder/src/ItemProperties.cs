@@ -57,8 +57,8 @@ namespace VisuBuilder
         }
 
         /// <summary>
-        /// An empty value ("") or a missing key returns the preset. Quotes are not escaped, so a
-        /// value cannot contain '"'.
+        /// An empty value ("") or a missing key returns the preset. A quote inside a value is
+        /// written doubled, e.g. Text:"say ""hi""";, and read back as one.
         /// </summary>
         public string ReadStringProperty(string fields, string name, string preset = "")
         {
@@ -70,9 +70,10 @@ namespace VisuBuilder
                 int first = fields.IndexOf('"', start) + 1;
 
                 int last  = fields.IndexOf('"', first);
+                while (last >= 0 && last + 1 < fields.Length && fields[last + 1] == '"') last = fields.IndexOf('"', last + 2);
                 int count = last - first;
 
-                if (count > 0) value = fields.Substring(first, count);
+                if (count > 0) value = fields.Substring(first, count).Replace("\"\"", "\"");
              }
 
             return value;
@@ -137,7 +138,7 @@ namespace VisuBuilder
 
         public string WriteStringProperty(string name, string value)
         {
-            return String.Format("{0}\"{1}\";\r\n", name, value);
+            return String.Format("{0}\"{1}\";\r\n", name, value.Replace("\"", "\"\""));
         }
 
         public string WriteColorProperty(string name, Color value)

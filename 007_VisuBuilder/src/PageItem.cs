@@ -450,7 +450,7 @@ namespace VisuBuilder
             base.ReadFromString(fields);
             Register = ReadIntProperty(fields, "Register:", 100);
 	        Bitnum = ReadIntProperty(fields, "Bitnum:", 0);
-            Radius = ReadIntProperty(fields, "Radius", 0);
+            Radius = ReadIntProperty(fields, "Radius:", 0);
             OnColor = ReadColorProperty(fields, "OnColor:", Color.Yellow);
             OffColor = ReadColorProperty(fields, "OffColor:", Color.Silver);
             Blinking = ReadIntProperty(fields, "Blinking:", 0);

@@ -65,13 +65,16 @@ namespace VisuViewer
 
             if (index >= 0)
             {
-                // The value is the text between the first two quotes after the name, wherever they
-                // lie. An empty "" yields the preset.
+                // The value is the text between the first quote after the name and the next single
+                // one; a doubled quote inside stands for one quote. An empty "" yields the preset.
                 int pos1 = fields.IndexOf('"', index) + 1;
                 int pos2 = fields.IndexOf('"', pos1);
 
+                while (pos2 >= 0 && pos2 + 1 < fields.Length && fields[pos2 + 1] == '"')
+                    pos2 = fields.IndexOf('"', pos2 + 2);
+
                 if ((pos2 - pos1) > 0)
-                    result = fields.Substring(pos1, pos2 - pos1);
+                    result = fields.Substring(pos1, pos2 - pos1).Replace("\"\"", "\"");
             }
 
             return result;
@@ -147,8 +150,8 @@ namespace VisuViewer
 
         public string WriteStringProperty(string name, string value)
         {
-            // write string property to string
-            return string.Format("{0}\"{1}\";\r\n", name, value);
+            // write string property to string, a quote doubled
+            return string.Format("{0}\"{1}\";\r\n", name, value.Replace("\"", "\"\""));
         }
 
         public string WriteColorProperty(string name, System.Drawing.Color value)

@@ -33,7 +33,7 @@ namespace VisuViewer
 
             Register   = ReadIntProperty(fields, "Register:", 100);
             Bitnum     = ReadIntProperty(fields, "Bitnum:", 0);
-            Radius     = ReadIntProperty(fields, "Radius", 0);
+            Radius     = ReadIntProperty(fields, "Radius:", 0);
             OnColor    = ReadColorProperty(fields, "OnColor:", Color.Yellow);
             OffColor   = ReadColorProperty(fields, "OffColor:", Color.Silver);
             Blinking   = ReadIntProperty(fields, "Blinking:", 0);
@@ -104,7 +104,7 @@ namespace VisuViewer
             Register = ReadIntProperty(fields, "Register:", 100);
             Bitnum   = ReadIntProperty(fields, "Bitnum:", 0);
             Image    = ReadStringProperty(fields, "Image:", "");
-            Blinking = ReadIntProperty(fields, "Blinking", 0);
+            Blinking = ReadIntProperty(fields, "Blinking:", 0);
         }
     }
 

@@ -33,8 +33,8 @@ namespace Codepad
         }
 
         /// <summary>
-        /// Returns the text between the first two double quotes after the name; a missing name or
-        /// empty quotes yields preset.
+        /// Returns the text between the first double quote after the name and the next single one;
+        /// a doubled quote inside stands for one quote. A missing name or empty quotes yields preset.
         /// </summary>
         public string ReadStringProperty(string fields, string name, string preset = "")
         {
@@ -43,7 +43,8 @@ namespace Codepad
             {
                 int index = fields.IndexOf('"', position) + 1;
                 int ident = fields.IndexOf('"', index);
-                if (ident - index > 0) return fields.Substring(index, ident - index);
+                while (ident >= 0 && ident + 1 < fields.Length && fields[ident + 1] == '"') ident = fields.IndexOf('"', ident + 2);
+                if (ident - index > 0) return fields.Substring(index, ident - index).Replace("\"\"", "\"");
             }
             return result;
         }
@@ -83,11 +84,12 @@ namespace Codepad
         }
 
         /// <summary>
-        /// Every entry is name, quoted value, semicolon and CRLF, e.g. Width:"480";.
+        /// Every entry is name, quoted value, semicolon and CRLF, e.g. Width:"480";. A quote in a
+        /// text is doubled, e.g. Text:"say ""hi""";.
         /// </summary>
         public string WriteIntProperty(string name, int value) { return string.Format("{0}\"{1}\";\r\n", name, value); }
         public string WriteBoolProperty(string name, bool value) { return string.Format("{0}\"{1}\";\r\n", name, value); }
-        public string WriteStringProperty(string name, string value) { return string.Format("{0}\"{1}\";\r\n", name, value); }
+        public string WriteStringProperty(string name, string value) { return string.Format("{0}\"{1}\";\r\n", name, value.Replace("\"", "\"\"")); }
         public string WriteColorProperty (string name, Color value) { return string.Format("{0}\"{1}\";\r\n", name, value.Name); }
         public string WriteEnumProperty<T>(string name, T value) { return string.Format("{0}\"{1}\";\r\n", name, value); }
     }

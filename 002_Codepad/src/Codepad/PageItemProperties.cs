@@ -148,9 +148,11 @@ namespace Codepad
 		public virtual void ReadFromString(string fields)
 		{
 
-			// Top and Left are clamped against the size still in place, before Width and Height
-			// are read. For example, Top 1400 stays (max 1450 with Height 50), and then Height 200
-			// is cut to 100. The defaults match the field initialisers.
+			// Top and Left are read while the size is 0, so only the page bounds them; Width and
+			// Height are then clamped to the room left. For example, Top 1480 stays, and then
+			// Height 50 is cut to 20. The defaults match the field initialisers.
+			_Width = 0;
+			_Height = 0;
 			Top = ReadIntProperty(fields, "Top:", 100);
 			Left = ReadIntProperty(fields, "Left:", 100);
 			Width = ReadIntProperty(fields, "Width:", 100);
