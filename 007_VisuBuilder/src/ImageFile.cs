@@ -35,11 +35,11 @@ namespace VisuBuilder
             {
                 try
                 {
-                    FileStream fileStream = new FileStream(filename, FileMode.Open, FileAccess.Read);
+                    // The image reads from its stream until saved, so it gets a copy of its own.
+                    MemoryStream fileStream = new MemoryStream(File.ReadAllBytes(filename));
 
                     ImageData = Image.FromStream(fileStream);
                     FileName = filename;
-                    fileStream.Close();
                     return true;
                 }
                 catch (Exception) {}

@@ -49,19 +49,20 @@ namespace Codepad
 					// write time moves past the cached one.
 					if (picturefile != PictureFileName)
 					{
-						var file = new FileStream(picturefile, FileMode.Open, FileAccess.Read);
+						// The image reads from its stream while drawn, so it gets a copy of its own.
+						var file = new MemoryStream(File.ReadAllBytes(picturefile));
+						PictureData?.Dispose();
 						PictureData = Image.FromStream(file);
 						PictureFileName = picturefile;
 						PictureFileTime = lasttime;
-						file.Close();
 					}
 					else if (lasttime > PictureFileTime)
 					{
-						var file = new FileStream(picturefile, FileMode.Open, FileAccess.Read);
+						var file = new MemoryStream(File.ReadAllBytes(picturefile));
+						PictureData?.Dispose();
 						PictureData = Image.FromStream(file);
 						PictureFileName = picturefile;
 						PictureFileTime = lasttime;
-						file.Close();
 					}
 				}
 				else
