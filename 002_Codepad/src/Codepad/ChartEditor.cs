@@ -428,7 +428,7 @@ namespace Codepad
 				ChartItems.RemoveAllItems();
 				ReadFromString(text);
 				Invalidate();
-			} catch (IOException) {
+			} catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) {
 				MessageDlg.Show("File error!", "Can't read file " + filename + ".", MessageDlgButtons.OK, MessageDlgIcon.Error);
 			}
 		}
@@ -484,6 +484,7 @@ namespace Codepad
 		{
 			LoadFile(FileName);
 			UpdateFileTime();
+			ClearChanges();
 		}
 
 		public void SelectAll()

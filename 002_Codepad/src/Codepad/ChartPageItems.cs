@@ -163,7 +163,7 @@ namespace Codepad
 						}
 
 						i = p;
-						if (objects[i] == ']')
+						if (i == objects.Length || objects[i] == ']')
 						{
 							break;
 						}
