@@ -78,6 +78,29 @@ namespace UnitTests
         }
 
         /// <summary>
+        /// A serial frame without payload (length byte 0) ends at its CRC, so the read reply after
+        /// it still reaches the registers.
+        /// </summary>
+        [TestMethod]
+        public void Test_SerialReplyAfterAnEmptyFrameIsRead()
+        {
+            SerialProtocol protocol = new("USB1");
+            ResponseEventArgs response = null;
+            protocol.OnResponse = (sender, e) => response = e;
+            byte[] Frame(params byte[] data)
+            {
+                ushort crc = protocol.Crc16(data);
+                return new byte[] { 0x01, 0x30 }.Concat(data).Concat(new[] { (byte)(crc & 0xff), (byte)(crc >> 8) }).ToArray();
+            }
+
+            protocol.ReceiveFrame(Frame(0xA8, 0));
+            protocol.ReceiveFrame(Frame(0x98, 5, 0, 5, 1, 0x04, 0xD2));
+            Assert.IsNotNull(response);
+            Assert.AreEqual(5, response.Index);
+            CollectionAssert.AreEqual(new[] { 1234 }, response.Values);
+        }
+
+        /// <summary>
         /// A page as cvisu writes it: keys are found by their whole name, also behind a comment
         /// that starts with the same word, and a doubled quote reads as one.
         /// </summary>

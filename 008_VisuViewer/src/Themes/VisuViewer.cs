@@ -1078,7 +1078,8 @@ namespace VisuViewer
               {
                 Frame.Add(data);
                 Frame.Length += (data);
-                State = RecvState.Values;
+                // A frame with no payload goes straight on to its CRC.
+                State = (data == 0) ? RecvState.Checksum : RecvState.Values;
               }
               else State = RecvState.Wait;
               break;
