@@ -1,8 +1,10 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
 using System.Windows.Forms;
 using DeviceStub;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
@@ -73,6 +75,46 @@ namespace UnitTests
                 controller.Disconnect();
                 device.Stop();
             }
+        }
+
+        /// <summary>
+        /// A serial frame without payload (length byte 0) ends at its CRC, so the read reply after
+        /// it still reaches the registers.
+        /// </summary>
+        [TestMethod]
+        public void Test_SerialReplyAfterAnEmptyFrameIsRead()
+        {
+            SerialProtocol protocol = new("USB1");
+            ResponseEventArgs response = null;
+            protocol.OnResponse = (sender, e) => response = e;
+            byte[] Frame(params byte[] data)
+            {
+                ushort crc = protocol.Crc16(data);
+                return new byte[] { 0x01, 0x30 }.Concat(data).Concat(new[] { (byte)(crc & 0xff), (byte)(crc >> 8) }).ToArray();
+            }
+
+            protocol.ReceiveFrame(Frame(0xA8, 0));
+            protocol.ReceiveFrame(Frame(0x98, 5, 0, 5, 1, 0x04, 0xD2));
+            Assert.IsNotNull(response);
+            Assert.AreEqual(5, response.Index);
+            CollectionAssert.AreEqual(new[] { 1234 }, response.Values);
+        }
+
+        /// <summary>
+        /// A page as cvisu writes it: keys are found by their whole name, also behind a comment
+        /// that starts with the same word, and a doubled quote reads as one.
+        /// </summary>
+        [TestMethod]
+        public void Test_PageKeysAndQuotedTextAreRead()
+        {
+            string text = "FrontendVisuPage{\r\nSchema:\"V1.0\";\r\nObjects[\r\n" +
+                "Shape{\r\nComment:\"Radius rounds the corners\";\r\nRadius:\"5\";\r\n},\r\n" +
+                "Image{\r\nComment:\"Blinking while the pump runs\";\r\nBlinking:\"500\";\r\n},\r\n" +
+                "Label{\r\nText:\"say \"\"hi\"\" now\";\r\n}]\r\n}\r\n";
+            using VisuPage page = new(null, new MemoryStream(Encoding.UTF8.GetBytes(text)));
+            Assert.AreEqual(5, ((VisuPageShape)page.PageItems[0]).ShapeProperties.Radius);
+            Assert.AreEqual(500, ((VisuPageImage)page.PageItems[1]).ImageProperties.Blinking);
+            Assert.AreEqual("say \"hi\" now", ((VisuPageLabel)page.PageItems[2]).LabelProperties.Text);
         }
 
         /// <summary>
