@@ -204,7 +204,7 @@ namespace Codepad
 				Text = text.Replace("\r\n", "\n");
 				Loading = false;
 				ClearUndo();
-			} catch (IOException) {
+			} catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) {
 				MessageDlg.Show("File error!", "Can't read file " + filename + ".", MessageDlgButtons.OK, MessageDlgIcon.Error);
 			}
 		}
