@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Codepad;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
@@ -72,6 +75,53 @@ namespace UnitTests
 
             Assert.IsTrue(Wait(() => progress == 100 && Console.Text == "01234"), Console.Text);
             Assert.IsTrue(Controller.IsConnected);
+        }
+
+        [TestMethod]
+        public void Test_ClosedDownloadDialogTakesNoLaterDownload()
+        {
+            // Not in a download format: the device takes the link and the download ends in an error.
+            string file = Path.Combine(Folder, "text.cod");
+            File.WriteAllText(file, "print 1");
+            var seen = new HashSet<Form>();
+            int messages = 0, before = 0;
+            // Each dialog is answered as a user would: the file is given and Download clicked, every
+            // message is confirmed, and once a message came the dialog is cancelled.
+            using var answer = new Timer { Interval = 50 };
+            answer.Tick += (sender, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                if (dialog is MessageDlg)
+                {
+                    if (seen.Add(dialog)) messages++;
+                    dialog.DialogResult = DialogResult.OK;
+                }
+                else if (dialog is DownloadDialog download && seen.Add(download))
+                {
+                    before = messages;
+                    download.Filename = file;
+                    download.BeginInvoke(new Action(download.AcceptButton.PerformClick));
+                }
+                else if (dialog != null && messages > before) Invoke(dialog, "OnCancelClick", dialog, EventArgs.Empty);
+            };
+            answer.Start();
+
+            // Nothing listens: the download can't start, which one message says.
+            Call("OnDownloadClick");
+            Assert.AreEqual(1, messages);
+
+            var device = new DeviceStub.Device(Port);
+            device.Start();
+            try
+            {
+                // Only the open dialog reports the error of the later download.
+                Call("OnDownloadClick");
+                Assert.AreEqual(2, messages);
+            }
+            finally
+            {
+                device.Stop();
+            }
         }
 
         [TestMethod]

@@ -129,6 +129,11 @@ namespace Codepad {
     		{
 			// The form cannot close during a transfer; Cancel or Escape must stop it first.
 			e.Cancel = Connection.IsDownload;
+			// A closed dialog takes no events of a later download on the same controller.
+			if(!e.Cancel) {
+				Connection.ProgressMessage -= OnDownloadProgress;
+				Connection.ErrorMessage -= OnDownloadError;
+			}
 		}
 
 		private void OnKeyPress(Object sender, KeyPressEventArgs e)

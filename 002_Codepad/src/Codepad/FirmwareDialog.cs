@@ -148,6 +148,13 @@ namespace Codepad
             // Character 27 is Escape. KeyPreview lets the form see it first.
             if (e.KeyChar == 27) OnCancelClick(sender, e);
         }
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            // A closed dialog takes no events of a later download on the same controller.
+            Connection.ProgressMessage -= OnDownloadProgress;
+            Connection.ErrorMessage -= OnDownloadError;
+            base.OnFormClosed(e);
+        }
         private void OnMeasureItem(object sender, MeasureItemEventArgs e)
         {
             // "Wg" spans ascender and descender, so the row fits any text.
