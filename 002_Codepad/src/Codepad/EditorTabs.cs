@@ -136,6 +136,8 @@ namespace Codepad
 			}
 
 			Menu.Renderer = new ToolStripProfessionalRenderer(new Themes.ThemeColorTable());
+			// Disposed once closed, after a clicked item has had its click.
+			Menu.Closed += (s, a) => BeginInvoke(new Action(Menu.Dispose));
 			// The menu is placed so its right side lies 21 pixels left of the strip's right edge.
 			Menu.Show(this, Position.X - Menu.Width - 21, Position.Y);
 		}

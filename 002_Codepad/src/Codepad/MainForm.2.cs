@@ -805,7 +805,7 @@ namespace Codepad
         {
             // Position Findmess at the top right corner of the current editor
             Point pos = EditorPanel.PointToScreen(new Point(EditorPanel.Left + EditorPanel.Width, EditorPanel.Top));
-            FindDialog findDlg = new FindDialog(FindDialog.Mode.Find, Find, false);
+            using FindDialog findDlg = new FindDialog(FindDialog.Mode.Find, Find, false);
             if (CurrentEditor != null)
             {
                 findDlg.SearchText = CurrentEditor.Selection;
@@ -835,7 +835,7 @@ namespace Codepad
             // Position Findmess at the top right corner of the current editor
             Point pos = EditorPanel.PointToScreen(new Point(EditorPanel.Left + EditorPanel.Width, EditorPanel.Top));
             // Searching the project folder is offered only when a project folder is set.
-            FindDialog findDlg = new FindDialog(FindDialog.Mode.FindAll, Find, ProjectView.ProjectFolder != "");
+            using FindDialog findDlg = new FindDialog(FindDialog.Mode.FindAll, Find, ProjectView.ProjectFolder != "");
             int lines = 0;
             findDlg.SearchText = CurrentEditor != null ? CurrentEditor.Selection : "";
             findDlg.Location = new Point(pos.X - findDlg.Width - 30, pos.Y - 20);
@@ -890,7 +890,7 @@ namespace Codepad
             Editor editor = CurrentEditor;
             if (editor != null)
             {
-                FindDialog findDlg = new FindDialog(FindDialog.Mode.Replace, Find, false);
+                using FindDialog findDlg = new FindDialog(FindDialog.Mode.Replace, Find, false);
                 findDlg.Location = new Point(pos.X - findDlg.Width - 30, pos.Y - 20);
                 findDlg.SearchText = editor.Selection;
                 if (findDlg.ShowDialog(this) == DialogResult.OK)
@@ -899,7 +899,7 @@ namespace Codepad
                     Search options = findDlg.SearchFromCursor ? Search.Forward : Search.Begin;
 
                     // Ask before each replacement - create yes/no dialog box.
-                    MessageDlg ask = new MessageDlg("Replace this occurence?",
+                    using MessageDlg ask = new MessageDlg("Replace this occurence?",
                           "Select Ignore to replace and skip this question for all subsequent occurences.", MessageDlgButtons.IgnoreYesNoCancel , MessageDlgIcon.Question);
                         ask.Location = new Point( pos.X - ask.Width - 30, pos.Y - 20);
                         ask.StartPosition = FormStartPosition.Manual;
@@ -1005,7 +1005,7 @@ namespace Codepad
         private void OnDownloadClick(object sender, EventArgs e)
         {
             // Open dialog box and ask for port and download file.
-            DownloadDialog dlDlg = new DownloadDialog(Controller, ProjectView.PathName);
+            using DownloadDialog dlDlg = new DownloadDialog(Controller, ProjectView.PathName);
             if (EditorList.SaveAllFiles(false))
             {
                 string filename = null;
