@@ -106,7 +106,7 @@ namespace Emulator
 
         private void DrawScreen(Graphics graphics)
         {
-            Pen back = new Pen(Color.FromArgb(185, 185, 185));
+            using Pen back = new Pen(Color.FromArgb(185, 185, 185));
             // Grid dots fall every 16 screen pixels, which is every 8 device pixels, one page
             // height.
             for (int i = 16; i < Width; i += 16)
@@ -119,7 +119,7 @@ namespace Emulator
 
         private void DrawPixels(Graphics graphics)
         {
-            Pen pen = new Pen(ForeColor);
+            using Pen pen = new Pen(ForeColor);
             for (int index = 0; index < Dots.Length; ++index)
             {
                 byte mask = Dots[index];

@@ -61,7 +61,7 @@ namespace VisuBuilder
                 string name = Path.ChangeExtension(resource.ResourceName, ".png");
                 using (var entry = new BinaryWriter(PackageArchive.CreateEntry(name, CompressionLevel.Optimal).Open()))
                 {
-                    Bitmap bitmap = new Bitmap(resource.ImageData);
+                    using Bitmap bitmap = new Bitmap(resource.ImageData);
                     using (var image = new MemoryStream())
                     {
                         bitmap.Save(image, ImageFormat.Png);

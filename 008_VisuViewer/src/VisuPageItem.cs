@@ -189,8 +189,8 @@ namespace VisuViewer
         {
             Rectangle location = new Rectangle(bounds.Left + Position.X, bounds.Top + Position.Y,
                      ShapeProperties.Width, ShapeProperties.Height);
-            Brush fillBrush = new SolidBrush((State) ? ShapeProperties.OnColor : ShapeProperties.OffColor);
-            Pen outlinePen = new Pen(fillBrush, 1.5f);
+            using Brush fillBrush = new SolidBrush((State) ? ShapeProperties.OnColor : ShapeProperties.OffColor);
+            using Pen outlinePen = new Pen(fillBrush, 1.5f);
             // This is the corner diameter, capped at the item's width and height.
             int rounded = ShapeProperties.Radius * 2;
 

@@ -64,11 +64,11 @@ namespace Codepad
             // Left and Top are offsets from the bounds origin; bounds at (10,20) with Left 5 draws
             // at x 15.
             System.Drawing.Rectangle rect = new System.Drawing.Rectangle(bounds.Left + Left, bounds.Top + Top, Width, Height);
-            System.Drawing.StringFormat stringFormat = new System.Drawing.StringFormat();
-            GraphicsPath roundRect = RoundRect(rect, 4);
+            using System.Drawing.StringFormat stringFormat = new System.Drawing.StringFormat();
+            using GraphicsPath roundRect = RoundRect(rect, 4);
             // Alpha 0xAF (175 of 255) leaves the fill partly see-through.
             System.Drawing.Brush brush = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(0xAF, 0xF5, 0xF5, 0xF5));
-            System.Drawing.Brush fontBrush = new System.Drawing.SolidBrush(System.Drawing.Color.Black);
+            using System.Drawing.Brush fontBrush = new System.Drawing.SolidBrush(System.Drawing.Color.Black);
             System.Drawing.Pen pen = new System.Drawing.Pen(System.Drawing.Color.LightGray, 1.5f); 
 
             stringFormat.LineAlignment = System.Drawing.StringAlignment.Center;
@@ -76,6 +76,8 @@ namespace Codepad
 
             if (Highlight)
             {
+                brush.Dispose();
+                pen.Dispose();
                 brush = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(0xAF, System.Drawing.SystemColors.GradientInactiveCaption));
                 pen = new System.Drawing.Pen(System.Drawing.SystemColors.HotTrack);
             }
@@ -83,6 +85,8 @@ namespace Codepad
             graphics.FillPath(brush, roundRect);
             graphics.DrawPath(pen, roundRect);
             graphics.DrawString(Caption, Font, fontBrush, rect, stringFormat);
+            brush.Dispose();
+            pen.Dispose();
         }
 
         /// <summary>

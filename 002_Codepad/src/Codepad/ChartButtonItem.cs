@@ -38,9 +38,9 @@ namespace Codepad
 		public override void DrawItem(Graphics graphics, Rectangle bounds)
 		{
 			var r = new Rectangle(bounds.Left + Position.X, bounds.Top + Position.Y, ButtonProperties.Width, ButtonProperties.Height);
-			Brush textbrush = new SolidBrush(ButtonProperties.FontColor);
-			Brush backbrush = new SolidBrush(ButtonProperties.Color);
-			var sf = new StringFormat();
+			using Brush textbrush = new SolidBrush(ButtonProperties.FontColor);
+			using Brush backbrush = new SolidBrush(ButtonProperties.Color);
+			using var sf = new StringFormat();
 			// Text area is shifted down 1 pixel and inset 5 pixels on each side.
 			var rr = r;
 			rr.Y += 1;
@@ -52,9 +52,9 @@ namespace Codepad
 			// inside a black border.
 			if (ButtonProperties.Style == ItemButtonStyle.Button)
 			{
-				var brightpen = new Pen(ControlPaint.Light(ButtonProperties.Color, 1.4f), 1.5f);
-				var shadepen = new Pen(ControlPaint.Dark(ButtonProperties.Color, 0.2f), 1.5f);
-				var borderpen = new Pen(Color.Black, 1.5f);
+				using var brightpen = new Pen(ControlPaint.Light(ButtonProperties.Color, 1.4f), 1.5f);
+				using var shadepen = new Pen(ControlPaint.Dark(ButtonProperties.Color, 0.2f), 1.5f);
+				using var borderpen = new Pen(Color.Black, 1.5f);
 				graphics.FillRectangle(backbrush, r);
 				graphics.DrawRectangle(borderpen, r);
 				graphics.DrawLine(brightpen, r.X + 1, r.Y + 1, r.Right - 1, r.Y + 1);
@@ -64,7 +64,7 @@ namespace Codepad
 			}
 			else if (ButtonProperties.Style == ItemButtonStyle.Modern)
 			{
-				var shadepen = new Pen(ControlPaint.Dark(ButtonProperties.Color, 0.2f), 1.5f);
+				using var shadepen = new Pen(ControlPaint.Dark(ButtonProperties.Color, 0.2f), 1.5f);
 				graphics.FillRectangle(backbrush, r);
 				graphics.DrawRectangle(shadepen, r);
 			}
@@ -76,13 +76,14 @@ namespace Codepad
 			{
 				// Any other style is drawn as a faint translucent fill (alpha 20) with a dashed
 				// outline.
-				var backbrush2 = new SolidBrush(Color.FromArgb(20, Color.Silver));
-				var dashpen = new Pen(Color.Silver, 1.5f) { DashStyle = System.Drawing.Drawing2D.DashStyle.Dash };
+				using var backbrush2 = new SolidBrush(Color.FromArgb(20, Color.Silver));
+				using var dashpen = new Pen(Color.Silver, 1.5f) { DashStyle = System.Drawing.Drawing2D.DashStyle.Dash };
 				graphics.FillRectangle(backbrush2, r);
 				graphics.DrawRectangle(dashpen, r);
 			}
 
-			graphics.DrawString(ButtonProperties.Text, ButtonProperties.Font, textbrush, rr, sf);
+			using var textfont = ButtonProperties.Font;
+			graphics.DrawString(ButtonProperties.Text, textfont, textbrush, rr, sf);
 			base.DrawItem(graphics, bounds);
 		}
 	}

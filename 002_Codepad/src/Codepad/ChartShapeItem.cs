@@ -36,8 +36,8 @@ namespace Codepad
 		public override void DrawItem(Graphics graphics, Rectangle bounds)
 		{
 			var r = new Rectangle(bounds.Left + Position.X, bounds.Top + Position.Y, ShapeProperties.Width, ShapeProperties.Height);
-			Brush offbrush = new SolidBrush(ShapeProperties.OffColor);
-			Pen offpen = new Pen(offbrush, 1.5f);
+			using Brush offbrush = new SolidBrush(ShapeProperties.OffColor);
+			using Pen offpen = new Pen(offbrush, 1.5f);
 			// Radius is turned into a corner diameter capped by width and height. For example
 			// 100x50 with radius 40 gives 80, capped to 50.
 			var cornerR = ShapeProperties.Radius * 2;

@@ -33,19 +33,20 @@ namespace Codepad
 
 		public override void DrawItem(Graphics graphics, Rectangle bounds)
 		{
-			Brush framebrush = new SolidBrush(ValueProperties.Color);
-			var sf = new StringFormat();
+			using Brush framebrush = new SolidBrush(ValueProperties.Color);
+			using var sf = new StringFormat();
 			// The text area is inset 5 pixels on each side so it does not touch the frame.
 			var r = new Rectangle(bounds.Left + Position.X, bounds.Top + Position.Y, ValueProperties.Width, ValueProperties.Height);
-			Brush font = new SolidBrush(ValueProperties.FontColor);
-			var pen = new Pen(Color.Black, 1.5f);
+			using Brush font = new SolidBrush(ValueProperties.FontColor);
+			using var pen = new Pen(Color.Black, 1.5f);
 			var rr = r;
 			rr.Inflate(-5, 0);
 			sf.Alignment = ValueProperties.Align;
 			sf.LineAlignment = StringAlignment.Center;
 			// Fill first, then text, then the optional border, then the selection marks.
 			graphics.FillRectangle(framebrush, r);
-			graphics.DrawString(ValueProperties.Text, ValueProperties.Font, font, rr, sf);
+			using var textfont = ValueProperties.Font;
+			graphics.DrawString(ValueProperties.Text, textfont, font, rr, sf);
 			if (ValueProperties.Border)
 			{
 				graphics.DrawRectangle(pen, r);

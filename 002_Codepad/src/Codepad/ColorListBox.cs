@@ -80,13 +80,13 @@ namespace Codepad
                 {
                     // Drawing goes into a buffer the size of the item and reaches the screen
                     // through Render.
-                    BufferedGraphics bG = BufferedGraphicsManager.Current.Allocate(e.Graphics, e.Bounds);
+                    using BufferedGraphics bG = BufferedGraphicsManager.Current.Allocate(e.Graphics, e.Bounds);
                     // Mono's buffer doesn't shift its drawing to the bounds as .NET's does.
                     if (Type.GetType("Mono.Runtime") != null) bG.Graphics.TranslateTransform(-e.Bounds.X, -e.Bounds.Y);
 
                     System.Drawing.Rectangle itemRect = new System.Drawing.Rectangle(e.Bounds.X, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
-                    SolidBrush foreBrush = new SolidBrush(System.Drawing.Color.Navy);
-                    SolidBrush backBrush = new SolidBrush(BackColor);
+                    using SolidBrush foreBrush = new SolidBrush(System.Drawing.Color.Navy);
+                    using SolidBrush backBrush = new SolidBrush(BackColor);
 
                     // string of the text to draw
                     string text = e.Index >= 0 ? Items[e.Index].ToString() : "";

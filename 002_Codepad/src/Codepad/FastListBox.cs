@@ -25,8 +25,8 @@ namespace Codepad
         {
             // OnPaint(): paint background
             //            fill un-updated area & find remaining (update/clip) region
-            System.Drawing.Region updateArea = new System.Drawing.Region(e.ClipRectangle);
-            System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(BackColor);
+            using System.Drawing.Region updateArea = new System.Drawing.Region(e.ClipRectangle);
+            using System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(BackColor);
             // The whole clip rectangle is cleared first, so space below the last item shows the
             // back colour.
             e.Graphics.FillRegion(brush, updateArea);

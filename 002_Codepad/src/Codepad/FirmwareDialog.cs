@@ -165,12 +165,12 @@ namespace Codepad
         {
             if ((e.Bounds.Width > 0) && (e.Bounds.Height > 0))
             {
-                BufferedGraphics bg = BufferedGraphicsManager.Current.Allocate(e.Graphics, e.Bounds);
+                using BufferedGraphics bg = BufferedGraphicsManager.Current.Allocate(e.Graphics, e.Bounds);
                 // Mono's buffer doesn't shift its drawing to the bounds as .NET's does.
                 if (Type.GetType("Mono.Runtime") != null) bg.Graphics.TranslateTransform(-e.Bounds.X, -e.Bounds.Y);
                 Rectangle bounds = new Rectangle(e.Bounds.X, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
-                SolidBrush forebrush = new SolidBrush(SystemColors.WindowText);
-                SolidBrush backbrush = new SolidBrush(SystemColors.Window);
+                using SolidBrush forebrush = new SolidBrush(SystemColors.WindowText);
+                using SolidBrush backbrush = new SolidBrush(SystemColors.Window);
                 // Index is -1 when there is no item to draw, so empty text is painted.
                 string item = e.Index >= 0 ? FirmwareBox.Items[e.Index].ToString() : "";
                 if ((e.State & DrawItemState.Selected) == DrawItemState.Selected)

@@ -661,7 +661,7 @@ namespace Codepad
 			// One pixel is taken off the width and height so the border rectangle lies inside the
 			// bounds.
 			var rect = new Rectangle(0, 0, e.Bounds.Width - 1, e.Bounds.Height - 1);
-			var font = new Font("Segoe UI", 9);
+			using var font = new Font("Segoe UI", 9);
 
 			e.DrawBackground();
 			e.Graphics.DrawRectangle(SystemPens.ControlDark, rect);

@@ -122,14 +122,14 @@ namespace Codepad
 			{
 				if (e.Bounds.Height > 0)
 				{
-					var g = BufferedGraphicsManager.Current.Allocate(e.Graphics, e.Bounds);
+					using var g = BufferedGraphicsManager.Current.Allocate(e.Graphics, e.Bounds);
 					// Mono's buffer doesn't shift its drawing to the bounds as .NET's does.
 					if (System.Type.GetType("Mono.Runtime") != null) g.Graphics.TranslateTransform(-e.Bounds.X, -e.Bounds.Y);
-					var sb = new SolidBrush(SystemColors.WindowText);
-					var sb2 = new SolidBrush(SystemColors.HotTrack);
+					using var sb = new SolidBrush(SystemColors.WindowText);
+					using var sb2 = new SolidBrush(SystemColors.HotTrack);
 					var r = new Rectangle(e.Bounds.X, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
 
-					var bb = new SolidBrush(BackColor);
+					using var bb = new SolidBrush(BackColor);
 					if ((e.State & DrawItemState.Selected) == DrawItemState.Selected)
 					{
 						bb.Color = Color.DarkGray;
@@ -137,9 +137,9 @@ namespace Codepad
 						sb2.Color = Color.White;
 					}
 
-					var font = new Font(e.Font, FontStyle.Regular);
-					var fonti = new Font(e.Font, FontStyle.Italic);
-					var fontb = new Font(e.Font, FontStyle.Bold);
+					using var font = new Font(e.Font, FontStyle.Regular);
+					using var fonti = new Font(e.Font, FontStyle.Italic);
+					using var fontb = new Font(e.Font, FontStyle.Bold);
 					// Item text has the form "Kind,Name" or "Kind,Name|Regs[n].b". For example
 					// "Shape,Lamp|Regs[3].2" splits into "Shape", "Lamp" and "Regs[3].2". The '|'
 					// is dropped. Index -1 gives an empty string, so only the background is drawn.

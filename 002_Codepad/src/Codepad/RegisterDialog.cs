@@ -278,13 +278,13 @@ namespace Codepad
 			if (e.Bounds.Width > 0 && e.Bounds.Height > 0)
 			{
 				BufferedGraphicsContext context = BufferedGraphicsManager.Current;
-				BufferedGraphics bufg = context.Allocate(e.Graphics, e.Bounds);
+				using BufferedGraphics bufg = context.Allocate(e.Graphics, e.Bounds);
 				// Mono's buffer doesn't shift its drawing to the bounds as .NET's does.
 				if (Type.GetType("Mono.Runtime") != null) bufg.Graphics.TranslateTransform(-e.Bounds.X, -e.Bounds.Y);
 				Rectangle r = new Rectangle(e.Bounds.X, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
 
-				SolidBrush foreBrush = new SolidBrush(SystemColors.WindowText);
-				SolidBrush backBrush = new SolidBrush(SystemColors.Window);
+				using SolidBrush foreBrush = new SolidBrush(SystemColors.WindowText);
+				using SolidBrush backBrush = new SolidBrush(SystemColors.Window);
 
 				// An index of -1 means there is no item to draw, so an empty string is used.
 				string str = e.Index >= 0 ? ((ComboBox)sender).Items[e.Index].ToString() : "";

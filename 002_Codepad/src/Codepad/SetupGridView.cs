@@ -752,19 +752,19 @@ namespace Codepad
                 {
                     if (e.Index >= 0)
                     {
-                        var b = BufferedGraphicsManager.Current.Allocate(e.Graphics, e.Bounds);
+                        using var b = BufferedGraphicsManager.Current.Allocate(e.Graphics, e.Bounds);
                         // Mono's buffer doesn't shift its drawing to the bounds as .NET's does.
                         if (Type.GetType("Mono.Runtime") != null) b.Graphics.TranslateTransform(-e.Bounds.X, -e.Bounds.Y);
 
                         Rectangle graphics = new Rectangle(e.Bounds.X, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
                         Rectangle leftbound = new Rectangle(e.Bounds.X, e.Bounds.Y, Column, e.Bounds.Height);
                         Rectangle rightbound = new Rectangle(Column, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
-                        Pen framepen = new Pen(Color.FromArgb(175, 175, 175));
-                        Pen linepen = new Pen(Color.FromArgb(210, 210, 210));
-                        Pen iconpen = new Pen(Color.FromArgb(50, 50, 50));
-                        SolidBrush foreground = new SolidBrush(Color.Black);
-                        SolidBrush valuecolor = new SolidBrush(Color.Crimson);
-                        SolidBrush background = new SolidBrush(BackColor);
+                        using Pen framepen = new Pen(Color.FromArgb(175, 175, 175));
+                        using Pen linepen = new Pen(Color.FromArgb(210, 210, 210));
+                        using Pen iconpen = new Pen(Color.FromArgb(50, 50, 50));
+                        using SolidBrush foreground = new SolidBrush(Color.Black);
+                        using SolidBrush valuecolor = new SolidBrush(Color.Crimson);
+                        using SolidBrush background = new SolidBrush(BackColor);
                         Property property = Items[e.Index] as Property;
                         string value = Items[e.Index].ToString();
                         string name = "";

@@ -190,13 +190,13 @@ namespace DownloadUtility
             if (e.Bounds.Width > 0 && e.Bounds.Height > 0)
             {
                 var buffer = BufferedGraphicsManager.Current;
-                var grfx = buffer.Allocate(e.Graphics, e.Bounds);
+                using var grfx = buffer.Allocate(e.Graphics, e.Bounds);
                 // Mono's buffer doesn't shift its drawing to the bounds as .NET's does.
                 if (Type.GetType("Mono.Runtime") != null) grfx.Graphics.TranslateTransform(-e.Bounds.X, -e.Bounds.Y);
 
                 var rect = new Rectangle(e.Bounds.X, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
-                var textbrush = new SolidBrush(SystemColors.WindowText);
-                var backbrush = new SolidBrush(SystemColors.Window);
+                using var textbrush = new SolidBrush(SystemColors.WindowText);
+                using var backbrush = new SolidBrush(SystemColors.Window);
 
                 // Index -1 is the edit area with no item, drawn as empty text.
                 var fname = e.Index >= 0 ? FirmwareBox.Items[e.Index].ToString() : "";
