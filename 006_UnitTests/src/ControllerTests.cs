@@ -93,5 +93,28 @@ namespace UnitTests
                 device.Stop();
             }
         }
+
+        [TestMethod]
+        public void Test_ConsoleShowsTextAfterEmptyFrameAndEscapes()
+        {
+            var device = new DeviceStub.Device(Port);
+            device.Start();
+            try
+            {
+                Call("OnConnectClick");
+                System.Threading.Thread.Sleep(200);
+                // a confirmation frame with no payload, then text
+                ushort crc = DeviceStub.Device.CRC16(new byte[] { 0x81, 0x00 }, 0, 2);
+                device.Print("\x01\x30\x81\x00" + (char)(crc & 0xFF) + (char)(crc >> 8) + "Hi");
+                Assert.IsTrue(Wait(() => Console.Text == "Hi"), Console.Text);
+                // text after a value ended by CR, with another ESC in the same buffer
+                device.Print("\x1b" + "Ex=1\rab\x1b\n");
+                Assert.IsTrue(Wait(() => Console.Text == "Hi.ab"), Console.Text);
+            }
+            finally
+            {
+                device.Stop();
+            }
+        }
     }
 }

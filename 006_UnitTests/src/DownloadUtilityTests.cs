@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Net.Sockets;
 using System.Threading;
+using System.Windows.Forms;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
 namespace UnitTests
@@ -40,6 +41,36 @@ namespace UnitTests
             var controller = new DownloadUtility::Connections.Controller(null) { Ethernet = true, Address = "127.0.0.1", Port = Loopback.FreePort() };
             controller.DownloadFile(file);
             Assert.IsFalse(controller.IsDownload);
+        }
+
+        [TestMethod]
+        public void Test_TraceShowsTextAfterEmptyFrameAndEscapes()
+        {
+            int port = Loopback.FreePort();
+            var device = new DeviceStub.Device(port);
+            device.Start();
+            using var owner = new Control();
+            _ = owner.Handle;
+            string trace = "";
+            var controller = new DownloadUtility::Connections.Controller(owner) { Ethernet = true, Address = "127.0.0.1", Port = port };
+            controller.TraceMessage = (sender, e) => trace += e.TraceMessage;
+            try
+            {
+                Assert.IsTrue(controller.Connect());
+                Thread.Sleep(200);
+                // a reset reply with no payload, then text
+                ushort crc = DeviceStub.Device.CRC16(new byte[] { 0x81, 0x00 }, 0, 2);
+                device.Print("\x01\x30\x81\x00" + (char)(crc & 0xFF) + (char)(crc >> 8) + "Hi");
+                Assert.IsTrue(IdeTests.Wait(() => trace == "Hi"), trace);
+                // text after a value ended by CR, with another ESC in the same buffer
+                device.Print("\x1b" + "Ex=1\rab\x1b\n");
+                Assert.IsTrue(IdeTests.Wait(() => trace == "Hi\x1b" + "ab"), trace);
+            }
+            finally
+            {
+                controller.Disconnect();
+                device.Stop();
+            }
         }
     }
 }

@@ -86,7 +86,7 @@ namespace UnitTests
         /// Pumps the window's messages until done holds, at most 5 s; again is repeated every
         /// 200 ms meanwhile.
         /// </summary>
-        protected static bool Wait(Func<bool> done, Action again = null)
+        protected internal static bool Wait(Func<bool> done, Action again = null)
         {
             DateTime end = DateTime.Now.AddSeconds(5);
             DateTime next = DateTime.Now;

@@ -87,12 +87,12 @@ namespace DeviceStub
 		}
 
 		// What a running program prints goes to every host on the debug port, escape sequences
-		// (ESC E name=value CR, ESC A..D value CR) included.
+		// (ESC E name=value CR, ESC A..D value CR) included, one byte per char as the device sends.
 		public void Print(String text)
 		{
 			lock (Hosts)
 				foreach (var stream in Hosts)
-					Send(stream, Encoding.ASCII.GetBytes(text));
+					Send(stream, Encoding.GetEncoding(28591).GetBytes(text));
 		}
 
 		// Debug protocol: frames and, after a reset, Intel-hex records without line ends.

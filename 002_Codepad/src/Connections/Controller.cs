@@ -255,11 +255,11 @@ namespace Connections
 							// DbgFrame.Length counts the code byte, the length byte and two CRC
 							// bytes (4) plus the payload. A length byte above 251 would overflow
 							// the 256-byte buffer, so it drops back to Wait. Example: length byte
-							// 3 gives a 7-byte frame.
+							// 3 gives a 7-byte frame, and length byte 0 goes on with the CRC.
 							if(DbgFrame.Length + data < 256) {
 								DbgFrame.Add(data);
 								DbgFrame.Length += data;
-								DbgState = DebugState.Values;
+								DbgState = (data > 0) ? DebugState.Values : DebugState.Checksum;
 							} else {
 								DbgState = DebugState.Wait;
 							}
@@ -323,7 +323,7 @@ namespace Connections
 					switch(EscState) {
 						case EscapeState.Esc:
 							if(mark >= 0) {
-								trace += message.Substring(index-1, mark);
+								trace += message.Substring(index-1, mark-index+1);
 								message = message.Remove(0, mark+1);
 								EscState = EscapeState.Code;
 								index = 0;

@@ -59,8 +59,8 @@ namespace Connections
         }
 
         /// <summary>
-        /// Waits at most Timeout ms. Returns false on timeout or error, and starts receiving only
-        /// once connected.
+        /// Waits at most Timeout ms. Returns false on timeout or error, closing the socket and a
+        /// pending connect, and starts receiving only once connected.
         /// </summary>
         public bool Connect()
         {
@@ -78,6 +78,7 @@ namespace Connections
             }
             catch { }
 
+            Close();
             return false;
         }
 

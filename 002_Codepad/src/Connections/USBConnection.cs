@@ -157,7 +157,7 @@ namespace Connections
             try
             {
                 byte[] buffer = new byte[BytesReceived];
-                ReadBuffer(buffer);
+                Array.Resize(ref buffer, ReadBuffer(buffer));
                 return buffer;
             }
             catch 

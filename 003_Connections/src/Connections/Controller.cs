@@ -545,11 +545,11 @@ namespace Connections
                             // Length starts at 4 for the code, length and two CRC bytes; the
                             // payload must keep the total under MaxSize or the frame is dropped
                             // and the parser waits for the next sync. Example: a length byte of 3
-                            // gives Length 7.
+                            // gives Length 7, and a length byte of 0 goes on with the CRC.
                             if (DbgFrame.Length + c < DebugFrame.MaxSize) {
                                 DbgFrame.Add(c);
                                 DbgFrame.Length += c;
-                                DbgState = DebugState.Values;
+                                DbgState = (c > 0) ? DebugState.Values : DebugState.Checksum;
                             }
                             else
                                 DbgState = DebugState.Wait;
@@ -618,7 +618,7 @@ namespace Connections
                                 // Text up to the escape goes to the output, then the message is
                                 // cut after the escape so that parsing goes on from its first
                                 // character.
-                                buffer += message.Substring(ii - 1, kk);
+                                buffer += message.Substring(ii - 1, kk - ii + 1);
                                 message = message.Remove(0, kk + 1);
                                 EscState = EscapeState.Code;
                                 ii = 0;

@@ -35,8 +35,8 @@ namespace Connections
 			try
 			{
 				var r = BeginConnect(Address, Port, Connecting, null);
-				// Waits at most Timeout milliseconds; a late connect still finishes in Connecting
-				// but this returns false.
+				// Waits at most Timeout milliseconds; on failure the socket is closed, so a late
+				// connect ends in Connecting and this returns false.
 				if (r.AsyncWaitHandle.WaitOne(Timeout) && Connected)
 				{
 					BeginReceive();
@@ -44,6 +44,7 @@ namespace Connections
 				}
 			}
 			catch { }
+			Close();
 			return false;
 		}
 
@@ -190,7 +191,7 @@ namespace Connections
 			try
 			{
 				var b = new byte[BytesReceived];
-				ReadBuffer(b);
+				Array.Resize(ref b, ReadBuffer(b));
 				return b;
 			}
 			catch { }

@@ -134,7 +134,7 @@ namespace Connections
 			{
 				// Sized from BytesToRead at this moment; later bytes stay for the next read.
 				var b = new byte[BytesReceived];
-				ReadBuffer(b);
+				Array.Resize(ref b, ReadBuffer(b));
 				return b;
 			}
 			catch { }
