@@ -116,5 +116,16 @@ namespace UnitTests
                 device.Stop();
             }
         }
+
+        [TestMethod]
+        public void Test_ConsoleShowsTextAppendedFromReceiveThread()
+        {
+            // the console has its window, as in the shown IDE
+            _ = Console.Handle;
+            var receive = new System.Threading.Thread(() => Console.Append("Hi"));
+            receive.Start();
+            receive.Join();
+            Assert.IsTrue(Wait(() => Console.Text == "Hi"), Console.Text);
+        }
     }
 }

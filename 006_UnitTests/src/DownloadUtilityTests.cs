@@ -72,5 +72,17 @@ namespace UnitTests
                 device.Stop();
             }
         }
+
+        [TestMethod]
+        public void Test_TraceTextBoxShowsTextAppendedFromReceiveThread()
+        {
+            using var owner = new Form();
+            var console = new DownloadUtility::Terminal.TraceTextBox(owner);
+            _ = console.Handle;
+            var receive = new Thread(() => console.Append("Hi"));
+            receive.Start();
+            receive.Join();
+            Assert.IsTrue(IdeTests.Wait(() => console.Text == "Hi"), console.Text);
+        }
     }
 }

@@ -106,8 +106,8 @@ namespace Terminal
             
             AppendLock = new object();
             AppendBuffer = new StringBuilder();
-            // This is a Windows Forms timer, so OnAppendBuffer runs on the UI thread even when
-            // Append is called from a receive thread.
+            // This is a Windows Forms timer, so OnAppendBuffer runs on the UI thread. Append
+            // called from a receive thread passes itself on to the UI thread first.
             AppendTimer = new Timer();
             AppendTimer.Tick += OnAppendBuffer;
             AppendTimer.Interval = 50; // in ms, small value to see the effect while transferring MBytes :-)
@@ -258,12 +258,12 @@ namespace Terminal
 
 
         /// <summary>
-        /// With CRLFOut every "\r" is expanded, so a pasted "\r\n" goes out as "\r\n\n".
+        /// With CRLFOut every "\r" is expanded, and a pasted "\r\n" goes out once as "\r\n".
         /// </summary>
         void SendText(string text)
         {
             if (CRLFOut)
-                text = text.Replace("\r", "\r\n");
+                text = text.Replace("\r\n", "\r").Replace("\r", "\r\n");
             if (SendData != null)
                 SendData(this, new SendEventArgs(text));
         }
@@ -318,10 +318,11 @@ namespace Terminal
                     while (ln.Length > 0)
                     {
                         int linLen = CurrLength(Text);
-                        // Whatever exceeds the space left goes to a new line. Example: with width
-                        // 120, 130 chars on an empty line give 120 chars, a break, then 10.
+                        // Whatever exceeds the space left goes to a new line; the line end takes
+                        // no space. Example: with width 120, 130 chars on an empty line give 120
+                        // chars, a break, then 10.
                         int linMax = MaxLineLength - linLen;
-                        if (ln.Length > linMax)
+                        if (ln.TrimEnd('\r', '\n').Length > linMax)
                         {
                             base.AppendText(ln.Substring(0, linMax));
                             base.AppendText(Environment.NewLine);
@@ -411,6 +412,11 @@ namespace Terminal
         public void Append(string text)
         {
             // Slow down text auto update and fix reentrant array access in string.Split()
+            if (InvokeRequired)
+            {
+                BeginInvoke(new Action<string>(Append), text);
+                return;
+            }
 
             lock (AppendLock)
             {

@@ -165,8 +165,8 @@ namespace Terminal {
     }
 
     private void SendText(String text) {
-      // Any CR becomes CRLF, so an existing "\r\n" becomes "\r\r\n".
-      if (CRLFOut) text = text.Replace("\r", "\r\n");
+      // Any CR becomes CRLF, and an existing "\r\n" stays one "\r\n".
+      if (CRLFOut) text = text.Replace("\r\n", "\r").Replace("\r", "\r\n");
       if (SendData != null) SendData(this, new SendEventArgs(text));
     }
 
@@ -201,7 +201,8 @@ namespace Terminal {
           while (s.Length > 0) {
             var w = LineWidth(Text);
             var n = MaxLineLength - w;
-            if (s.Length > n) {
+            // The line end takes no space, so it is never cut off from its line.
+            if (s.TrimEnd('\r', '\n').Length > n) {
               base.AppendText(s.Substring(0, n));
               base.AppendText(SysEnv.NewLine);
               s = s.Remove(0, n);
@@ -272,10 +273,11 @@ namespace Terminal {
     }
 
     /// <summary>
-    /// May be called from any thread. The text is buffered under the lock, and the timer later
-    /// flushes it in one piece.
+    /// May be called from any thread; another thread passes it on to the UI thread. The text is
+    /// buffered under the lock, and the timer later flushes it in one piece.
     /// </summary>
     public void Append(String text) {
+      if (InvokeRequired) { BeginInvoke(new Action<String>(Append), text); return; }
       lock (AppendLock) {
         AppendTimer.Enabled = true;
         AppendBuffer.Append(text);
