@@ -2,6 +2,7 @@ extern alias DownloadUtility;
 using System;
 using System.IO;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
@@ -44,6 +45,15 @@ namespace UnitTests
         }
 
         [TestMethod]
+        public void Test_EsxOver64KiB_SecondBlockHasUpperAddress1()
+        {
+            var loader = new DownloadUtility::Connections.Download(null);
+            var convert = loader.GetType().GetMethod("ToIntelHex", BindingFlags.NonPublic | BindingFlags.Instance);
+            var lines = (string[])convert.Invoke(loader, new object[] { new byte[65536 + 32], 32 });
+            Assert.AreEqual(":020000040001F9", lines[2048]);
+        }
+
+        [TestMethod]
         public void Test_TraceShowsTextAfterEmptyFrameAndEscapes()
         {
             int port = Loopback.FreePort();
@@ -83,6 +93,24 @@ namespace UnitTests
             receive.Start();
             receive.Join();
             Assert.IsTrue(IdeTests.Wait(() => console.Text == "Hi"), console.Text);
+        }
+
+        [TestMethod]
+        public void Test_StringListReadsBackTheLastListSaved()
+        {
+            var section = new DownloadUtility::Persistence.RegSection("Tests", true);
+            try
+            {
+                section.SetString("Other", "x");
+                section.SetStringList("File", new[] { "a", "b", "c" });
+                section.SetStringList("File", new[] { "d" });
+                CollectionAssert.AreEqual(new[] { "d" }, section.GetStringList("File"));
+            }
+            finally
+            {
+                section.Close();
+                Microsoft.Win32.Registry.CurrentUser.DeleteSubKey(@"Software\Tordavio\DownloadUtility\Tests");
+            }
         }
     }
 }

@@ -90,7 +90,7 @@ namespace Connections
 
 			if (binary != null)
 			{
-				int  b = 0, a = 0, i = 0;
+				int  b = 1, a = 0, i = 0;
 
 				while (a < binary.Length)
 				{
@@ -101,7 +101,8 @@ namespace Connections
 					string  stext = "";
 
 					// Every 64 KiB of output inserts an extended linear address record (type 04)
-					// before the data record, so offsets wrap back to zero.
+					// with the block's upper address, 1 for the second block, before the data
+					// record, so offsets wrap back to zero.
 					if (i > 0 && (i % 65536) == 0)
 					{
 						int  h = 6 + (b >> 8) + (b & 255);

@@ -50,12 +50,15 @@ namespace Persistence {
     }
 
     /// <summary>
-    /// Stored as name0, name1, and so on. Entries from a longer earlier list are left in place.
+    /// Stored as name0, name1, and so on. Entries from a longer earlier list are removed.
     /// </summary>
     public void SetStringList(String name, String[] value) {
-      if (Key != null)
+      if (Key != null) {
         for (int i = 0; i < value.Length; i++)
           Key.SetValue(name + i.ToString(), value[i], Win32.RegistryValueKind.String);
+        for (int i = value.Length; Key.GetValue(name + i.ToString()) != null; i++)
+          Key.DeleteValue(name + i.ToString());
+      }
     }
 
     public void SetStringList(String name, List<String> value) {
@@ -116,13 +119,15 @@ namespace Persistence {
     }
 
     /// <summary>
-    /// The array size is the count of all values in the section, not only those with this prefix. A
-    /// missing nameN makes ToString throw.
+    /// Reads name0, name1, and so on up to the first missing entry; other values in the section
+    /// are not counted.
     /// </summary>
     public String[] GetStringList(String name) {
       if (Key != null) {
-        String[] r = new String[Key.ValueCount];
-        for (int i = 0; i < Key.ValueCount; i++)
+        int n = 0;
+        while (Key.GetValue(name + n.ToString()) != null) n++;
+        String[] r = new String[n];
+        for (int i = 0; i < n; i++)
           r[i] = Key.GetValue(name + i.ToString()).ToString();
         return r;
       } else return null;
