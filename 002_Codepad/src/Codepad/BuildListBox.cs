@@ -48,7 +48,7 @@ namespace Codepad
             // With 20 items this is 11, the ninth line from the end; eight or fewer items give 0.
             int commandTop = (Items.Count > 8) ? Items.Count - 9 : 0;   // if no error found, we'll select top of the last command
 
-            for(int i = 0; i < Items.Count - 1; i++)
+            for(int i = 0; i < Items.Count; i++)
             {
                 if(Items[i].ToString().IndexOf(ErrorTag) >= 0)
                 {

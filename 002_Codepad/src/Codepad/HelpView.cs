@@ -592,9 +592,9 @@ namespace Codepad
 
         private void OnScrolling(object sender, ScrollEventArgs e)
         {
-            // This converts the bar position back to pixels (Value 50 scrolls to 400) and always
-            // resets the horizontal position to the left edge.
-            Document.Window.ScrollTo(0, ScrollBar.Value * 8);
+            // This converts the new bar position back to pixels (NewValue 50 scrolls to 400) and
+            // always resets the horizontal position to the left edge. Value is set only after this.
+            Document.Window.ScrollTo(0, e.NewValue * 8);
         }
     }
 

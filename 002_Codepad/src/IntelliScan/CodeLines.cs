@@ -77,7 +77,7 @@ namespace IntelliScan
                             {
                                 while (IsDigit(ch) && count-- > 0)
                                     ch = SourceCode[count];
-                                if (!IsLetter(ch) || count <= 0)
+                                if (!IsLetter(ch) || count < 0)
                                     return true;
                                 return false;
                             }
@@ -94,7 +94,7 @@ namespace IntelliScan
                                 {
                                     while (IsDigit(ch) && count-- > 0)
                                         ch = SourceCode[count];
-                                    if (!IsLetter(ch) || count <= 0)
+                                    if (!IsLetter(ch) || count < 0)
                                         return true;
                                 }
                             }
