@@ -27,24 +27,8 @@ namespace UnitTests
             File.WriteAllText(FileB, "print 2\r\nx = count\r\nend");
         }
 
-        /// <summary>
-        /// Runs the handler while each tick hands the modal dialog then shown to the next answer.
-        /// </summary>
-        private void Handle(string handler, params Action<Form>[] answers)
-        {
-            var queue = new Queue<Action<Form>>(answers);
-            using (var timer = new Timer { Interval = 50 })
-            {
-                timer.Tick += (s, e) =>
-                {
-                    Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
-                    if (dialog != null && queue.Count > 0) queue.Dequeue()(dialog);
-                };
-                timer.Start();
-                Call(handler, this, EventArgs.Empty);
-            }
-            Assert.AreEqual(0, queue.Count, "dialogs not shown");
-        }
+        private void Handle(string handler, params Action<Form>[] answers) =>
+            Answering(() => Call(handler, this, EventArgs.Empty), answers);
 
         private static Action<Form> Search(string text, Action<Form> options = null) => f =>
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -80,6 +81,25 @@ namespace UnitTests
             controller.Address = "127.0.0.1";
             controller.Port = port;
             return controller;
+        }
+
+        /// <summary>
+        /// Runs the action while each tick hands the modal dialog then shown to the next answer.
+        /// </summary>
+        protected static void Answering(Action run, params Action<Form>[] answers)
+        {
+            var queue = new Queue<Action<Form>>(answers);
+            using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                    if (dialog != null && queue.Count > 0) queue.Dequeue()(dialog);
+                };
+                timer.Start();
+                run();
+            }
+            Assert.AreEqual(0, queue.Count, "dialogs not shown");
         }
 
         /// <summary>

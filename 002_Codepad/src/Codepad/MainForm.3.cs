@@ -74,9 +74,9 @@ namespace Codepad
 				SetOutputTab(TraceTab);
 				ShowOutputWindow();
 			}
-			// This reactivates the monitor whatever the dialog result and whatever the connection
-			// state. Elsewhere, OnConnectStatusChange keeps Active equal to IsConnected.
-			SetupOutput.Active = true;
+			// Whatever the dialog result, the monitor is active again only if the connection is still
+			// there, as OnConnectStatusChange keeps Active equal to IsConnected.
+			SetupOutput.Active = Controller.IsConnected;
 		}
 
 		private void OnResetClick(object sender, EventArgs e)
@@ -620,6 +620,9 @@ namespace Codepad
 					else
 					{
 						PasteBtn.Enabled = false;
+						CutBtn.Enabled = false;
+						CopyBtn.Enabled = false;
+						UndoBtn.Enabled = false;
 						ModeStatusLabel.Text = "";
 						LineStatusLabel.Text = "Ln";
 						ColumnStatusLabel.Text = "Col";

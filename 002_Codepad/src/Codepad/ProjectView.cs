@@ -365,9 +365,16 @@ namespace Codepad
               target.Nodes.Add(node);
               List<string> newnames = ExpandNodeNames(oldnodes);
               MoveFiles(oldnames, newnames);
-              // The old folder is deleted recursively once its files have moved, so anything still
-              // left in it is removed too.
-              Directory.Delete(oldfolder, true);
+              // Subfolders and the files the tree does not list follow the listed files. The old
+              // folder is deleted once no file is left in it, so a file whose move failed stays.
+              string newfolder = ExpandFilePath(node.FullPath);
+              Directory.CreateDirectory(newfolder);
+              foreach (string olddir in Directory.GetDirectories(oldfolder, "*", SearchOption.AllDirectories))
+                Directory.CreateDirectory(newfolder + olddir.Substring(oldfolder.Length));
+              foreach (string oldfile in Directory.GetFiles(oldfolder, "*", SearchOption.AllDirectories))
+                MoveFile(oldfile, newfolder + oldfile.Substring(oldfolder.Length));
+              if (Directory.GetFiles(oldfolder, "*", SearchOption.AllDirectories).Length == 0)
+                Directory.Delete(oldfolder, true);
             }
             else
             {
@@ -376,6 +383,15 @@ namespace Codepad
               target.Nodes.Add(node);
               string newfilename = ExpandFilePath(node.FullPath);
               MoveFile(oldfilename, newfilename);
+            }
+            // The project is held by its tree path, so a moved project file takes its new one.
+            foreach (TreeNode moved in new TreeNodeList(target.Nodes))
+            {
+              if (moved.ImageIndex == ProjectFileIndex && moved.FullPath != SelectedProject)
+              {
+                SelectedProject = moved.FullPath;
+                DoSelectedProjectChanged();
+              }
             }
             target.Expand();
           }
@@ -671,7 +687,7 @@ namespace Codepad
     {
       if (SelectedNode != null)
       {
-        if (SelectedNode == TopNode)
+        if (SelectedNode.Parent == null)
           return WorkingFolder;
         return ExpandFilePath(SelectedNode.FullPath);
       }
@@ -788,7 +804,7 @@ namespace Codepad
 
     void OnRenameFileClick(object sender, EventArgs e)
     {
-      if (SelectedNode.ImageIndex == ProjectFileIndex)
+      if (SelectedNode?.ImageIndex == ProjectFileIndex)
       {
         return;
       }
@@ -802,7 +818,7 @@ namespace Codepad
 
     void OnDeleteFileClick(object sender, EventArgs e)
     {
-      if (SelectedNode.ImageIndex == ProjectFileIndex)
+      if (SelectedNode?.ImageIndex == ProjectFileIndex)
       {
         return;
       }
@@ -830,22 +846,24 @@ namespace Codepad
           "Do You really want to permanently remove the folder: " + FileName + "?",
           MessageDlgButtons.YesNo, MessageDlgIcon.Question) == DialogResult.Yes)
         {
+          // File paths are collected before the delete, so a delete event can be raised for each
+          // file that is gone, also when the delete stops part way.
+          TreeNodeList nodes = new TreeNodeList(SelectedNode.Nodes);
+          List<string> filenames = ExpandNodeNames(nodes);
           try
           {
-            // File paths are collected before the node is removed, so a delete event can be raised
-            // for each file.
-            TreeNodeList nodes = new TreeNodeList(SelectedNode.Nodes);
-            List<string> filenames = ExpandNodeNames(nodes);
             string filename = FileName;
-            SelectedNode.Remove();
             Directory.Delete(filename, true);
-            DoFilesDeleted(filenames);
+            SelectedNode.Remove();
           }
-          catch (UnauthorizedAccessException)
+          catch (Exception ex) when (ex is UnauthorizedAccessException || ex is IOException)
           {
-            MessageDlg.Show("Delete failed!", "Can't delete folder due to write protected file(s).",
+            // The tree is read again, so it shows what the delete left.
+            RefreshFolders();
+            MessageDlg.Show("Delete failed!", "Can't delete folder due to write protected or open file(s).",
             MessageDlgButtons.OK, MessageDlgIcon.Error);
           }
+          DoFilesDeleted(filenames.FindAll(name => !File.Exists(name)));
         }
       }
     }
@@ -853,7 +871,7 @@ namespace Codepad
     void OnOpenFileExplorerClick(object sender, EventArgs e)
     {
       string filename;
-      if (SelectedNode == TopNode)
+      if (SelectedNode?.Parent == null)
         filename = WorkingFolder;
       else
         filename = ExpandFilePath(SelectedNode.FullPath);

@@ -253,7 +253,7 @@ namespace Codepad
             string text = textBox.Text;
             int value;
             // A field fails if it does not parse or lies outside Min..Max; it is shown in orange
-            // and OK is disabled.
+            // and OK is disabled. OK comes back only when no box that Value reads is orange.
             if (!TryParseInt(text, out value) || value < this.Min || value > this.Max)
             {
                 this.OKBtn.Enabled = false;
@@ -261,8 +261,9 @@ namespace Codepad
             }
             else
             {
-                this.OKBtn.Enabled = true;
                 textBox.BackColor = SystemColors.Window;
+                this.OKBtn.Enabled = this.RegValues.Take(this.ModeComboBox.SelectedIndex + 1)
+                    .All(box => box.BackColor != Color.Orange);
             }
         }
 

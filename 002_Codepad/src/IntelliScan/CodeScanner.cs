@@ -355,54 +355,45 @@ namespace IntelliScan
                             CurrSymbol = Symbol.Number;
                             break;
                         case ',':
-                            GetChar();
                             CurrSymbol = Symbol.Comma;
                             break;
                         case ':':
-                            GetChar();
                             CurrSymbol = Symbol.Colon;
                             break;
                         case '+':
                         case '-':
                         case '*':
                         case '/':
-                            GetChar();
                             CurrSymbol = Symbol.Operator;
                             break;
                         case '>':
                             GetChar();
-                            if (CurrChar == '=' || CurrChar == '>')
-                                GetChar();
+                            if (CurrChar != '=' && CurrChar != '>')
+                                PutChar();
                             CurrSymbol = Symbol.Operator;
                             break;
                         case '<':
                             GetChar();
-                            if (CurrChar == '>' || CurrChar == '=' || CurrChar == '<')
-                                GetChar();
+                            if (CurrChar != '>' && CurrChar != '=' && CurrChar != '<')
+                                PutChar();
                             CurrSymbol = Symbol.Operator;
                             break;
                         case '(':
-                            GetChar();
                             CurrSymbol = Symbol.LeftPar;
                             break;
                         case ')':
-                            GetChar();
                             CurrSymbol = Symbol.RightPar;
                             break;
                         case '[':
-                            GetChar();
                             CurrSymbol = Symbol.LeftBrack;
                             break;
                         case ']':
-                            GetChar();
                             CurrSymbol = Symbol.RightBrack;
                             break;
                         case '{':
-                            GetChar();
                             CurrSymbol = Symbol.LeftBraces;
                             break;
                         case '}':
-                            GetChar();
                             CurrSymbol = Symbol.RightBraces;
                             break;
                         // An unknown char yields None without a further read; the next SkipBlanks
