@@ -65,7 +65,7 @@ namespace Codepad
 
 		private void OnUpdateClick(object sender, EventArgs e)
 		{
-			var dlg = new FirmwareDialog(Controller, Application.StartupPath + @"\updates");
+			using var dlg = new FirmwareDialog(Controller, Application.StartupPath + @"\updates");
 
 			// The monitor is inactive while the firmware dialog is open.
 			SetupOutput.Active = false;
