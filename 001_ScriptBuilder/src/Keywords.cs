@@ -1,5 +1,3 @@
-using Ident = System.String;
-
 namespace ScriptBuilder
 {
 	/// <summary>
