@@ -349,7 +349,7 @@ namespace ScriptBuilder
     /// Splits off a double-slash comment outside quotes into Comment; reading past the end throws,
     /// which ends the scan and leaves the line unchanged.
     /// </summary>
-    new public void Strip()
+    public void Strip()
       {
       try
         {
@@ -455,7 +455,7 @@ namespace ScriptBuilder
       {
       do
         {
-        if(GetChar()=='\u0003') // end macro?
+        if(GetChar()==ETX) // end macro?
           {
           Remove(CurrPos-1,1); // remove '\u0003'
           if(Macros.Count>0) Macros.RemoveAt(Macros.Count-1); // pop recursion stack
@@ -505,7 +505,7 @@ namespace ScriptBuilder
             {
             Macros.Add(macro.Ident); // push recursion stack
             // The marker lets SkipBlanks pop this macro once the scanner moves past its body.
-            Insert(CurrPos,macro.Define+'\u0003'); // add macro expansion data
+            Insert(CurrPos,macro.Define+ETX); // add macro expansion data
             }
           else Reduce(' ','\t',':'); // remove following whitespace
           }
