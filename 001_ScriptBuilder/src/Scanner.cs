@@ -316,7 +316,7 @@ namespace ScriptBuilder
 					// On entry CurrInt holds the integer part and CurrChar the character after it.
 					// The first number serves as the day of a date or the first byte of an
 					// address.
-					int mm1 = CurrInt;
+					int addr0 = CurrInt;
 					CurrFloat = CurrInt;
 
 					// ---> Take fractional digit after sign
@@ -330,7 +330,7 @@ namespace ScriptBuilder
 					{
 						// ---> Integer value is month
 						int mon = CurrInt;
-						int mm2 = CurrInt;
+						int addr1 = CurrInt;
 
 						// ---> Take fractional digit after sign
 						GetChar();
@@ -340,17 +340,17 @@ namespace ScriptBuilder
 						if (IsChar('.') && IsDigit(NextChar()))
 						{
 							// ---> Integer value is third address byte
-							int day2 = CurrInt;
+							int addr2 = CurrInt;
 
 							// ---> Take fractional digit after sign
 							GetChar();
 							GetDecimal();
-							int day3 = CurrInt;
+							int addr3 = CurrInt;
 
 							// ---> Check valid address constant
-							if (!IsValidAddress(mm1, mm2, day2, day3))
+							if (!IsValidAddress(addr0, addr1, addr2, addr3))
 								Error("Invalid address constant - use: xx.xx.xx.xx");
-							CurrInt = EncodeAddress(mm1, mm2, day2, day3);
+							CurrInt = EncodeAddress(addr0, addr1, addr2, addr3);
 							CurrToken = Token.tokINT;
 						}
 						else
