@@ -214,7 +214,7 @@ namespace ScriptBuilder
 			try
 			{
 				reader.SkipBlanks();
-                if (reader.IsDigit('\uFFFF') || reader.IsChars("+-"))
+                if (reader.IsDigit() || reader.IsChars("+-"))
                 {
                     // Accepted numeric forms: decimal such as -123.456 (up to 10 digits on each
                     // side), dotted x.y.z, four-part dotted a.b.c.d, and time hh:mm[:ss][.fff].
@@ -254,7 +254,7 @@ namespace ScriptBuilder
 					if (!reader.IsRegularExpr(pattern))
 						throw new Exception("Invalid string format - use: \"<string>\".");
 				}
-				else if (reader.IsIdent('\uFFFF'))
+				else if (reader.IsIdent())
 				{
 					string pattern = @"^[a-zA-Z0-9_]{1,50}$";
 					if (!reader.IsRegularExpr(pattern))
@@ -286,7 +286,7 @@ namespace ScriptBuilder
 			try
 			{
 				reader.SkipBlanks();
-				if (reader.IsIdent('\uFFFF'))
+				if (reader.IsIdent())
 				{
 					string pattern = @"^[_a-zA-Z0-9]+(\[[_a-zA-Z0-9]+\])?(\.[_a-zA-Z0-9]+)?$";
 					if (!reader.IsRegularExpr(pattern))
@@ -1609,10 +1609,10 @@ namespace ScriptBuilder
 		{
 			reader.SkipBlanks();
 
-			if (reader.IsIdent('\uFFFF'))
+			if (reader.IsIdent())
 			{
 				string ident = string.Empty;
-				while (reader.IsIdentifier('\uFFFF'))
+				while (reader.IsIdentifier())
 				{
 					ident += reader.CurrChar.ToString();
 					reader.GetChar();
