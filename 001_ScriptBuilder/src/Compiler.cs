@@ -113,17 +113,17 @@ namespace ScriptBuilder
 					int state = 1;
 					while (state != 4)
 					{
-						string ident1 = GetIdent(ref reader);
+						string param = GetIdent(ref reader);
 
-						if (ident1 != null)
+						if (param != null)
 						{
 							if (state == 2)
 								throw new Exception("Comma expected.");
 
-							if (idents.Contains(ident1))
+							if (idents.Contains(param))
 								throw new Exception("Redeclaration of macro parameter.");
 
-							idents.Add(ident1);
+							idents.Add(param);
 							state = 2;
 						}
 
@@ -157,21 +157,21 @@ namespace ScriptBuilder
 					// this exit stays silent.
 					while (true)
 					{
-						string ident2 = GetIdent(ref reader);
+						string name = GetIdent(ref reader);
 
-						if (ident2 != null && !quoted)
+						if (name != null && !quoted)
 						{
 							int index = 0;
-							foreach (string ident1 in idents)
+							foreach (string param in idents)
 							{
-								if (ident2 == ident1)
+								if (name == param)
 								{
 									// The reader has already moved one char past the identifier,
 									// hence the extra -1 when finding where the identifier starts.
-									int start = reader.CurrPos - ident2.Length - 1;
+									int start = reader.CurrPos - name.Length - 1;
 									string insert = string.Format("#{0}", index);
 
-									reader.Remove(start, ident2.Length);
+									reader.Remove(start, name.Length);
 									reader.Insert(start, insert);
 									// Steps over the inserted "#n" so the replacement is not
 									// scanned again.
@@ -1046,14 +1046,14 @@ namespace ScriptBuilder
 			{
 				string filename = module.FileName;
 				string dirname = Path.GetDirectoryName(filename);
-				string dirname1 = Directory.GetCurrentDirectory();
+				string prevdirname = Directory.GetCurrentDirectory();
 
 				Hint("  " + filename);
 				Modules.Add(filename);
 
 				Directory.SetCurrentDirectory(dirname);
 				Preprocess(module);
-				Directory.SetCurrentDirectory(dirname1);
+				Directory.SetCurrentDirectory(prevdirname);
 
 				return true;
 			}
@@ -1234,9 +1234,9 @@ namespace ScriptBuilder
 				{
 					Ident ident = variable.Ident;
 					Type type = variable.Type;
-					int varr = variable.Id;
+					int varid = variable.Id;
 
-					Info.EmitVariable(ident, type, varr);
+					Info.EmitVariable(ident, type, varid);
 				}
 
 				// emit end of symbols information
