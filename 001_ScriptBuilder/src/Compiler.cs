@@ -1291,7 +1291,7 @@ namespace ScriptBuilder
 			{
 				// write file header
 				string timestamp = DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss");
-				string[] image1 = Code.ToIntelHex(0, 32);
+				string[] codeImage = Code.ToIntelHex(0, 32);
 
 				writer.WriteLine("[Info]");
 				writer.WriteLine(" Build = " + timestamp);
@@ -1300,16 +1300,16 @@ namespace ScriptBuilder
 				writer.WriteLine(" Platform = " + platform);
 
 				writer.WriteLine("[Program]");
-				foreach (string line in image1)
+				foreach (string line in codeImage)
 					writer.WriteLine(line);
 
 				if (Info.Size > 0)
 				{
 					// The symbol image is addressed directly after the code, at offset Code.Size.
-					string[] image2 = Info.ToIntelHex(Code.Size, 32);
+					string[] symbolImage = Info.ToIntelHex(Code.Size, 32);
 
 					writer.WriteLine("[Symbols]");
-					foreach (string line in image2)
+					foreach (string line in symbolImage)
 						writer.WriteLine(line);
 				}
 
@@ -1335,7 +1335,7 @@ namespace ScriptBuilder
 			using (StreamWriter writer = new StreamWriter(listname))
 			{
 				string timestamp = DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss");
-				string filename1 = string.Empty;
+				string lastFileName = string.Empty;
 				List<Variable> variables = Scopes.Global.Variables;
 				List<Function> functions = Scopes.Functions;
 
@@ -1366,12 +1366,12 @@ namespace ScriptBuilder
 					// Walks the line's bytecode one mnemonic at a time; a zero length ends the
 					// line.
 					int codeLen = code.GetMnemonic(ref mnem, 0);
-					if (line.Module.FileName != filename1)
+					if (line.Module.FileName != lastFileName)
 					{
-						string filename2 = string.Format("  [{0}]", line.Module.FileName);
+						string header = string.Format("  [{0}]", line.Module.FileName);
 						writer.WriteLine();
-						writer.WriteLine(filename2);
-						filename1 = line.Module.FileName;
+						writer.WriteLine(header);
+						lastFileName = line.Module.FileName;
 					}
 
 					int codeOfs = 0;
@@ -1474,7 +1474,7 @@ namespace ScriptBuilder
 			{
 				// write file header
 				string timestamp = DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss");
-				string[] image1 = Code.ToHexCode(16);
+				string[] codeImage = Code.ToHexCode(16);
 
 				writer.WriteLine("// Build = " + timestamp);
 				writer.WriteLine("// Version = " + version);
@@ -1483,18 +1483,18 @@ namespace ScriptBuilder
 
 				writer.WriteLine("\nconst unsigned char Code[] = ");
 				writer.WriteLine("{");
-				foreach (string line in image1)
+				foreach (string line in codeImage)
 					writer.WriteLine("\t" + line);
 
 				writer.WriteLine("}");
 
 				if (Info.Size > 0)
 				{
-					string[] image2 = Info.ToHexCode(16);
+					string[] symbolImage = Info.ToHexCode(16);
 
 					writer.WriteLine("\nconst unsigned char Symbols[] = ");
 					writer.WriteLine("{");
-					foreach (string line in image2)
+					foreach (string line in symbolImage)
 						writer.WriteLine("\t" + line);
 
 					writer.WriteLine("}");
