@@ -1251,10 +1251,10 @@ namespace ScriptBuilder
 			// reported.
 			if (Data.Size >= Target.MaxDataSize)
 			{
-				float rom = Data.Size / 1024.0f;
-				float ram = Target.MaxDataSize / 1024.0f;
+				float used = Data.Size / 1024.0f;
+				float available = Target.MaxDataSize / 1024.0f;
 
-				string text = string.Format("Variable size of {0:F1}kB exceeds available data memory of {1:F1}kB!", rom, ram);
+				string text = string.Format("Variable size of {0:F1}kB exceeds available data memory of {1:F1}kB!", used, available);
 				// Forces '.' as the decimal separator whatever the culture and drops ".0", e.g.
 				// "2,0kB" becomes "2kB".
 				text = text.Replace(',', '.'); text = text.Replace(".0", ""); // remove decimal for round values
@@ -1263,10 +1263,10 @@ namespace ScriptBuilder
 
 			if (Code.Size + Info.Size > Target.MaxCodeSize)
 			{
-				float rom = (Code.Size + Info.Size) / 1024.0f;
-				float ram = Target.MaxCodeSize / 1024.0f;
+				float used = (Code.Size + Info.Size) / 1024.0f;
+				float available = Target.MaxCodeSize / 1024.0f;
 
-				string text = string.Format("Program size of {0:F1}kB exceeds available code memory of {1:F1}kB!", rom, ram);
+				string text = string.Format("Program size of {0:F1}kB exceeds available code memory of {1:F1}kB!", used, available);
 				text = text.Replace(',', '.'); text = text.Replace(".0", ""); // remove decimal for round values
 				Error(text, module.FileName, 0);
 			}
