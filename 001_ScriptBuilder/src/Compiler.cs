@@ -113,7 +113,7 @@ namespace ScriptBuilder
 					int state = 1;
 					while (state != 4)
 					{
-						string param = GetIdent(ref reader);
+						string param = GetIdent(reader);
 
 						if (param != null)
 						{
@@ -157,7 +157,7 @@ namespace ScriptBuilder
 					// this exit stays silent.
 					while (true)
 					{
-						string name = GetIdent(ref reader);
+						string name = GetIdent(reader);
 
 						if (name != null && !quoted)
 						{
@@ -970,12 +970,12 @@ namespace ScriptBuilder
 										Function symbol = new Function(ident, type, Functions++);
 										if (symbol != null)
 										{
-											Scope functionScope1 = ParseFunction(symbol, line.GetTokens(-1), module.FileName, line.Row);
+											Scope newScope = ParseFunction(symbol, line.GetTokens(-1), module.FileName, line.Row);
 
-											if (functionScope1 != null)
+											if (newScope != null)
 											{
 												Range range = new Range(module.FileName, line.Row, 0);
-												int cnt = functionScope1.Symbols.Count;
+												int cnt = newScope.Symbols.Count;
 
 												// The parameter count is taken from the function
 												// scope's symbol count and checked against the
@@ -984,12 +984,12 @@ namespace ScriptBuilder
 													Error("Too many function parameters.", module.FileName, line.Row);
 
 												symbol.Params = cnt;
-												symbol.Scope = functionScope1;
-												functionScope1.Range = range;
+												symbol.Scope = newScope;
+												newScope.Range = range;
 											}
 
 											scope.Define(symbol);
-											functionScope = functionScope1;
+											functionScope = newScope;
 										}
 									}
 									else Error("Redeclaration of function '{0}'.", (string)ident, module.FileName, line.Row);
@@ -1155,8 +1155,7 @@ namespace ScriptBuilder
 		bool CanBuild(Module module)
 		{
 			string fileName = module.FileName.ToLower();
-			string dirName = ModulesPath.ToLower();
-			string prefix = dirName;
+			string prefix = ModulesPath.ToLower();
 
             if (prefix != string.Empty && fileName.StartsWith(prefix))
 				return false;
@@ -1605,7 +1604,7 @@ namespace ScriptBuilder
 		/// parameters and their uses match regardless of case; returns null when the next char
 		/// cannot start an identifier.
 		/// </summary>
-		static string GetIdent(ref Reader reader)
+		static string GetIdent(Reader reader)
 		{
 			reader.SkipBlanks();
 
