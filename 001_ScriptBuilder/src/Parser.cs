@@ -177,7 +177,7 @@ namespace ScriptBuilder
                 Type type = cls.Type;
                 // With a constructor, NEW emits a call to it and checks its arguments. Without
                 // one, only an empty "()" is accepted.
-                Function ctor = scope.Constructor() as Function;
+                Function ctor = scope.Constructor();
 
                 if (ctor != null)
                 {
@@ -1483,7 +1483,7 @@ namespace ScriptBuilder
                 {
                     if (function.IsPrivate)
                         Error("A constructor method needs to be public.");
-                    if ((object)function.Type != (object)Type.Void)
+                    if (function.Type != Type.Void)
                         Error("A constructor method must not have a return value.");
                 }
 
@@ -2278,7 +2278,7 @@ namespace ScriptBuilder
                     GetToken();
                     // A value is parsed only when the function returns something, and it is
                     // checked only as numeric.
-                    if ((object)type != (object)Type.Void)
+                    if (type != Type.Void)
                         Expression(TypeKind.tkNUMERIC);
                 }
             }
