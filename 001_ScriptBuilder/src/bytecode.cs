@@ -51,7 +51,7 @@ namespace ScriptBuilder
 		public void BeginLine()
 		{
 			byte[] header = new byte[]
-				{ (byte)(CodeLabel >> 8), (byte)(CodeLabel), (byte)(0) };				
+				{ (byte)(CodeLabel >> 8), (byte)(CodeLabel), 0 };				
   			Append(header);
 
 			// LineStart marks the label's high byte and LengthPos the length byte, so FixupLine
@@ -322,7 +322,7 @@ namespace ScriptBuilder
 			// The closing record has a label, a length byte of 2 and an 0xFF byte in place of a
 			// body.
 			byte[] footer = new byte[]
-				{ (byte)(label >> 8), (byte)(label), (byte)(0x02), 0xFF };
+				{ (byte)(label >> 8), (byte)(label), 0x02, 0xFF };
 			Append(footer);
 			}
 
@@ -338,7 +338,7 @@ namespace ScriptBuilder
 				// adds back the two label bytes.
 				byte type = GetAt(index+2);
 				bool instr = false;
-				bool pins = false;
+				bool ingoto = false;
 				line = string.Empty;
 				index += 3;
 
@@ -371,9 +371,9 @@ namespace ScriptBuilder
 						if (ch == '\"')
 							instr = true;
 						if (ch == ':')
-							pins = false;
+							ingoto = false;
 
-						if (x > 0 && !(ch == ',' && pins))
+						if (x > 0 && !(ch == ',' && ingoto))
 						{
 							// A space goes between a digit and a following lowercase letter so
 							// that a number and a variable name stay apart in the listing.
@@ -382,8 +382,8 @@ namespace ScriptBuilder
 								line += " ";
 							line += ch;
 							}
-						else if (ch == ',' && pins)
-							// pin array offset
+						else if (ch == ',' && ingoto)
+							// next label of the GOTO list
 							line += ",L";
 						else line += ch;
 						}
@@ -401,7 +401,7 @@ namespace ScriptBuilder
 							}
 						// mnemomic
 						line += Mnemonic[ch - 128];
-						pins = (ch == 0x91);
+						ingoto = (ch == (char)Opcode.opGOTO);
 						}
 					}
 
@@ -497,12 +497,12 @@ namespace ScriptBuilder
 			Append('\0');			
 			}
 
-		public void EmitProperty(InfoKind Kind, Ident ident, string define)
+		public void EmitProperty(InfoKind kind, Ident ident, string define)
 		{
 			int size = ident.Length+3;
 			int value = 0;
 
-			if (Kind == InfoKind.infPIN)
+			if (kind == InfoKind.infPIN)
 			{
 				int length = define.Length;
 				if (length > 4)
@@ -517,7 +517,7 @@ namespace ScriptBuilder
 				}
 			else value = define[define.Length-1] - 48;
 
-			BeginEntry(Kind, size);
+			BeginEntry(kind, size);
 			AppendWord(value);
 			AppendName((string)ident);
 			}
