@@ -20,7 +20,7 @@ namespace ScriptBuilder
 
 	#endregion
   
-	#region BuildAsync
+	#region BuildEventHandler
 	
 	public delegate void
 		BuildEventHandler(object sender, BuildEventArgs e);
