@@ -436,7 +436,7 @@ namespace ScriptBuilder
 			Scope symbolScope = null;
 			Scope functionScope = null;
 
-			int pragma = 0;
+			int region = 0;
 			int ifdef = 0;
 			int index = 0;
 
@@ -694,7 +694,7 @@ namespace ScriptBuilder
 						//
 						else if (line.IsRegion)
 						{
-							pragma++;
+							region++;
 
 							if (line.GetToken(-1) != Token.tokIDENT)
 								Error("#region expected an identifier.", module.FileName, line.Row);
@@ -705,8 +705,8 @@ namespace ScriptBuilder
 						//
 						else if (line.IsEndregion)
 						{
-							if (pragma > 0)
-								pragma--;
+							if (region > 0)
+								region--;
 							else
 								Error("#endregion without #region.", module.FileName, line.Row);
 						}
@@ -1031,7 +1031,7 @@ namespace ScriptBuilder
 				Range range = symbolScope.Range;
 				Error("No matching ENDCLASS found for '{0}'.", (string)symbolScope.Ident, range.FileName, range.StartRow);
 			}
-			else if (pragma != 0 || ifdef != 0)
+			else if (region != 0 || ifdef != 0)
 				Error("Unexpected end of file.", module.FileName, module.LineCount);
 		}
 

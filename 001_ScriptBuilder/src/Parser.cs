@@ -3627,25 +3627,25 @@ namespace ScriptBuilder
             
             while (statement != null)
             {
-                Line l = statement.Line;
-                Module m = l.Module;
+                Line line = statement.Line;
+                Module module = line.Module;
 
                 switch (statement.Kind)
                 {
                     case StatementKind.skIF:
-                        Compiler.Error("No matching ENDIF found.", m.FileName, l.Row);
+                        Compiler.Error("No matching ENDIF found.", module.FileName, line.Row);
                         break;
                     case StatementKind.skFOR:
-                        Compiler.Error("No matching ENDFOR found.", m.FileName, l.Row);
+                        Compiler.Error("No matching ENDFOR found.", module.FileName, line.Row);
                         break;
                     case StatementKind.skLOOP:
-                        Compiler.Error("No matching ENDLOOP found.", m.FileName, l.Row);
+                        Compiler.Error("No matching ENDLOOP found.", module.FileName, line.Row);
                         break;
                     case StatementKind.skWHILE:
-                        Compiler.Error("No matching ENDWHILE found.", m.FileName, l.Row);
+                        Compiler.Error("No matching ENDWHILE found.", module.FileName, line.Row);
                         break;
                     case StatementKind.skSELECT:
-                        Compiler.Error("No matching ENDSELECT found.", m.FileName, l.Row);
+                        Compiler.Error("No matching ENDSELECT found.", module.FileName, line.Row);
                         break;
                 }
 
