@@ -30,109 +30,104 @@ namespace Codepad
             string[] textContent = document.TextContent.Split('\n');
             string text = string.Empty;
             int column = 0;
-            int startLine = -1;
+            int regionStart = -1;
             // Each pass keeps one open start, so a second start before its end replaces it, and
             // nested blocks of one kind yield only the innermost fold.
             for (int i = 0; i < textContent.Length; i++)
             {
-                string text2 = textContent[i];
-                if (startLine >= 0 && text2.IndexOf("#endregion", comparison) >= 0)
+                string line = textContent[i];
+                if (regionStart >= 0 && line.IndexOf("#endregion", comparison) >= 0)
                 {
                     // Only region folds take CollapsInitially; the other kinds use the Fold
                     // default.
-                    Fold item = new Fold(document, startLine, column, i, text2.Length, text.Trim(), CollapsInitially);
-                    list.Add(item);
-                    startLine = -1;
+                    list.Add(new Fold(document, regionStart, column, i, line.Length, text.Trim(), CollapsInitially));
+                    regionStart = -1;
                 }
                 else
                 {
-                    int num = text2.IndexOf("#region", comparison);
-                    if (num >= 0)
+                    int regionIndex = line.IndexOf("#region", comparison);
+                    if (regionIndex >= 0)
                     {
-                        int num2 = CodeLine.IndexOfComment(text2);
+                        int comment = CodeLine.IndexOfComment(line);
                         // Skips "#region" and one separator character; Math.Min keeps Substring in
                         // range on a bare "#region". For "#region Setup" at column 0, the name
                         // starts at 8 and reads "Setup".
-                        int nameStart = Math.Min(num + 8, text2.Length);
-                        text = ((num2 > nameStart) ? text2.Substring(nameStart, num2 - nameStart) : text2.Substring(nameStart));
-                        startLine = i;
-                        column = num;
+                        int nameStart = Math.Min(regionIndex + 8, line.Length);
+                        text = ((comment > nameStart) ? line.Substring(nameStart, comment - nameStart) : line.Substring(nameStart));
+                        regionStart = i;
+                        column = regionIndex;
                     }
                 }
             }
-            int startLine2 = -1;
+            int classStart = -1;
             for (int j = 0; j < textContent.Length; j++)
             {
-                string text3 = textContent[j];
-                if (startLine2 >= 0 && CodeLine.IndexOfEndClass(text3) >= 0)
+                string line = textContent[j];
+                if (classStart >= 0 && CodeLine.IndexOfEndClass(line) >= 0)
                 {
-                    Fold item2 = new Fold(document, startLine2, column, j, text3.Length, text.TrimEnd());
-                    list.Add(item2);
-                    startLine2 = -1;
+                    list.Add(new Fold(document, classStart, column, j, line.Length, text.TrimEnd()));
+                    classStart = -1;
                 }
-                else if (CodeLine.IndexOfClass(text3) >= 0)
+                else if (CodeLine.IndexOfClass(line) >= 0)
                 {
-                    int num3 = CodeLine.IndexOfComment(text3);
+                    int comment = CodeLine.IndexOfComment(line);
                     // Only a positive index cuts the line, so a comment at column 0 stays in it.
-                    text3 = ((num3 > 0) ? text3.Substring(0, num3) : text3);
+                    line = ((comment > 0) ? line.Substring(0, comment) : line);
                     text = "...";
-                    startLine2 = j;
-                    column = text3.TrimEnd().Length;
+                    classStart = j;
+                    column = line.TrimEnd().Length;
                 }
             }
-            int startLine3 = -1;
+            int functionStart = -1;
             for (int k = 0; k < textContent.Length; k++)
             {
-                string text4 = textContent[k];
-                if (startLine3 >= 0 && CodeLine.IndexOfEndFunction(text4) >= 0)
+                string line = textContent[k];
+                if (functionStart >= 0 && CodeLine.IndexOfEndFunction(line) >= 0)
                 {
-                    Fold item3 = new Fold(document, startLine3, column, k, text4.Length, text.TrimEnd());
-                    list.Add(item3);
-                    startLine3 = -1;
+                    list.Add(new Fold(document, functionStart, column, k, line.Length, text.TrimEnd()));
+                    functionStart = -1;
                 }
-                else if (CodeLine.IndexOfFunction(text4) >= 0)
+                else if (CodeLine.IndexOfFunction(line) >= 0)
                 {
-                    int num4 = CodeLine.IndexOfComment(text4);
-                    text4 = ((num4 > 0) ? text4.Substring(0, num4) : text4);
+                    int comment = CodeLine.IndexOfComment(line);
+                    line = ((comment > 0) ? line.Substring(0, comment) : line);
                     text = "...";
-                    startLine3 = k;
-                    column = text4.TrimEnd().Length;
+                    functionStart = k;
+                    column = line.TrimEnd().Length;
                 }
             }
-            int startLine4 = -1;
+            int whileStart = -1;
             for (int l = 0; l < textContent.Length; l++)
             {
-                string text5 = textContent[l];
+                string line = textContent[l];
                 // The keyword must start at column 0; an indented while or loop is not folded.
-                if (startLine4 >= 0 && text5.IndexOf("endwhile", comparison) == 0)
+                if (whileStart >= 0 && line.IndexOf("endwhile", comparison) == 0)
                 {
-                    Fold item4 = new Fold(document, startLine4, column, l, text5.Length, text.TrimEnd());
-                    list.Add(item4);
-                    startLine4 = -1;
+                    list.Add(new Fold(document, whileStart, column, l, line.Length, text.TrimEnd()));
+                    whileStart = -1;
                 }
-                else if (text5.IndexOf("while", comparison) == 0)
+                else if (line.IndexOf("while", comparison) == 0)
                 {
-                    int num5 = CodeLine.IndexOfComment(text5);
-                    text5 = ((num5 > 0) ? text5.Substring(0, num5) : text5);
+                    int comment = CodeLine.IndexOfComment(line);
+                    line = ((comment > 0) ? line.Substring(0, comment) : line);
                     text = "...";
-                    startLine4 = l;
-                    column = text5.TrimEnd().Length;
+                    whileStart = l;
+                    column = line.TrimEnd().Length;
                 }
             }
-            int startLine5 = -1;
+            int loopStart = -1;
             for (int m = 0; m < textContent.Length; m++)
             {
-                string text6 = textContent[m];
-                if (startLine5 >= 0 && text6.IndexOf("endloop", comparison) == 0)
+                string line = textContent[m];
+                if (loopStart >= 0 && line.IndexOf("endloop", comparison) == 0)
                 {
-                    Fold item5 = new Fold(document, startLine5, column, m, text6.Length, text.TrimEnd());
-                    list.Add(item5);
-                    startLine5 = -1;
+                    list.Add(new Fold(document, loopStart, column, m, line.Length, text.TrimEnd()));
+                    loopStart = -1;
                 }
-                else if (text6.IndexOf("loop", comparison) == 0)
+                else if (line.IndexOf("loop", comparison) == 0)
                 {
                     text = "...";
-                    startLine5 = m;
+                    loopStart = m;
                     // The fold starts right after the four letters of "loop", not at the end of
                     // the line.
                     column = 4;
