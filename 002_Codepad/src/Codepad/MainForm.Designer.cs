@@ -112,7 +112,7 @@ namespace Codepad
 			this.PrintMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.FileMenuSeparator4 = new System.Windows.Forms.ToolStripSeparator();
 			this.ExitMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-			this.EditMenuSeparator2 = new System.Windows.Forms.ToolStripMenuItem();
+			this.EditMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.UndoMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.RedoMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.EditMenuSeparator1 = new System.Windows.Forms.ToolStripSeparator();
@@ -241,7 +241,7 @@ namespace Codepad
 			// 
 			this.MainMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
 			this.FileMenuItem,
-			this.EditMenuSeparator2,
+			this.EditMenuItem,
 			this.SearchMenuItem,
 			this.BuildMenuItem,
 			this.PlatformMenuItem,
@@ -453,9 +453,9 @@ namespace Codepad
 			this.ExitMenuItem.Text = "E&xit";
 			this.ExitMenuItem.Click += new System.EventHandler(this.OnExitClick);
 			// 
-			// EditMenuSeparator2
+			// EditMenuItem
 			// 
-			this.EditMenuSeparator2.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+			this.EditMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
 			this.UndoMenuItem,
 			this.RedoMenuItem,
 			this.EditMenuSeparator1,
@@ -465,9 +465,9 @@ namespace Codepad
 			this.DeleteMenuItem,
 			this.EditMenuSeparator3,
 			this.SelectAllMenuItem});
-			this.EditMenuSeparator2.Name = "EditMenuSeparator2";
-			this.EditMenuSeparator2.Text = "&Edit";
-			this.EditMenuSeparator2.DropDownOpening += new System.EventHandler(this.OnEditMenuOpening);
+			this.EditMenuItem.Name = "EditMenuItem";
+			this.EditMenuItem.Text = "&Edit";
+			this.EditMenuItem.DropDownOpening += new System.EventHandler(this.OnEditMenuOpening);
 			// 
 			// UndoMenuItem
 			// 

@@ -106,7 +106,7 @@ namespace Codepad
 		ToolStripMenuItem PrintMenuItem;
 		ToolStripSeparator FileMenuSeparator3;
 		ToolStripMenuItem ExitMenuItem;
-		ToolStripMenuItem EditMenuSeparator2;
+		ToolStripMenuItem EditMenuItem;
 		ToolStripMenuItem UndoMenuItem;
 		ToolStripMenuItem RedoMenuItem;
 		ToolStripSeparator EditMenuSeparator1;
