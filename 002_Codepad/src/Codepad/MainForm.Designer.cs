@@ -61,7 +61,7 @@ namespace Codepad
 			this.OutputCloseButton = new System.Windows.Forms.Button();
 			this.ScopeTab = new System.Windows.Forms.Button();
 			this.DebugTab = new System.Windows.Forms.Button();
-			this.button1 = new System.Windows.Forms.Button();
+			this.ContextCloseButton = new System.Windows.Forms.Button();
 			this.PropertyTab = new System.Windows.Forms.Button();
 			this.HelpTab = new System.Windows.Forms.Button();
 			this.SetupTab = new System.Windows.Forms.Button();
@@ -1581,22 +1581,22 @@ namespace Codepad
 			this.ContextHeader.Text = "Help";
 			this.ContextHeader.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			// 
-			// button1
+			// ContextCloseButton
 			// 
-			this.button1.Dock = System.Windows.Forms.DockStyle.Right;
-			this.button1.FlatAppearance.BorderSize = 0;
-			this.button1.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-			this.button1.Name = "button1";
-			this.button1.Size = new System.Drawing.Size(24, 24);
-			this.button1.TabStop = false;
-			this.button1.Text = "X";
-			this.ToolTip.SetToolTip(this.button1, "Close");
-			this.button1.Click += new System.EventHandler(this.OnContextCloseClick);
+			this.ContextCloseButton.Dock = System.Windows.Forms.DockStyle.Right;
+			this.ContextCloseButton.FlatAppearance.BorderSize = 0;
+			this.ContextCloseButton.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+			this.ContextCloseButton.Name = "ContextCloseButton";
+			this.ContextCloseButton.Size = new System.Drawing.Size(24, 24);
+			this.ContextCloseButton.TabStop = false;
+			this.ContextCloseButton.Text = "X";
+			this.ToolTip.SetToolTip(this.ContextCloseButton, "Close");
+			this.ContextCloseButton.Click += new System.EventHandler(this.OnContextCloseClick);
 			// 
 			// ContextHeaderPanel
 			// 
 			this.ContextHeaderPanel.Controls.Add(this.ContextHeader);
-			this.ContextHeaderPanel.Controls.Add(this.button1);
+			this.ContextHeaderPanel.Controls.Add(this.ContextCloseButton);
 			this.ContextHeaderPanel.Dock = System.Windows.Forms.DockStyle.Top;
 			this.ContextHeaderPanel.Name = "ContextHeaderPanel";
 			this.ContextHeaderPanel.Size = new System.Drawing.Size(200, 24);

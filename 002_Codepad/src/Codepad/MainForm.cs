@@ -188,7 +188,7 @@ namespace Codepad
 		Button DebugTab;
 		SplitContainer ContextSplitter;
 		Panel ContextHeaderPanel;
-		Button button1;
+		Button ContextCloseButton;
 		Label ContextHeader;
 		Panel ToolboxTabPanel;
 		Button PropertyTab;
