@@ -235,11 +235,11 @@ namespace Codepad
 
         private void OnProjectSelectionChanged(object sender, TreeViewEventArgs e)
         {
-            // Nodes with image index 3, 4 or 5 show file properties and enable the select button.
-            // All other nodes show folder properties.
-            if (ProjectView.SelectedNode.ImageIndex == 3 || 
-                ProjectView.SelectedNode.ImageIndex == 4 || 
-                ProjectView.SelectedNode.ImageIndex == 5)
+            // File nodes (code, project or protected file) show file properties and enable the
+            // select button. All other nodes show folder properties.
+            if (ProjectView.SelectedNode.ImageIndex == ProjectView.CodeFileIndex || 
+                ProjectView.SelectedNode.ImageIndex == ProjectView.ProjectFileIndex || 
+                ProjectView.SelectedNode.ImageIndex == ProjectView.ProtectedFileIndex)
             {
                 PropertyView.SelectedObject = ProjectView.FileProperties;
                 ProjectSelectBtn.Enabled = true;
@@ -255,9 +255,9 @@ namespace Codepad
         {
             if (ProjectView.SelectedNode != null)
             {
-                // Image index 4 unselects the project, and any other index selects it, so the
-                // button toggles.
-                if (ProjectView.SelectedNode.ImageIndex == 4) ProjectView.UnselectProject();
+                // The project file's node unselects the project, and any other node selects it, so
+                // the button toggles.
+                if (ProjectView.SelectedNode.ImageIndex == ProjectView.ProjectFileIndex) ProjectView.UnselectProject();
                 else ProjectView.SelectProject();
                 ProjectView.Focus();
             }
