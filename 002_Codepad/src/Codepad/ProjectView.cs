@@ -288,15 +288,15 @@ namespace Codepad
         if (target != null && target != node && target != node.Parent && target.ImageIndex <= ImportsIndex)
         {
           TreeNode parent = target;
-          bool cancel = true;
+          bool valid = true;
           // Walk up from the target. If the dragged node is an ancestor, the drop would put a
           // folder inside itself, so it is refused.
-          while (parent != null && cancel)
+          while (parent != null && valid)
           {
-            cancel = node != parent;
+            valid = node != parent;
             parent = parent.Parent;
           }
-          if (cancel)
+          if (valid)
           {
             SelectedNode = target;
             return;
@@ -346,13 +346,13 @@ namespace Codepad
         if (target != null && target != node && target != node.Parent && target.ImageIndex <= ImportsIndex)
         {
           TreeNode parent = target;
-          bool done = true;
-          while (parent != null && done)
+          bool valid = true;
+          while (parent != null && valid)
           {
-            done = node != parent;
+            valid = node != parent;
             parent = parent.Parent;
           }
-          if (done)
+          if (valid)
           {
             if (node.ImageIndex <= ImportsIndex)
             {
@@ -719,10 +719,10 @@ namespace Codepad
       // Tree paths start with the root folder's name, so everything up to the first separator is
       // swapped for WorkingFolder, e.g. "Demo\src\a.bas" with WorkingFolder "C:\Work\Demo" gives
       // "C:\Work\Demo\src\a.bas". A path without a separator is appended whole.
-      int modules = filename.IndexOf("\\") + 1;
-      if (modules > 0)
+      int prefixLength = filename.IndexOf("\\") + 1;
+      if (prefixLength > 0)
       {
-        filename = filename.Remove(0, modules);
+        filename = filename.Remove(0, prefixLength);
       }
       return WorkingFolder + @"\" + filename;
     }
@@ -778,14 +778,14 @@ namespace Codepad
 
     void OnNewFolderClick(object sender, EventArgs e)
     {
-      string newfilename = "NewFolder";
-      string newpath = Path.Combine(GetPathName(), newfilename);
+      string newfoldername = "NewFolder";
+      string newpath = Path.Combine(GetPathName(), newfoldername);
       if (!Directory.Exists(newpath))
       {
         Directory.CreateDirectory(newpath);
         TreeNode parent = SelectedNode;
         // Folders are inserted at index 0 so they appear above the files.
-        TreeNode node = parent.Nodes.Insert(0, newpath, newfilename);
+        TreeNode node = parent.Nodes.Insert(0, newpath, newfoldername);
         node.SelectedImageIndex = FolderIndex;
         node.ImageIndex = FolderIndex;
         parent.Expand();
