@@ -79,7 +79,7 @@ namespace Codepad
         private const string Draw = "text and graphics\\draw.htm";
         private const string Line = "text and graphics\\line.htm";
         private const string Frame = "text and graphics\\frame.htm";
-        private const string COlor = "text and graphics\\color.htm";
+        private const string Color = "text and graphics\\color.htm";
         private const string Circle = "text and graphics\\circle.htm";
         private const string Locate = "text and graphics\\locate.htm";
         private const string Scroll = "text and graphics\\scroll.htm";
@@ -123,7 +123,7 @@ namespace Codepad
         private const string Return = "user functions\\return.htm";
         private const string Function = "user functions\\function.htm";
 
-        private const string BuiltInFuntions = "built-in functions\\";
+        private const string BuiltInFunctions = "built-in functions\\";
         private const string Hi = "built-in functions\\hi.htm";
         private const string Lo = "built-in functions\\lo.htm";
         private const string Abs = "built-in functions\\abs.htm";
@@ -236,7 +236,7 @@ namespace Codepad
             LinkBasic(Draw, "draw");
             LinkBasic(Line, "line", "solid", "dotted");
             LinkBasic(Frame, "frame", "opaque", "transparent");
-            LinkBasic(COlor, "color");
+            LinkBasic(Color, "color");
             LinkBasic(Circle, "circle");
             LinkBasic(Locate, "locate");
             LinkBasic(Scroll, "scroll");
