@@ -64,11 +64,11 @@ namespace Codepad
 				AutoReloadTimer.Enabled = false;
 				if(AutoReloadMode != AutoReloadMode.None) foreach(Editor Ed in this)
 					{
-						TimeSpan S = File.GetLastWriteTime(Ed.FileName) - Ed.LoadTime;
+						TimeSpan delta = File.GetLastWriteTime(Ed.FileName) - Ed.LoadTime;
 						// Only unmodified editors reload, so unsaved edits are never replaced. A
 						// write time under one second past LoadTime is not treated as an outside
 						// change.
-						if(Ed.IsModified == false && S.TotalSeconds >= 1)
+						if(Ed.IsModified == false && delta.TotalSeconds >= 1)
 						{
 							if(AutoReloadMode == AutoReloadMode.Ask)
 								{
@@ -112,12 +112,12 @@ namespace Codepad
 		public void LoadFromRegistry(String name)
 			{
 			RegSection Sec = new RegSection(name, false);
-			String AF = Sec.GetString("CurrentFile", "");
+			String activeFile = Sec.GetString("CurrentFile", "");
 
 				LoadFilesFromRegistry(name + "\\Files");
 				// This is raised after the whole list, so the previously current file is opened
 				// last.
-				OpenFile(this, new OpenEventArgs(AF));
+				OpenFile(this, new OpenEventArgs(activeFile));
 				Sec.Close();
 			}
 

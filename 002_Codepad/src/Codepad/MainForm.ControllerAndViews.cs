@@ -237,13 +237,13 @@ namespace Codepad
 
 			// Only one Viewer process is allowed, matched by process name.
 			bool viewerActive = Process.GetProcessesByName("Viewer").Count() != 0;
-			bool emulatorActive = Process.GetProcessesByName("Emulator").Count() < 10;
+			bool emulatorAllowed = Process.GetProcessesByName("Emulator").Count() < 10;
 
 			StartViewerMenuItem.Visible = viewer;
 			StartViewerMenuItem.Enabled = !viewerActive;   // show only one Viewer 
 
 			StartEmulatorMenuItem.Visible = emulator;
-			StartEmulatorMenuItem.Enabled = emulatorActive;  // show max 10 Emulators
+			StartEmulatorMenuItem.Enabled = emulatorAllowed;  // show max 10 Emulators
 
 			ToolMenuSeparator1.Visible = viewer || emulator;
 		}
