@@ -36,7 +36,7 @@ namespace Codepad
                 {
                     // The new line is scrolled to sit five lines below the top: added at index 20,
                     // TopIndex becomes 15.
-                    this.TopIndex = this.Items.Add(line) - (5);
+                    this.TopIndex = this.Items.Add(line) - 5;
                 }
             }
         }

@@ -26,8 +26,7 @@ namespace Codepad
 		{
 			if(e.Data!=null)
 			{
-				string text;
-				text = e.Data.TrimStart('\n');
+				string text = e.Data.TrimStart('\n');
 				// Output arrives on a worker thread, so the list is updated on its UI thread.
 				// TopIndex keeps the newest line visible.
 				BuildOutput.BeginInvoke(new MethodInvoker(()=>

@@ -70,8 +70,7 @@ namespace Codepad
 		{
 			if (Key != null)
 			{
-				var stringarray = value.ToArray();
-				SetStringList( name, stringarray);
+				SetStringList( name, value.ToArray());
 			}
 		}
 
