@@ -947,9 +947,9 @@ namespace Codepad
         private void OnProjectMenuOpening(object sender, EventArgs e)
         {
             // Compile is available with an open editor or a selected project.
-            bool editor = (CurrentEditor != null) || ProjectView.ProjectFileName != "";
+            bool canCompile = (CurrentEditor != null) || ProjectView.ProjectFileName != "";
 
-            CompileMenuItem.Enabled = editor;
+            CompileMenuItem.Enabled = canCompile;
         }
 
         private void Compile(string filename)
