@@ -106,7 +106,7 @@ namespace Codepad
 		ToolStripMenuItem PrintMenuItem;
 		ToolStripSeparator FileMenuSeparator3;
 		ToolStripMenuItem ExitMenuItem;
-		ToolStripMenuItem EditMenuSeparator2;
+		ToolStripMenuItem EditMenuItem;
 		ToolStripMenuItem UndoMenuItem;
 		ToolStripMenuItem RedoMenuItem;
 		ToolStripSeparator EditMenuSeparator1;
@@ -188,7 +188,7 @@ namespace Codepad
 		Button DebugTab;
 		SplitContainer ContextSplitter;
 		Panel ContextHeaderPanel;
-		Button button1;
+		Button ContextCloseButton;
 		Label ContextHeader;
 		Panel ToolboxTabPanel;
 		Button PropertyTab;
