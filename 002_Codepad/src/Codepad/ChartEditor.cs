@@ -805,8 +805,8 @@ namespace Codepad
 					ChartItems.SelectItems(r);
 				} else {
 					// A plain release over empty canvas clears the selection.
-					Point scrollPos = new Point(MouseLocation.X - Gutter.Width, MouseLocation.Y);
-					if (ChartItems.FindItem(scrollPos) == null) {
+					Point itemPos = new Point(MouseLocation.X - Gutter.Width, MouseLocation.Y);
+					if (ChartItems.FindItem(itemPos) == null) {
 						ChartItems.UnselectItems();
 					}
 				}
@@ -901,10 +901,10 @@ namespace Codepad
 		{
 			const int gridSpacing = 16;
 			PageInfoProperties info = ChartInfo.Properties;
-			// a is the page area taken from the page width and height; b is a 22 pixel strip along
-			// its bottom edge.
-			var b = new Rectangle(bounds.Left + Gutter.Left + 1, bounds.Top + info.Height - 22, info.Width - 1, 22);
-			var a = new Rectangle(bounds.Left + Gutter.Left + 1, bounds.Top, info.Width - 1, info.Height);
+			// area is the page area taken from the page width and height; strip is a 22 pixel strip
+			// along its bottom edge.
+			var strip = new Rectangle(bounds.Left + Gutter.Left + 1, bounds.Top + info.Height - 22, info.Width - 1, 22);
+			var area = new Rectangle(bounds.Left + Gutter.Left + 1, bounds.Top, info.Width - 1, info.Height);
 
 			Brush grayTrans = new SolidBrush(Color.FromArgb(20, Color.Silver));
 			Brush grayTrans2 = new SolidBrush(Color.FromArgb(10, Color.Silver));
@@ -919,11 +919,11 @@ namespace Codepad
 				}
 			}
 
-			graphics.FillRectangle(grayTrans2, b);
-			graphics.DrawRectangle(light, b);
+			graphics.FillRectangle(grayTrans2, strip);
+			graphics.DrawRectangle(light, strip);
 
-			graphics.FillRectangle(grayTrans, a);
-			graphics.DrawRectangle(light, a);
+			graphics.FillRectangle(grayTrans, area);
+			graphics.DrawRectangle(light, area);
 		}
 
 		void DrawItems(Graphics graphics, Rectangle bounds)

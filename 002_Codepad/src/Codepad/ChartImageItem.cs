@@ -82,7 +82,7 @@ namespace Codepad
 			{
 				// With no image set, a placeholder frame with a hint text is drawn.
 				var sf = new StringFormat();
-				Brush font = new SolidBrush(Color.Silver);
+				Brush textbrush = new SolidBrush(Color.Silver);
 				Brush fill = new SolidBrush(Color.White);
 				var pen = new Pen(Color.Silver, 1.5f);
 				var defaultfont = new Font ("Arial", 10f);
@@ -90,7 +90,7 @@ namespace Codepad
 				sf.LineAlignment = StringAlignment.Center;
 				graphics.FillRectangle(fill, r);
 				graphics.DrawRectangle(pen, r);
-				graphics.DrawString("load image file", defaultfont, font, r, sf);
+				graphics.DrawString("load image file", defaultfont, textbrush, r, sf);
 			}
 
 			base.DrawItem(graphics, bounds);

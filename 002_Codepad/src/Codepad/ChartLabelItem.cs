@@ -28,11 +28,11 @@ namespace Codepad
 		{
 			var sf = new StringFormat();
 			var r = new Rectangle(bounds.Left + Position.X, bounds.Top + Position.Y, LabelProperties.Width, LabelProperties.Height);
-			Brush font = new SolidBrush(LabelProperties.FontColor);
+			Brush textbrush = new SolidBrush(LabelProperties.FontColor);
 			sf.Alignment = LabelProperties.Align;
 			sf.LineAlignment = StringAlignment.Center;
 			// Text is drawn first so the selection marks from the base class end up on top.
-			graphics.DrawString(LabelProperties.Text, LabelProperties.Font, font, r, sf);
+			graphics.DrawString(LabelProperties.Text, LabelProperties.Font, textbrush, r, sf);
 			base.DrawItem(graphics, bounds);
 		}
 	}

@@ -84,9 +84,9 @@ namespace Codepad
 
 		public bool HasSelection()
 		{
-			foreach (var ItemProperties in this)
+			foreach (var item in this)
 			{
-				if (ItemProperties.Selected)
+				if (item.Selected)
 				{
 					return true;
 				}
@@ -152,14 +152,14 @@ namespace Codepad
 				// An empty list "Objects[]" yields null.
 				if (objects[8] != ']')
 				{
-					var item = new List<string>();
+					var items = new List<string>();
 					while (i < objects.Length)
 					{
 						var p = ObjectEnds(i);
 						if (p > i)
 						{
 							var field = objects.Substring(i, p - i);
-							item.Add(field);
+							items.Add(field);
 						}
 
 						i = p;
@@ -174,7 +174,7 @@ namespace Codepad
 						}
 					}
 
-					return item;
+					return items;
 				}
 			}
 

@@ -40,23 +40,23 @@ namespace Codepad
 			using Pen offpen = new Pen(offbrush, 1.5f);
 			// Radius is turned into a corner diameter capped by width and height. For example
 			// 100x50 with radius 40 gives 80, capped to 50.
-			var cornerR = ShapeProperties.Radius * 2;
-			if (cornerR > r.Width)
+			var diameter = ShapeProperties.Radius * 2;
+			if (diameter > r.Width)
 			{
-				cornerR = r.Width;
+				diameter = r.Width;
 			}
 
-			if (cornerR > r.Height)
+			if (diameter > r.Height)
 			{
-				cornerR = r.Height;
+				diameter = r.Height;
 			}
 
-			if (cornerR > 0)
+			if (diameter > 0)
 			{
-				var c0 = new Rectangle(r.Left, r.Top, cornerR, cornerR);
-				var c1 = new Rectangle(r.Right - cornerR - 1, r.Top, cornerR, cornerR);
-				var c2 = new Rectangle(r.Left, r.Bottom - cornerR - 1, cornerR, cornerR);
-				var c3 = new Rectangle(r.Right - cornerR - 1, r.Bottom - cornerR - 1, cornerR, cornerR);
+				var c0 = new Rectangle(r.Left, r.Top, diameter, diameter);
+				var c1 = new Rectangle(r.Right - diameter - 1, r.Top, diameter, diameter);
+				var c2 = new Rectangle(r.Left, r.Bottom - diameter - 1, diameter, diameter);
+				var c3 = new Rectangle(r.Right - diameter - 1, r.Bottom - diameter - 1, diameter, diameter);
 				graphics.FillEllipse(offbrush, c0);
 				graphics.FillEllipse(offbrush, c1);
 				graphics.FillEllipse(offbrush, c2);
@@ -64,9 +64,9 @@ namespace Codepad
 				// The rounded shape is four corner circles plus two bands. The first band is
 				// narrowed by half a diameter on each side; the next Inflate restores the width
 				// and shortens the height instead.
-				r.Inflate(-cornerR / 2, 0);
+				r.Inflate(-diameter / 2, 0);
 				graphics.FillRectangle(offbrush, r);
-				r.Inflate(cornerR / 2, (-cornerR / 2) + 1);
+				r.Inflate(diameter / 2, (-diameter / 2) + 1);
 				graphics.FillRectangle(offbrush, r);
 			}
 			else

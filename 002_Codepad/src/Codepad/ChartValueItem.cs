@@ -37,7 +37,7 @@ namespace Codepad
 			using var sf = new StringFormat();
 			// The text area is inset 5 pixels on each side so it does not touch the frame.
 			var r = new Rectangle(bounds.Left + Position.X, bounds.Top + Position.Y, ValueProperties.Width, ValueProperties.Height);
-			using Brush font = new SolidBrush(ValueProperties.FontColor);
+			using Brush textbrush = new SolidBrush(ValueProperties.FontColor);
 			using var pen = new Pen(Color.Black, 1.5f);
 			var rr = r;
 			rr.Inflate(-5, 0);
@@ -46,7 +46,7 @@ namespace Codepad
 			// Fill first, then text, then the optional border, then the selection marks.
 			graphics.FillRectangle(framebrush, r);
 			using var textfont = ValueProperties.Font;
-			graphics.DrawString(ValueProperties.Text, textfont, font, rr, sf);
+			graphics.DrawString(ValueProperties.Text, textfont, textbrush, rr, sf);
 			if (ValueProperties.Border)
 			{
 				graphics.DrawRectangle(pen, r);

@@ -144,30 +144,30 @@ namespace Codepad
 					// "Shape,Lamp|Regs[3].2" splits into "Shape", "Lamp" and "Regs[3].2". The '|'
 					// is dropped. Index -1 gives an empty string, so only the background is drawn.
 					var str = e.Index >= 0 ? Items[e.Index].ToString() : "";
-					var name = "";
+					var kind = "";
 					var item = "";
 					var reg = "";
 					var k = str.IndexOf(",");
 					var j = str.IndexOf("|R");
 					if (j > k && k > 0)
 					{
-						name = str.Substring(0, k);
+						kind = str.Substring(0, k);
 						item = str.Substring(k + 1, j - k - 1);
 						reg = str.Substring(j + 1);
 					}
 					else if (k > 0)
 					{
-						name = str.Substring(0, k);
+						kind = str.Substring(0, k);
 						item = str.Substring(k + 1);
 					}
 
-					var szn = g.Graphics.MeasureString(name, fontb);
+					var szn = g.Graphics.MeasureString(kind, fontb);
 					var szi = g.Graphics.MeasureString(item, font);
 					g.Graphics.FillRectangle(bb, r);
-					g.Graphics.DrawString(name, fontb, sb, r.Left + 2, r.Top + 1);
+					g.Graphics.DrawString(kind, fontb, sb, r.Left + 2, r.Top + 1);
 
 					// A kind with an empty name gets an italic placeholder instead of blank space.
-					if (name != "" && item == "")
+					if (kind != "" && item == "")
 					{
 						item = "missing name";
 						szi = g.Graphics.MeasureString(item, fonti);
@@ -182,8 +182,8 @@ namespace Codepad
 					{
 						// The register text starts after the name and item widths plus the two
 						// 5-pixel gaps.
-						var a1 = System.Math.Max(szn.Width + szi.Width, 0f);
-						g.Graphics.DrawString(reg, font, sb2, r.Left + a1 + 10, r.Top + 1);
+						var width = System.Math.Max(szn.Width + szi.Width, 0f);
+						g.Graphics.DrawString(reg, font, sb2, r.Left + width + 10, r.Top + 1);
 					}
 
 					// Drawing goes to an off-screen buffer and is copied to the control in one
