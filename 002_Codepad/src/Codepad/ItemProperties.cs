@@ -29,7 +29,7 @@ namespace Codepad
             string text = ReadStringProperty(fields, name);
             // Any value starting with "true", ignoring case, is true; other non-empty text is
             // false. WriteBoolProperty writes "True" or "False".
-            if (text != "") { return (text.StartsWith("true", StringComparison.OrdinalIgnoreCase) ? true : false); } return preset;
+            if (text != "") { return (text.StartsWith("true", StringComparison.OrdinalIgnoreCase)); } return preset;
         }
 
         /// <summary>
@@ -38,15 +38,15 @@ namespace Codepad
         /// </summary>
         public string ReadStringProperty(string fields, string name, string preset = "")
         {
-            int position = IndexOfProperty(fields, name); string result = preset;
+            int position = IndexOfProperty(fields, name);
             if (position >= 0)
             {
                 int index = fields.IndexOf('"', position) + 1;
-                int ident = fields.IndexOf('"', index);
-                while (ident >= 0 && ident + 1 < fields.Length && fields[ident + 1] == '"') ident = fields.IndexOf('"', ident + 2);
-                if (ident - index > 0) return fields.Substring(index, ident - index).Replace("\"\"", "\"");
+                int end = fields.IndexOf('"', index);
+                while (end >= 0 && end + 1 < fields.Length && fields[end + 1] == '"') end = fields.IndexOf('"', end + 2);
+                if (end - index > 0) return fields.Substring(index, end - index).Replace("\"\"", "\"");
             }
-            return result;
+            return preset;
         }
 
         public Color ReadColorProperty(string fields, string name, Color preset)
