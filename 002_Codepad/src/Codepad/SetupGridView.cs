@@ -384,9 +384,9 @@ namespace Codepad
                     // which EnterValue later passes to PortDialog as its Mask. The low 16 bits are
                     // shown as the port value.
                     ushort flags = (ushort)(value >> 16);
-                    ushort mask = (ushort)(value & 0xffff);
+                    ushort bits = (ushort)(value & 0xffff);
                     node.Flags = flags;
-                    node.Value = ToBinary(mask);
+                    node.Value = ToBinary(bits);
                 }
                 RefreshTimer.Start();
             }
@@ -442,8 +442,8 @@ namespace Codepad
                     // culture keeps '.' as the separator whatever the system locale. Example: 1500
                     // gives "1.500".
                     double v = value / 1000.0;
-                    var ti = new System.Globalization.CultureInfo("en-US");
-                    Timers.Nodes[index++].Value = v.ToString("0.000", ti);
+                    var culture = new System.Globalization.CultureInfo("en-US");
+                    Timers.Nodes[index++].Value = v.ToString("0.000", culture);
                 }
                 RefreshTimer.Start();
             }
@@ -756,7 +756,7 @@ namespace Codepad
                         // Mono's buffer doesn't shift its drawing to the bounds as .NET's does.
                         if (Type.GetType("Mono.Runtime") != null) b.Graphics.TranslateTransform(-e.Bounds.X, -e.Bounds.Y);
 
-                        Rectangle graphics = new Rectangle(e.Bounds.X, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
+                        Rectangle bounds = new Rectangle(e.Bounds.X, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
                         Rectangle leftbound = new Rectangle(e.Bounds.X, e.Bounds.Y, Column, e.Bounds.Height);
                         Rectangle rightbound = new Rectangle(Column, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
                         using Pen framepen = new Pen(Color.FromArgb(175, 175, 175));
@@ -827,7 +827,7 @@ namespace Codepad
                         }
 
                         {
-                            b.Graphics.DrawLine(linepen, graphics.Left, graphics.Bottom - 1, graphics.Right, graphics.Bottom - 1);
+                            b.Graphics.DrawLine(linepen, bounds.Left, bounds.Bottom - 1, bounds.Right, bounds.Bottom - 1);
                         }
 
                         b.Render();
