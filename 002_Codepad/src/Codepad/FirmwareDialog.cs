@@ -28,16 +28,16 @@ namespace Codepad
             {
                 foreach (string file in Directory.GetFiles(folder))
                 {
-                    string path = Path.GetFileNameWithoutExtension(file);
+                    string name = Path.GetFileNameWithoutExtension(file);
                     // The comparison is case-sensitive, so a ".OS" extension is skipped.
                     if (string.Compare(Path.GetExtension(file), ".os") == 0)
                     {
                         // A file is listed only if the device name appears in its name with a
                         // space on each side, ignoring case. For example, "fw TX2 1.4" matches
                         // device "TX2". A null device lists every .os file.
-                        if ((device == null) || ((path.IndexOf(" " + device + " ", StringComparison.OrdinalIgnoreCase)) != -1))
+                        if ((device == null) || ((name.IndexOf(" " + device + " ", StringComparison.OrdinalIgnoreCase)) != -1))
                         {
-                            FirmwareBox.Items.Add(path);
+                            FirmwareBox.Items.Add(name);
                             // Only the first add changes the index and raises SelectionChanged,
                             // which fills the info labels and enables Next. If no file matches,
                             // Next stays disabled.
