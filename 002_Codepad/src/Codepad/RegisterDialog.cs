@@ -334,7 +334,7 @@ namespace Codepad
         private TextBox Reg7TextBox;
         private TextBox Reg8TextBox;
         private TextBox Reg9TextBox;
-        private Label label1;
+        private Label ModeLabel;
         private Label ModeBevel;
         private Label Reg0Label;
         private Label Reg1Label;
@@ -362,7 +362,7 @@ namespace Codepad
             this.Reg7TextBox = new TextBox();
             this.Reg8TextBox = new TextBox();
             this.Reg9TextBox = new TextBox();
-            this.label1 = new Label();
+            this.ModeLabel = new Label();
             this.ModeBevel = new Label();
             this.Reg0Label = new Label();
             this.Reg1Label = new Label();
@@ -551,14 +551,14 @@ namespace Codepad
             this.Reg9TextBox.WordWrap = false;
             this.Reg9TextBox.TextChanged += new EventHandler(this.OnValueTextChanged);
             // 
-            // label1
+            // ModeLabel
             // 
-            this.label1.AutoSize = true;
-            this.label1.Location = new Point(15, 30);
-            this.label1.Name = "label1";
-            this.label1.Size = new Size(55, 20);
-            this.label1.TabIndex = 35;
-            this.label1.Text = "Assign:";
+            this.ModeLabel.AutoSize = true;
+            this.ModeLabel.Location = new Point(15, 30);
+            this.ModeLabel.Name = "ModeLabel";
+            this.ModeLabel.Size = new Size(55, 20);
+            this.ModeLabel.TabIndex = 35;
+            this.ModeLabel.Text = "Assign:";
             // 
             // ModeBevel
             // 
@@ -676,7 +676,7 @@ namespace Codepad
             this.Controls.Add(this.Reg1Label);
             this.Controls.Add(this.Reg0Label);
             this.Controls.Add(this.ModeBevel);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.ModeLabel);
             this.Controls.Add(this.Reg9TextBox);
             this.Controls.Add(this.Reg8TextBox);
             this.Controls.Add(this.Reg7TextBox);
