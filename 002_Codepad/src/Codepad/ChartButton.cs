@@ -1,6 +1,4 @@
-using System;
 using System.Drawing.Drawing2D;
-using System.Linq;
 using System.Windows.Forms;
 
 namespace Codepad

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Text;
 using System.Drawing;
-using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing.Drawing2D;

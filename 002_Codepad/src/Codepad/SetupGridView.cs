@@ -3,7 +3,6 @@ namespace Codepad
     using System;
     using System.Windows.Forms;
     using System.Drawing;
-    using System.ComponentModel;
 
     /// <summary>
     /// Owner-drawn list that shows the property tree as flat rows: a header, then every visible
