@@ -50,17 +50,17 @@ namespace Codepad
 					if (picturefile != PictureFileName)
 					{
 						// The image reads from its stream while drawn, so it gets a copy of its own.
-						var file = new MemoryStream(File.ReadAllBytes(picturefile));
+						var stream = new MemoryStream(File.ReadAllBytes(picturefile));
 						PictureData?.Dispose();
-						PictureData = Image.FromStream(file);
+						PictureData = Image.FromStream(stream);
 						PictureFileName = picturefile;
 						PictureFileTime = lasttime;
 					}
 					else if (lasttime > PictureFileTime)
 					{
-						var file = new MemoryStream(File.ReadAllBytes(picturefile));
+						var stream = new MemoryStream(File.ReadAllBytes(picturefile));
 						PictureData?.Dispose();
-						PictureData = Image.FromStream(file);
+						PictureData = Image.FromStream(stream);
 						PictureFileName = picturefile;
 						PictureFileTime = lasttime;
 					}
