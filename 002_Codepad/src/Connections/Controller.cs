@@ -256,7 +256,7 @@ namespace Connections
 							// bytes (4) plus the payload. A length byte above 251 would overflow
 							// the 256-byte buffer, so it drops back to Wait. Example: length byte
 							// 3 gives a 7-byte frame, and length byte 0 goes on with the CRC.
-							if(DbgFrame.Length + data < 256) {
+							if(DbgFrame.Length + data < DebugFrame.MaxSize) {
 								DbgFrame.Add(data);
 								DbgFrame.Length += data;
 								DbgState = (data > 0) ? DebugState.Values : DebugState.Checksum;
@@ -353,7 +353,7 @@ namespace Connections
 								} else {
 									// An unknown code puts the ESC back into the trace and rereads
 									// this character as plain text.
-									trace += "\x1b";
+									trace += ESC;
 									index--;
 								}
 							}
@@ -666,7 +666,7 @@ namespace Connections
 		public void Reset()
 		{
 			if(Connect()) {
-			    byte[] buffer = { 0x81, 0x00 };
+			    byte[] buffer = { (byte)DebugCommand.sysReset, 0x00 };
   				SendFrame(buffer);			
 				Disconnect();
 			}
@@ -675,7 +675,7 @@ namespace Connections
 		public bool GetVersion()
 		{
 			byte[] buffer = new byte[2];
-			buffer[0] = 0x82;
+			buffer[0] = (byte)DebugCommand.sysVersion;
 			buffer[1] = 0x00;
 			return SendFrame(buffer);
 		}
@@ -687,7 +687,7 @@ namespace Connections
 		{
 			if(count > 0) {
 				byte[] buffer = new byte[5];
-				buffer[0] = 0x91;
+				buffer[0] = (byte)DebugCommand.getAdc;
 				// Length byte 3 counts the two index bytes and the count byte.
 				buffer[1] = 0x03;
 				buffer[2] = (byte)(index >> 8);
@@ -702,7 +702,7 @@ namespace Connections
 		{
 			if(count > 0) {
 				byte[] buffer = new byte[5];
-				buffer[0] = 0x92;
+				buffer[0] = (byte)DebugCommand.getPwm;
 				buffer[1] = 0x03;
 				buffer[2] = (byte)(index >> 8);
 				buffer[3] = (byte)(index & 0xff);
@@ -718,7 +718,7 @@ namespace Connections
 			if(size > 0) {
 				byte[] buffer = new byte[(size*2)+5];
 				byte cnt = 5;
-				buffer[0] = 0xa2;
+				buffer[0] = (byte)DebugCommand.setPwm;
 				// The length byte counts index, count and two bytes per value, so more than 126
 				// values wrap it. Only the low 16 bits of each value are sent.
 				buffer[1] = (byte)((size*2) + 3);
@@ -737,7 +737,7 @@ namespace Connections
 		{
 			if(count > 0) {
 				byte[] buffer = new byte[5];
-				buffer[0] = 0x93;
+				buffer[0] = (byte)DebugCommand.getPort;
 				buffer[1] = 0x03;
 				buffer[2] = (byte)(index >> 8);
 				buffer[3] = (byte)(index & 0xff);
@@ -753,7 +753,7 @@ namespace Connections
 			if(size > 0) {
 				byte[] buffer = new byte[(size*4)+5];
 				byte cnt = 5;
-				buffer[0] = 0xa3;
+				buffer[0] = (byte)DebugCommand.setPort;
 				// Four bytes per value, so more than 63 values wrap the length byte.
 				buffer[1] = (byte)((size*4) + 3);
 				buffer[2] = (byte)(index >> 8);
@@ -773,7 +773,7 @@ namespace Connections
 		{
 			if(count > 0) {
 				byte[] buffer = new byte[5];
-				buffer[0] = 0x94;
+				buffer[0] = (byte)DebugCommand.getDrive;
 				buffer[1] = 0x03;
 				buffer[2] = (byte)(index >> 8);
 				buffer[3] = (byte)(index & 0xff);
@@ -789,7 +789,7 @@ namespace Connections
 			if(size > 0) {
 				byte[] buffer = new byte[(size*4)+5];
 				byte cnt = 5;
-				buffer[0] = 0xa4;
+				buffer[0] = (byte)DebugCommand.setDrive;
 				buffer[1] = (byte)((size*4) + 3);
 				buffer[2] = (byte)(index >> 8);
 				buffer[3] = (byte)(index & 0xff);
@@ -808,7 +808,7 @@ namespace Connections
 		{
 			if(count > 0) {
 				byte[] buffer = new byte[5];
-				buffer[0] = 0x95;
+				buffer[0] = (byte)DebugCommand.getTimer;
 				buffer[1] = 0x03;
 				buffer[2] = (byte)(index >> 8);
 				buffer[3] = (byte)(index & 0xff);
@@ -824,7 +824,7 @@ namespace Connections
 			if(size > 0) {
 				byte[] buffer = new byte[(size*4)+5];
 				byte cnt = 5;
-				buffer[0] = 0xa5;
+				buffer[0] = (byte)DebugCommand.setTimer;
 				buffer[1] = (byte)((size*4) + 3);
 				buffer[2] = (byte)(index >> 8);
 				buffer[3] = (byte)(index & 0xff);
@@ -843,7 +843,7 @@ namespace Connections
 		{
 			if(count > 0) {
 				byte[] buffer = new byte[5];
-				buffer[0] = 0x97;
+				buffer[0] = (byte)DebugCommand.getTrigger;
 				buffer[1] = 0x03;
 				buffer[2] = (byte)(index >> 8);
 				buffer[3] = (byte)(index & 0xff);
@@ -859,7 +859,7 @@ namespace Connections
 			if(size > 0) {
 				byte[] buffer = new byte[(size*4)+5];
 				byte cnt = 5;
-				buffer[0] = 0xa7;
+				buffer[0] = (byte)DebugCommand.setTrigger;
 				buffer[1] = (byte)((size*4) + 3);
 				buffer[2] = (byte)(index >> 8);
 				buffer[3] = (byte)(index & 0xff);
@@ -878,7 +878,7 @@ namespace Connections
 		{
 			if(count > 0) {
 				byte[] buffer = new byte[5];
-				buffer[0] = 0x96;
+				buffer[0] = (byte)DebugCommand.getCounter;
 				buffer[1] = 0x03;
 				buffer[2] = (byte)(index >> 8);
 				buffer[3] = (byte)(index & 0xff);
@@ -894,7 +894,7 @@ namespace Connections
 			if(size > 0) {
 				byte[] buffer = new byte[(size*4)+5];
 				byte cnt = 5;
-				buffer[0] = 0xa6;
+				buffer[0] = (byte)DebugCommand.setCounter;
 				buffer[1] = (byte)((size*4) + 3);
 				buffer[2] = (byte)(index >> 8);
 				buffer[3] = (byte)(index & 0xff);
@@ -913,7 +913,7 @@ namespace Connections
 		{
 			if(count > 0) {
 				byte[] buffer = new byte[5];
-				buffer[0] = 0x98;
+				buffer[0] = (byte)DebugCommand.getRegister;
 				buffer[1] = 0x03;
 				buffer[2] = (byte)(index >> 8);
 				buffer[3] = (byte)(index & 0xff);
@@ -929,7 +929,7 @@ namespace Connections
 			if(size > 0) {
 				byte[] buffer = new byte[(size*4)+5];
 				byte cnt = 5;
-				buffer[0] = 0xa8;
+				buffer[0] = (byte)DebugCommand.setRegister;
 				buffer[1] = (byte)((size*4) + 3);
 				buffer[2] = (byte)(index >> 8);
 				buffer[3] = (byte)(index & 0xff);
@@ -948,7 +948,7 @@ namespace Connections
 		{
 			if(count > 0) {
 				byte[] buffer = new byte[5];
-				buffer[0] = 0x99;
+				buffer[0] = (byte)DebugCommand.getDateTime;
 				buffer[1] = 0x03;
 				buffer[2] = (byte)(index >> 8);
 				buffer[3] = (byte)(index & 0xff);
@@ -964,7 +964,7 @@ namespace Connections
 			if(size > 0) {
 				byte[] buffer = new byte[(size*4)+5];
 				byte cnt = 5;
-				buffer[0] = 0xa9;
+				buffer[0] = (byte)DebugCommand.setDateTime;
 				buffer[1] = (byte)((size*4) + 3);
 				buffer[2] = (byte)(index >> 8);
 				buffer[3] = (byte)(index & 0xff);
