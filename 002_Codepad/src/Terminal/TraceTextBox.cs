@@ -167,9 +167,9 @@ namespace Terminal
                             {
                                 // Start of the last line: one past the last '\n', or 0 if there is
                                 // none. Example: "ab\r\ncd" gives 4 and copies "cd".
-                                int len = Text.LastIndexOf('\n') + 1;
-                                int siz = Math.Min(Text.Length, Text.Length - len);
-                                string s = Text.Substring(len, siz);
+                                int start = Text.LastIndexOf('\n') + 1;
+                                int length = Math.Min(Text.Length, Text.Length - start);
+                                string s = Text.Substring(start, length);
                                 // An empty last line clears the clipboard, because SetText rejects
                                 // an empty string.
                                 if (s != string.Empty)
@@ -180,10 +180,10 @@ namespace Terminal
                             return;
 
                         // Arrow keys are dropped so the caret stays at the end.
-                        case 0x25: // left
-                        case 0x27: // right
-                        case 0x26: // up
-                        case 0x28: // down
+                        case (int)Keys.Left:
+                        case (int)Keys.Right:
+                        case (int)Keys.Up:
+                        case (int)Keys.Down:
                             return;
                     }
                     break;
