@@ -283,7 +283,7 @@ namespace Connections
         void DoConnectionLost()
         {
             if (ConnectionLost != null)
-                ConnectionLost((object)this, EventArgs.Empty);
+                ConnectionLost(this, EventArgs.Empty);
         }
 
         #endregion
