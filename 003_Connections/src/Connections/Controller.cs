@@ -12,15 +12,15 @@ namespace Connections
 	public class Controller
 	{
 		// frame sync bytes
-		private const Byte SYNC0 = (Byte)0x01;		// sync byte 0
-		private const Byte SYNC1 = (Byte)0x30;		// sync byte 1
-		private const Byte DEBUG = (Byte)0x80;		// debug version
+		private const Byte SYNC0 = 0x01;		// sync byte 0
+		private const Byte SYNC1 = 0x30;		// sync byte 1
+		private const Byte DEBUG = 0x80;		// debug version
 
 		// line characters
 		private const char ESC = (char)27;			// escape
-		private const char EQU = (char)'=';			// equal
-		private const char CR  = (char)'\r';		// carriage return
-		private const char NL  = (char)'\n';		// new line
+		private const char EQU = '=';			// equal
+		private const char CR  = '\r';		// carriage return
+		private const char NL  = '\n';		// new line
 
 		// Referenced by allocators
 		private System.Windows.Forms.Control Parent = null;
@@ -327,7 +327,7 @@ namespace Connections
                 get {
                     // Index is the big-endian 16-bit channel number at bytes 2 and 3. Example:
                     // 0x01, 0x02 gives 1*256+2 = 258.
-                    return Frame[2] * MaxSize + Frame[3];
+                    return Frame[2] * 256 + Frame[3];
                 }
             }
             public Int32 Count {
@@ -460,7 +460,7 @@ namespace Connections
         /// <param name="data">Receives a pointer to the buffer.</param>
         /// <param name="length">Receives the byte length of the buffer or -1 if zero terminated.</param>
         /// <returns>Calculated CRC16 checksum.</returns>
-        private UInt16 CRC16(Byte[] data, Int32 length = (Int32)(-1))
+        private UInt16 CRC16(Byte[] data, Int32 length = -1)
         {
             // CRC16 with start value 0xFFFF and reversed polynomial 0xA001, one byte at a time
             // with the low bit first.
@@ -508,7 +508,7 @@ namespace Connections
                         case DebugState.Wait:
                             // Every byte outside a frame is trace text; only the first sync byte
                             // starts a frame.
-                            if (c != (Byte)1)
+                            if (c != SYNC0)
                                 message += (char)c;
                             else
                                 DbgState = DebugState.Sync;
@@ -517,9 +517,9 @@ namespace Connections
                             // A first sync byte not followed by the second one was ordinary text,
                             // so both bytes go back into the message. continue skips nothing here
                             // because the index has already moved on.
-                            if (c != (Byte)0x30)
+                            if (c != SYNC1)
                             {
-                                message += (Char)'\x01';
+                                message += (Char)SYNC0;
                                 message += (Char)c;
                                 DbgState = DebugState.Wait;
                                 continue;
@@ -950,7 +950,7 @@ namespace Connections
                 buffer[1] = 3;
                 buffer[2] = (Byte)(index >> 8);
                 buffer[3] = (Byte)(index & 0xFF);
-                buffer[4] = (Byte)count;
+                buffer[4] = count;
 
                 return SendFrame(buffer);
             }
@@ -973,7 +973,7 @@ namespace Connections
                 buffer[1] = 3;
                 buffer[2] = (Byte)(index >> 8);
                 buffer[3] = (Byte)(index & 0xFF);
-                buffer[4] = (Byte)count;
+                buffer[4] = count;
 
                 return SendFrame(buffer);
             }
@@ -1029,7 +1029,7 @@ namespace Connections
                 buffer[1] = 3;
                 buffer[2] = (Byte)(index >> 8);
                 buffer[3] = (Byte)(index & 0xFF);
-                buffer[4] = (Byte)count;
+                buffer[4] = count;
 
                 return SendFrame(buffer);
             }
@@ -1085,7 +1085,7 @@ namespace Connections
                 buffer[1] = 3;
                 buffer[2] = (Byte)(index >> 8);
                 buffer[3] = (Byte)(index & 0xFF);
-                buffer[4] = (Byte)count;
+                buffer[4] = count;
 
                 return SendFrame(buffer);
             }
@@ -1139,7 +1139,7 @@ namespace Connections
                 buffer[1] = 3;
                 buffer[2] = (Byte)(index >> 8);
                 buffer[3] = (Byte)(index & 0xFF);
-                buffer[4] = (Byte)count;
+                buffer[4] = count;
 
                 return SendFrame(buffer);
             }
@@ -1193,7 +1193,7 @@ namespace Connections
                 buffer[1] = 3;
                 buffer[2] = (Byte)(index >> 8);
                 buffer[3] = (Byte)(index & 0xFF);
-                buffer[4] = (Byte)count;
+                buffer[4] = count;
 
                 return SendFrame(buffer);
             }
@@ -1247,7 +1247,7 @@ namespace Connections
                 buffer[1] = 3;
                 buffer[2] = (Byte)(index >> 8);
                 buffer[3] = (Byte)(index & 0xFF);
-                buffer[4] = (Byte)count;
+                buffer[4] = count;
 
                 return SendFrame(buffer);
             }
@@ -1301,7 +1301,7 @@ namespace Connections
                 buffer[1] = 3;
                 buffer[2] = (Byte)(index >> 8);
                 buffer[3] = (Byte)(index & 0xFF);
-                buffer[4] = (Byte)count;
+                buffer[4] = count;
 
                 return SendFrame(buffer);
             }
@@ -1355,7 +1355,7 @@ namespace Connections
                 buffer[1] = 3;
                 buffer[2] = (Byte)(index >> 8);
                 buffer[3] = (Byte)(index & 0xFF);
-                buffer[4] = (Byte)count;
+                buffer[4] = count;
 
                 return SendFrame(buffer);
             }
