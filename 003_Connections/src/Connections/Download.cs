@@ -41,8 +41,8 @@ namespace Connections
 		/* Reset controller to DOWNLOAD mode and switch to preset baud-rate */
 		private bool Reset(int baudrate)
 		{
-			int  e = 3;
-			while (e-- > 0)
+			int  tries = 3;
+			while (tries-- > 0)
 			{
 				Controller.Reset();
 				Thread.Sleep(50);
@@ -57,16 +57,16 @@ namespace Connections
 
 		private void Transfer(string[] lines)
 		{
-			int  p = 0;
-			while (p < lines.Length)
+			int  index = 0;
+			while (index < lines.Length)
 			{
 				if (!CancellationPending)
 				{
-					string  l = lines[p++];
+					string  line = lines[index++];
 
-					if (l.Length > 0 && l[0] == ':')
+					if (line.Length > 0 && line[0] == ':')
 					{
-						Controller.SendData(l);
+						Controller.SendData(line);
 						// Each record must be acknowledged with "." within 3 s before the next is
 						// sent.
 						if (!Controller.WaitForString(".", 3000))
@@ -74,7 +74,7 @@ namespace Connections
 							Error = "Response timeout - download aborted!"; return;
 						}
 						// Progress counts every line read, so non-record lines still advance it.
-						ReportProgress((100 * p) / lines.Length);
+						ReportProgress((100 * index) / lines.Length);
 					}
 				}
 				else
@@ -86,99 +86,99 @@ namespace Connections
 
 		private string[] ToIntelHex(byte[] binary, int framesize = 32)
 		{
-			List<string>  l = new List<string>();
+			List<string>  records = new List<string>();
 
 			if (binary != null)
 			{
-				int  b = 1, a = 0, i = 0;
+				int  block = 1, offset = 0, address = 0;
 
-				while (a < binary.Length)
+				while (offset < binary.Length)
 				{
-					int  l2 = Math.Min(binary.Length - a, framesize);
+					int  count = Math.Min(binary.Length - offset, framesize);
 					// Record checksum starts from the byte count and both bytes of the 16-bit
 					// offset; the record type 00 adds nothing.
-					int  csum = l2 + (i >> 8) + (i & 255);
-					string  stext = "";
+					int  csum = count + (address >> 8) + (address & 255);
+					string  data = "";
 
 					// Every 64 KiB of output inserts an extended linear address record (type 04)
 					// with the block's upper address, 1 for the second block, before the data
 					// record, so offsets wrap back to zero.
-					if (i > 0 && (i % 65536) == 0)
+					if (address > 0 && (address % 65536) == 0)
 					{
-						int  h = 6 + (b >> 8) + (b & 255);
+						int  checksum = 6 + (block >> 8) + (block & 255);
 
 						// Two's complement of the byte sum, e.g. sum 0x106 gives 0xFA; a sum that
 						// is a multiple of 256 gives 00.
-						h = (256 - (h % 256)) & 255;
-						l.Add(string.Format(":02000004{0:X4}{1:X2}", b, h));
-						b++;
+						checksum = (256 - (checksum % 256)) & 255;
+						records.Add(string.Format(":02000004{0:X4}{1:X2}", block, checksum));
+						block++;
 					}
-					for (int  n = 0; n < l2; n++)
+					for (int  n = 0; n < count; n++)
 					{
-						byte  k = binary[a + n];
-						string  h = string.Format("{0:X2}", k);
+						byte  value = binary[offset + n];
+						string  hex = string.Format("{0:X2}", value);
 
-						stext += h;
-						csum += k;
+						data += hex;
+						csum += value;
 					}
 					// Keeps the offset in 16 bits after the address record has taken over the
 					// upper part.
-					i &= 65535;
+					address &= 65535;
 					csum = (256 - (csum % 256)) & 255;
-					l.Add(string.Format(":{0:X2}{1:X4}00{2}{3:X2}", l2, i, stext, csum));
-					a += l2;
-					i += l2;
+					records.Add(string.Format(":{0:X2}{1:X4}00{2}{3:X2}", count, address, data, csum));
+					offset += count;
+					address += count;
 				}
 				// End-of-file record; an empty input still yields this single line.
-				l.Add(":00000001FF");
+				records.Add(":00000001FF");
 			}
-			return l.ToArray();
+			return records.ToArray();
 		}
 
 		private bool CheckFormat(string[] lines)
 		{
-			int  lc = 0;
+			int  records = 0;
 
-			foreach (string  sline in lines)
+			foreach (string  line in lines)
 			{
-				if (sline.Length > 0)
+				if (line.Length > 0)
 				{
-					switch (sline[0])
+					switch (line[0])
 					{
 						case '[':
 							// A line without ']' gives an empty name, which fails the section
 							// check.
-							string  s1 = sline.Substring(0, sline.IndexOf(']') + 1);
+							string  section = line.Substring(0, line.IndexOf(']') + 1);
 
-							if (!Sections.Contains(s1)) return false;
+							if (!Sections.Contains(section)) return false;
 							break;
 						case ':':
-							foreach (char  c in sline)
+							foreach (char  c in line)
 							{
 								if (!HexLine.Contains(c)) return false;
 							}
-							lc++;
+							records++;
 							break;
 					}
 				}
 			}
 			// Lines starting with other characters are ignored; at least one record is required.
-			return (lc > 0);
+			return (records > 0);
 		}
 
 		private void TransferCode(string[] code)
 		{
 			if (CheckFormat(code))
 			{
-				int  q = Controller.Baudrate;
+				int  baudrate = Controller.Baudrate;
 
 				Error = "";
-				if (Reset(q))
+				if (Reset(baudrate))
 				{
 					Transfer(code);
 					// Restores the caller's baud rate after the transfer, whether it ended, timed
 					// out or was cancelled.
-					Controller.Baudrate = q;
+					Controller.Baudrate = baudrate;
 				}
 				else Error = "Can't reset controller! Check connection and retry or apply manual reset.";
 			}
@@ -194,16 +194,16 @@ namespace Connections
 			// lines.
 			if (ext.ToLower() == ".esx")
 			{
-				byte[]  data1 = File.ReadAllBytes(FileName);
-				string[]  code1 = ToIntelHex(data1);
+				byte[]  data = File.ReadAllBytes(FileName);
+				string[]  code = ToIntelHex(data);
 
-				TransferCode(code1);
+				TransferCode(code);
 			}
 			else
 			{
-				string[]  code2 = File.ReadAllLines(FileName);
+				string[]  code = File.ReadAllLines(FileName);
 
-				TransferCode(code2);
+				TransferCode(code);
 			}
 		}
 	}
