@@ -606,20 +606,20 @@ namespace Connections
                 try
                 {
                     int
-                        kk = message.IndexOf(ESC);
+                        escIndex = message.IndexOf(ESC);
                     char
                         c = message[ii++];
 
                     switch (EscState)
                     {
                         case EscapeState.Esc:
-                            if (kk >= 0)
+                            if (escIndex >= 0)
                             {
                                 // Text up to the escape goes to the output, then the message is
                                 // cut after the escape so that parsing goes on from its first
                                 // character.
-                                buffer += message.Substring(ii - 1, kk - ii + 1);
-                                message = message.Remove(0, kk + 1);
+                                buffer += message.Substring(ii - 1, escIndex - ii + 1);
+                                message = message.Remove(0, escIndex + 1);
                                 EscState = EscapeState.Code;
                                 ii = 0;
                             }
