@@ -299,9 +299,9 @@ namespace Terminal {
     }
 
     private void OnContextMenuOpening(object sender, CancelEventArgs e) {
-      var e2 = Text != String.Empty;
-      CopyMenuItem.Enabled = e2;
-      ClearMenuItem.Enabled = e2;
+      var hasText = Text != String.Empty;
+      CopyMenuItem.Enabled = hasText;
+      ClearMenuItem.Enabled = hasText;
     }
 
     private void OnPasteContentClick(Object sender, EventArgs e) {
