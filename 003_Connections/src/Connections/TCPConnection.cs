@@ -74,18 +74,18 @@ namespace Connections
 			try
 			{
 				// Zero bytes means the peer closed the socket, handled as a lost link below.
-				var c = Client.EndReceive(ar);
-				if (c > 0)
+				var count = Client.EndReceive(ar);
+				if (count > 0)
 				{
 					lock (ReceiveLock)
 					{
 						// Grows the buffer by copying, e.g. 10 held plus 4 new gives a fresh array
 						// of 14.
-						var b = new byte[ReceivedData.Length + c];
-						var a = ar.AsyncState as byte[];
-						Array.Copy(ReceivedData, b, ReceivedData.Length);
-						Array.Copy(a, 0, b, ReceivedData.Length, c);
-						ReceivedData = b;
+						var data = new byte[ReceivedData.Length + count];
+						var received = ar.AsyncState as byte[];
+						Array.Copy(ReceivedData, data, ReceivedData.Length);
+						Array.Copy(received, 0, data, ReceivedData.Length, count);
+						ReceivedData = data;
 					}
 					// Receiving restarts before handlers run, so a slow handler does not stall the
 					// socket.
@@ -168,10 +168,10 @@ namespace Connections
 					lock (ReceiveLock)
 					{
 						// Keeps only the unread tail, e.g. 14 held and 5 read leaves 9.
-						var a = new byte[BytesReceived - count];
+						var tail = new byte[BytesReceived - count];
 						Array.Copy(ReceivedData, buffer, count);
-						Array.Copy(ReceivedData, count, a, 0, a.Length);
-						ReceivedData = a;
+						Array.Copy(ReceivedData, count, tail, 0, tail.Length);
+						ReceivedData = tail;
 					}
 					return count;
 				}
