@@ -90,44 +90,44 @@ namespace Connections
 
 			if (binary != null)
 			{
-				int  block = 1, offset = 0, address = 0;
+				int  upper = 1, pos = 0, offset = 0;
 
-				while (offset < binary.Length)
+				while (pos < binary.Length)
 				{
-					int  count = Math.Min(binary.Length - offset, framesize);
+					int  length = Math.Min(binary.Length - pos, framesize);
 					// Record checksum starts from the byte count and both bytes of the 16-bit
 					// offset; the record type 00 adds nothing.
-					int  csum = count + (address >> 8) + (address & 255);
+					int  csum = length + (offset >> 8) + (offset & 255);
 					string  data = "";
 
 					// Every 64 KiB of output inserts an extended linear address record (type 04)
 					// with the block's upper address, 1 for the second block, before the data
 					// record, so offsets wrap back to zero.
-					if (address > 0 && (address % 65536) == 0)
+					if (offset > 0 && (offset % 65536) == 0)
 					{
-						int  checksum = 6 + (block >> 8) + (block & 255);
+						int  checksum = 6 + (upper >> 8) + (upper & 255);
 
 						// Two's complement of the byte sum, e.g. sum 0x106 gives 0xFA; a sum that
 						// is a multiple of 256 gives 00.
 						checksum = (256 - (checksum % 256)) & 255;
-						records.Add(string.Format(":02000004{0:X4}{1:X2}", block, checksum));
-						block++;
+						records.Add(string.Format(":02000004{0:X4}{1:X2}", upper, checksum));
+						upper++;
 					}
-					for (int  n = 0; n < count; n++)
+					for (int  n = 0; n < length; n++)
 					{
-						byte  value = binary[offset + n];
-						string  hex = string.Format("{0:X2}", value);
+						byte  value = binary[pos + n];
+						string  text = string.Format("{0:X2}", value);
 
-						data += hex;
+						data += text;
 						csum += value;
 					}
 					// Keeps the offset in 16 bits after the address record has taken over the
 					// upper part.
-					address &= 65535;
+					offset &= 65535;
 					csum = (256 - (csum % 256)) & 255;
-					records.Add(string.Format(":{0:X2}{1:X4}00{2}{3:X2}", count, address, data, csum));
-					offset += count;
-					address += count;
+					records.Add(string.Format(":{0:X2}{1:X4}00{2}{3:X2}", length, offset, data, csum));
+					pos += length;
+					offset += length;
 				}
 				// End-of-file record; an empty input still yields this single line.
 				records.Add(":00000001FF");
