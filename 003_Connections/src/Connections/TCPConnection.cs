@@ -74,18 +74,18 @@ namespace Connections
 			try
 			{
 				// Zero bytes means the peer closed the socket, handled as a lost link below.
-				var count = Client.EndReceive(ar);
-				if (count > 0)
+				var bytesRead = Client.EndReceive(ar);
+				if (bytesRead > 0)
 				{
 					lock (ReceiveLock)
 					{
 						// Grows the buffer by copying, e.g. 10 held plus 4 new gives a fresh array
 						// of 14.
-						var data = new byte[ReceivedData.Length + count];
-						var received = ar.AsyncState as byte[];
-						Array.Copy(ReceivedData, data, ReceivedData.Length);
-						Array.Copy(received, 0, data, ReceivedData.Length, count);
-						ReceivedData = data;
+						var buffer = new byte[ReceivedData.Length + bytesRead];
+						var data = ar.AsyncState as byte[];
+						Array.Copy(ReceivedData, buffer, ReceivedData.Length);
+						Array.Copy(data, 0, buffer, ReceivedData.Length, bytesRead);
+						ReceivedData = buffer;
 					}
 					// Receiving restarts before handlers run, so a slow handler does not stall the
 					// socket.
@@ -168,10 +168,10 @@ namespace Connections
 					lock (ReceiveLock)
 					{
 						// Keeps only the unread tail, e.g. 14 held and 5 read leaves 9.
-						var tail = new byte[BytesReceived - count];
+						var rest = new byte[BytesReceived - count];
 						Array.Copy(ReceivedData, buffer, count);
-						Array.Copy(ReceivedData, count, tail, 0, tail.Length);
-						ReceivedData = tail;
+						Array.Copy(ReceivedData, count, rest, 0, rest.Length);
+						ReceivedData = rest;
 					}
 					return count;
 				}
