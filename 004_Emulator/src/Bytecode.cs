@@ -1,6 +1,6 @@
 using System;
 
-namespace UnitTests
+namespace Emulator
 {
     public class Bytecode
     {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
 
-namespace UnitTests
+namespace Emulator
 {
     public class BytecodeReader
     {

@@ -1,4 +1,5 @@
 using System.Threading;
+using Emulator;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
 namespace UnitTests
