@@ -67,8 +67,8 @@ namespace Setup
         {
             // Always exactly one trailing backslash, e.g. "...\Workspace\\" becomes
             // "...\Workspace\". Callers can then append "Modules" without a separator.
-            get { return _WorkingPath.TrimEnd((char)'\\') + "\\"; }
-            set { _WorkingPath = value.TrimEnd((char)'\\') + "\\"; }
+            get { return _WorkingPath.TrimEnd('\\') + "\\"; }
+            set { _WorkingPath = value.TrimEnd('\\') + "\\"; }
         }
 
         // -------------------------------------------------------------------
@@ -76,8 +76,8 @@ namespace Setup
         {
             // The text box is the only store for the install path. It gets the same normalisation,
             // so "Help", "Updates" and ExeName can be appended directly.
-            get { return InstallPathBox.Text.TrimEnd((char)'\\') + "\\"; }
-            set { InstallPathBox.Text = value.TrimEnd((char)'\\') + "\\";
+            get { return InstallPathBox.Text.TrimEnd('\\') + "\\"; }
+            set { InstallPathBox.Text = value.TrimEnd('\\') + "\\";
         }
         }
 
@@ -486,8 +486,8 @@ namespace Setup
 
             // Folder values are stored without a trailing backslash, e.g.
             // "C:\Users\a\Codepad\Workspace".
-            string workingpath = workspace.TrimEnd((char)'\\');
-            string modulepath = modules.TrimEnd((char)'\\');
+            string workingpath = workspace.TrimEnd('\\');
+            string modulepath = modules.TrimEnd('\\');
 
             // Options
             options.SetValue("CRLFOut", "1", RegistryValueKind.String);
