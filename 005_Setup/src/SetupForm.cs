@@ -14,12 +14,12 @@ using System.Runtime.InteropServices;
 namespace Setup
 {
     // -----------------------------------------------------------------------
+    /// <summary>
+    /// One form serves two runs. Started without arguments, it shows the dialog and does the
+    /// per-user steps. Started elevated with arguments, it copies the program files and exits.
+    /// </summary>
     public partial class SetupForm : Form
     {
-        /// <summary>
-        /// One form serves two runs. Started without arguments, it shows the dialog and does the
-        /// per-user steps. Started elevated with arguments, it copies the program files and exits.
-        /// </summary>
         private const string Company = "Tordavio";
         private const string AppName = "Codepad";
         private const string ExeName = "Codepad.exe";
