@@ -1,8 +1,6 @@
-using VisuBuilder;
-
 namespace VisuBuilder
 {
-    class VisuBuilder
+    class Program
     {
         private static void OnBuildInfo(object sender, BuildEventArgs e)
         {
