@@ -17,7 +17,7 @@ namespace VisuBuilder
 
         public VisuFile(int id = 0)
         {
-            FileID = id++;
+            FileID = id;
         }
 
         /// <summary>

@@ -36,8 +36,7 @@ namespace VisuBuilder
                     System.Console.WriteLine("Packaging...");
                     if (builder.Packaging(pakname))
                     {
-                        var fsize = new System.IO.FileInfo(pakname);
-                        var size = fsize.Length;
+                        var size = new System.IO.FileInfo(pakname).Length;
 
                         System.Console.WriteLine();
                         System.Console.WriteLine("Package size: " + size.ToString() + " bytes");

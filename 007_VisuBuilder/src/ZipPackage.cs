@@ -43,8 +43,7 @@ namespace VisuBuilder
             {
                 // This StreamWriter writes UTF-8 without a byte-order mark.
                 using (var entry = new StreamWriter(PackageArchive.CreateEntry(page.ResourceName, CompressionLevel.Optimal).Open())) {
-                    string content = page.WriteToString();
-                    entry.Write(content);
+                    entry.Write(page.WriteToString());
                     entry.Flush();
                 }
                 return true;
