@@ -625,10 +625,10 @@ namespace VisuViewer
     public int Register { get; set; }
     public int Count { get; set; }
 
-    public RegRead(int register,int value = 1)
+    public RegRead(int register,int count = 1)
     {
       Register = register;
-      Count = value;
+      Count = count;
     }
   }
   
@@ -891,9 +891,7 @@ namespace VisuViewer
 
     private void OnUpdateResponse(object sender, ResponseEventArgs e)
     {
-      var index = e.Index;
-      var values = e.Values;
-      Registers.UpdateRegisters(index, values);
+      Registers.UpdateRegisters(e.Index, e.Values);
     }
   }
 
@@ -1074,7 +1072,7 @@ namespace VisuViewer
             case RecvState.Length:
               // Keeps the whole frame under MaxSize. A length byte of 123 gives 127 bytes and is
               // accepted; 124 is rejected.
-              if (Frame.Length + data < 128)
+              if (Frame.Length + data < SerialFrame.MaxSize)
               {
                 Frame.Add(data);
                 Frame.Length += (data);
