@@ -271,11 +271,11 @@ namespace VisuViewer
         {
             Protocol = (Protocol)pageinfo.Protocol;
             Controller = pageinfo.Device;
-            // The enum name carries a four-letter prefix: "rate115200" gives 115200. Int32.Parse
+            // The enum name carries a four-letter prefix: "Baud115200" gives 115200. Int32.Parse
             // throws FormatException if the rest is not digits.
-            Baudrate = Int32.Parse(pageinfo.Baudrate.ToString().Remove(0, 4)); // Remove the "rate" part of name
-            // For example, "Form8N1" gives "8N1".
-            Format = pageinfo.Format.ToString().Remove(0, 4); //  Remove the "Form" part of name
+            Baudrate = Int32.Parse(pageinfo.Baudrate.ToString().Remove(0, 4)); // Remove the "Baud" part of name
+            // For example, "Data8N1" gives "8N1".
+            Format = pageinfo.Format.ToString().Remove(0, 4); //  Remove the "Data" part of name
             Serial = pageinfo.Serial.ToString();
             Timeout = pageinfo.Timeout;
             Address = pageinfo.Address;
