@@ -75,13 +75,13 @@ namespace VisuViewer
         /// </summary>
         public virtual void ReadFromString(string properties)
         {
-            int index1 = properties.IndexOf('{') + 1;
-            int index2 = properties.LastIndexOf('}');
+            int start = properties.IndexOf('{') + 1;
+            int end = properties.LastIndexOf('}');
 
-            if (index2 > index1)
+            if (end > start)
             {
                 // cut the properties string
-                string fields = properties.Substring(index1, index2 - index1);
+                string fields = properties.Substring(start, end - start);
 
                 ItemProperties.ReadFromString(fields);
             }
@@ -201,16 +201,16 @@ namespace VisuViewer
 
             if (rounded > 0)
             {
-                Rectangle rectangle1 = new Rectangle(location.Left, location.Top, rounded, rounded);
-                Rectangle rectangle2 = new Rectangle(location.Right - rounded - 1, location.Top, rounded, rounded);
-                Rectangle rectangle3 = new Rectangle(location.Left, location.Bottom - rounded - 1, rounded, rounded);
-                Rectangle rectangle4 = new Rectangle(location.Right - rounded - 1, location.Bottom - rounded - 1, rounded, rounded);
+                Rectangle topLeft = new Rectangle(location.Left, location.Top, rounded, rounded);
+                Rectangle topRight = new Rectangle(location.Right - rounded - 1, location.Top, rounded, rounded);
+                Rectangle bottomLeft = new Rectangle(location.Left, location.Bottom - rounded - 1, rounded, rounded);
+                Rectangle bottomRight = new Rectangle(location.Right - rounded - 1, location.Bottom - rounded - 1, rounded, rounded);
 
                 // draw
-                graphics.FillEllipse(fillBrush, rectangle1);
-                graphics.FillEllipse(fillBrush, rectangle2);
-                graphics.FillEllipse(fillBrush, rectangle3);
-                graphics.FillEllipse(fillBrush, rectangle4);
+                graphics.FillEllipse(fillBrush, topLeft);
+                graphics.FillEllipse(fillBrush, topRight);
+                graphics.FillEllipse(fillBrush, bottomLeft);
+                graphics.FillEllipse(fillBrush, bottomRight);
 
                 // Four corner ellipses plus two overlapping rectangles form a rounded rectangle.
                 // For 100×50 with Radius 10, rounded is 20. The first fill is 80×50, inset 10 on
@@ -276,10 +276,10 @@ namespace VisuViewer
 
             if (index >= 0)
             {
-                string format1 = format.Substring(0, index);
-                string format2 = format.Substring(index + 1);
+                string whole = format.Substring(0, index);
+                string fraction = format.Substring(index + 1);
 
-                return (format1 + "0." + format2.Replace('#', '0'));
+                return (whole + "0." + fraction.Replace('#', '0'));
             }
             else
                 return (format + "0");

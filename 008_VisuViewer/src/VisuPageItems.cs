@@ -104,35 +104,35 @@ namespace VisuViewer
             // The list must open with "Objects[" at position 0, where IndexOf gives 8, and must
             // not be "Objects[]". For example, Objects[Label{Text:"a}";},Shape{...}] yields two
             // strings.
-            int pos1 = objects.IndexOf("Objects[") + 8;
+            int start = objects.IndexOf("Objects[") + 8;
 
-            if ((pos1 == 8) && (objects.Length > 8) && (objects[8] != ']'))
+            if ((start == 8) && (objects.Length > 8) && (objects[8] != ']'))
             {
-                // first object starts in the pos1
+                // first object starts at start
                 List<string> result = new List<string>();
 
-                while (pos1 < objects.Length)
+                while (start < objects.Length)
                 {
-                    int pos2 = ObjectEnds(pos1);
+                    int end = ObjectEnds(start);
 
-                    if (pos2 > pos1)
+                    if (end > start)
                     {
                         // get substring
-                        string substr = objects.Substring(pos1, pos2 - pos1);
+                        string substr = objects.Substring(start, end - start);
 
                         result.Add(substr);
                     }
 
                     // move to next
-                    pos1 = pos2;
+                    start = end;
 
                     // end of entire string?
-                    if (objects[pos1] == ']')
+                    if (objects[start] == ']')
                         break;
 
                     // Skips a comma between objects.
-                    if (objects[pos1] == ',')
-                        pos1++;
+                    if (objects[start] == ',')
+                        start++;
                 }
 
                 // now we have all items substring
