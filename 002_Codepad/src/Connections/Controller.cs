@@ -488,7 +488,7 @@ namespace Connections
 			/// Index and every value are big-endian. Example: Frame[2]=0x01 and Frame[3]=0x02 give
 			/// 258.
 			/// </summary>
-			public int Index => (Frame[2] * MaxSize) + Frame[3];
+			public int Index => (Frame[2] * 256) + Frame[3];
 			
 			public int Count => Frame[4];
 			

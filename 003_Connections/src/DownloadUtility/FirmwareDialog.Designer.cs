@@ -41,22 +41,22 @@ namespace DownloadUtility
             this.FirmwareBox = new System.Windows.Forms.ComboBox();
             this.HeadPanel = new System.Windows.Forms.Panel();
             this.Page1Header = new System.Windows.Forms.Label();
-            this.panel2 = new System.Windows.Forms.Panel();
+            this.LogoPanel = new System.Windows.Forms.Panel();
             this.FirmwareLogo = new System.Windows.Forms.PictureBox();
             this.Page2Panel = new System.Windows.Forms.Panel();
             this.WarnPictureBox = new System.Windows.Forms.PictureBox();
             this.WarnLabel = new System.Windows.Forms.Label();
             this.ProgressLabel = new System.Windows.Forms.Label();
             this.ProgressBar = new System.Windows.Forms.ProgressBar();
-            this.panel4 = new System.Windows.Forms.Panel();
+            this.Page2HeadPanel = new System.Windows.Forms.Panel();
             this.Page2Header = new System.Windows.Forms.Label();
             this.Page1Panel.SuspendLayout();
             this.HeadPanel.SuspendLayout();
-            this.panel2.SuspendLayout();
+            this.LogoPanel.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.FirmwareLogo)).BeginInit();
             this.Page2Panel.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.WarnPictureBox)).BeginInit();
-            this.panel4.SuspendLayout();
+            this.Page2HeadPanel.SuspendLayout();
             this.SuspendLayout();
             // 
             // DownloadBtn
@@ -187,16 +187,16 @@ namespace DownloadUtility
             this.Page1Header.TabIndex = 0;
             this.Page1Header.Text = "Select Firmware...";
             // 
-            // panel2
+            // LogoPanel
             // 
-            this.panel2.BackColor = System.Drawing.SystemColors.ControlLight;
-            this.panel2.Controls.Add(this.FirmwareLogo);
-            this.panel2.Dock = System.Windows.Forms.DockStyle.Left;
-            this.panel2.Location = new System.Drawing.Point(0, 0);
-            this.panel2.Name = "panel2";
-            this.panel2.Padding = new System.Windows.Forms.Padding(0, 10, 0, 0);
-            this.panel2.Size = new System.Drawing.Size(101, 297);
-            this.panel2.TabIndex = 17;
+            this.LogoPanel.BackColor = System.Drawing.SystemColors.ControlLight;
+            this.LogoPanel.Controls.Add(this.FirmwareLogo);
+            this.LogoPanel.Dock = System.Windows.Forms.DockStyle.Left;
+            this.LogoPanel.Location = new System.Drawing.Point(0, 0);
+            this.LogoPanel.Name = "LogoPanel";
+            this.LogoPanel.Padding = new System.Windows.Forms.Padding(0, 10, 0, 0);
+            this.LogoPanel.Size = new System.Drawing.Size(101, 297);
+            this.LogoPanel.TabIndex = 17;
             // 
             // FirmwareLogo
             // 
@@ -215,7 +215,7 @@ namespace DownloadUtility
             this.Page2Panel.Controls.Add(this.WarnLabel);
             this.Page2Panel.Controls.Add(this.ProgressLabel);
             this.Page2Panel.Controls.Add(this.ProgressBar);
-            this.Page2Panel.Controls.Add(this.panel4);
+            this.Page2Panel.Controls.Add(this.Page2HeadPanel);
             this.Page2Panel.Location = new System.Drawing.Point(119, 12);
             this.Page2Panel.Name = "Page2Panel";
             this.Page2Panel.Size = new System.Drawing.Size(436, 222);
@@ -258,15 +258,15 @@ namespace DownloadUtility
             this.ProgressBar.Size = new System.Drawing.Size(430, 23);
             this.ProgressBar.TabIndex = 1;
             // 
-            // panel4
+            // Page2HeadPanel
             // 
-            this.panel4.BackColor = System.Drawing.SystemColors.ControlLight;
-            this.panel4.Controls.Add(this.Page2Header);
-            this.panel4.Dock = System.Windows.Forms.DockStyle.Top;
-            this.panel4.Location = new System.Drawing.Point(0, 0);
-            this.panel4.Name = "panel4";
-            this.panel4.Size = new System.Drawing.Size(436, 29);
-            this.panel4.TabIndex = 0;
+            this.Page2HeadPanel.BackColor = System.Drawing.SystemColors.ControlLight;
+            this.Page2HeadPanel.Controls.Add(this.Page2Header);
+            this.Page2HeadPanel.Dock = System.Windows.Forms.DockStyle.Top;
+            this.Page2HeadPanel.Location = new System.Drawing.Point(0, 0);
+            this.Page2HeadPanel.Name = "Page2HeadPanel";
+            this.Page2HeadPanel.Size = new System.Drawing.Size(436, 29);
+            this.Page2HeadPanel.TabIndex = 0;
             // 
             // Page2Header
             // 
@@ -285,7 +285,7 @@ namespace DownloadUtility
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
             this.BackColor = System.Drawing.SystemColors.Control;
             this.ClientSize = new System.Drawing.Size(572, 297);
-            this.Controls.Add(this.panel2);
+            this.Controls.Add(this.LogoPanel);
             this.Controls.Add(this.PrevBtn);
             this.Controls.Add(this.NextBtn);
             this.Controls.Add(this.DownloadBtn);
@@ -306,13 +306,13 @@ namespace DownloadUtility
             this.Page1Panel.PerformLayout();
             this.HeadPanel.ResumeLayout(false);
             this.HeadPanel.PerformLayout();
-            this.panel2.ResumeLayout(false);
+            this.LogoPanel.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.FirmwareLogo)).EndInit();
             this.Page2Panel.ResumeLayout(false);
             this.Page2Panel.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.WarnPictureBox)).EndInit();
-            this.panel4.ResumeLayout(false);
-            this.panel4.PerformLayout();
+            this.Page2HeadPanel.ResumeLayout(false);
+            this.Page2HeadPanel.PerformLayout();
             this.ResumeLayout(false);
 
         }
@@ -326,13 +326,13 @@ namespace DownloadUtility
         private System.Windows.Forms.Button PrevBtn;
         private System.Windows.Forms.Button NextBtn;
         private System.Windows.Forms.Panel Page1Panel;
-        private System.Windows.Forms.Panel panel2;
+        private System.Windows.Forms.Panel LogoPanel;
         private System.Windows.Forms.PictureBox FirmwareLogo;
         private System.Windows.Forms.Panel HeadPanel;
         private System.Windows.Forms.Label Page1Header;
         private System.Windows.Forms.ComboBox FirmwareBox;
         private System.Windows.Forms.Panel Page2Panel;
-        private System.Windows.Forms.Panel panel4;
+        private System.Windows.Forms.Panel Page2HeadPanel;
         private System.Windows.Forms.Label Page2Header;
         private System.Windows.Forms.Label ProgressLabel;
         private System.Windows.Forms.ProgressBar ProgressBar;
